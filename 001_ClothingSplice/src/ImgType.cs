@@ -1,0 +1,15 @@
+using System;
+using String = System.String;
+
+
+namespace ClothingSplice
+{
+    /// <summary>
+    /// The text tool creates NewPicture layers.
+    /// </summary>
+    public enum ImgType
+    {
+        Picture,
+        NewPicture 
+    };
+}

@@ -1,0 +1,16 @@
+using System;
+using String = System.String;
+
+namespace ClothingSplice
+{
+    /// <summary>
+    /// HxV means flipped both horizontally and vertically.
+    /// </summary>
+    public enum LPFilpType
+    {
+        None,
+        Horiz,
+        Vertical,
+        HxV
+    };
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+
+namespace ClothingSplice
+{
+    /// <summary>
+    /// Moves a group of layers by one shared offset; start positions are captured when the command
+    /// is built.
+    /// </summary>
+    class MultiMovePictureCommand : Command
+    {
+        private List<LayerPicture> m_movePicList;
+        private List<System.Drawing.Point> m_startPosList;
+        private int m_nDisX = 0;
+        private int m_nDisY = 0;
+
+        public MultiMovePictureCommand(List<LayerPicture> movePicList)
+        {
+            m_movePicList = movePicList;
+            // Index i of this list matches index i of m_movePicList, which Undo depends on.
+            m_startPosList = new List<System.Drawing.Point>
+                (m_movePicList.Count);
+            for (int i = 0; i < m_movePicList.Count; i++)
+            {
+                LayerPicture picLp = m_movePicList[i];
+                Point pt = new Point(picLp.LpRect.X, picLp.LpRect.Y);
+                m_startPosList.Add(pt);
+            }
+        }
+
+        public override void Redo()
+        {
+            for (int i = 0; i < m_movePicList.Count; i++)
+            {
+                LayerPicture picLp = m_movePicList[i];                
+                //重新计算区域
+                picLp.RecountAreaPts(
+                    picLp.LpRect.X + m_nDisX, picLp.LpRect.Y + m_nDisY);
+            }
+        }
+
+        public override void Undo()
+        {
+            // If the list was changed after construction the counts differ and Undo does nothing
+            // rather than pairing the wrong positions.
+            if (m_movePicList.Count == m_startPosList.Count)
+            {
+                for (int i = 0; i < m_movePicList.Count; i++)
+                {
+                    LayerPicture picLp = m_movePicList[i];                    
+                    Point pt = m_startPosList[i];
+                    //重新计算区域
+                    picLp.RecountAreaPts(pt.X, pt.Y);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Must be called with the final drag offset before Redo; it stays 0,0 until then.
+        /// </summary>
+        public void SetDisXandY(int nDisX, int nDisY)
+        {
+            m_nDisX = nDisX;
+            m_nDisY = nDisY;
+        }
+    }
+}
