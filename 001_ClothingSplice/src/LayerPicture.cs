@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using ClothingSplice.Labels;
 using ClothingSplice.Draw;
 
 namespace ClothingSplice

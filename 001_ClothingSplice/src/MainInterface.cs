@@ -126,7 +126,7 @@ namespace ClothingSplice
         {
             Init();
 
-            ResDataNode nodes = Helper.JsonHelper.parse<ResDataNode>(strJsonData);
+            ResDataNode nodes = ClothingThemeEditor.JsonHelper.parse<ResDataNode>(strJsonData);
             for (int i = 0; i < nodes.childs.Length; ++i)
             {
                 ResDataNode resDataNodes = nodes.childs[i];
@@ -215,7 +215,7 @@ namespace ClothingSplice
             }
 
             ProjectData nodes = new ProjectData();
-            nodes = Helper.JsonHelper.parse<ProjectData>(strJsonData);
+            nodes = ClothingThemeEditor.JsonHelper.parse<ProjectData>(strJsonData);
             for (int i = 0; i < nodes.graphicsList.Count; ++i)
             {
                 GraphicsData resDataNodes = nodes.graphicsList[i];
@@ -363,6 +363,8 @@ namespace ClothingSplice
         private void LWorkPictureBox_MouseMove(object sender, MouseEventArgs e)
         {
             //left mouse move
+            if (m_treePicTbl != null)
+                m_treePicTbl.Execute(e, (PictureBox)sender);
         }
 
         private void LWorkPictureBox_MouseUp(object sender, MouseEventArgs e)

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using String = System.String;
 
-namespace ClothingSplice
+namespace ClothingSplice.Commands
 {
     class MovePictureCommand : Command
     {

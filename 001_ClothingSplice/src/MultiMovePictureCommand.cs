@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 
-namespace ClothingSplice
+namespace ClothingSplice.Commands
 {
     /// <summary>
     /// Moves a group of layers by one shared offset; start positions are captured when the command

@@ -2329,7 +2329,7 @@ namespace ClothingSplice
 
                 project.graphicsList.Add(graphic);
             }
-            return JsonHelper.stringify(project);
+            return ClothingThemeEditor.JsonHelper.stringify(project);
         }
 
         /**********************此处是自定义cursor对象的添加************************/

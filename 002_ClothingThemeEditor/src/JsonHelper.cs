@@ -8,7 +8,7 @@ namespace ClothingThemeEditor
     /// <summary>
     /// 处理对象与JSON格式的数据之间的序列化和反序列化
     /// </summary>
-    static class JsonHelper
+    public static class JsonHelper
     {
         /// <summary>
         /// 将Json数据自动反序列化成Object返回

@@ -66,7 +66,7 @@ namespace ClothingSplice.States
             m_drawType = drawType;
             if (m_drawCommand == null)
             {
-                if (m_drawType != PictureMgr.DrawType.NORMAL)
+                if (m_drawType != PictureMgr.DrawType.NONE)
                     m_drawCommand = new DrawCommand(m_drawType, this.m_pen);
             }
             if (m_drawCommand != null)
@@ -132,7 +132,7 @@ namespace ClothingSplice.States
             // the same graph.
             if (m_drawCommand == null)
             {
-                if (m_drawType != PictureMgr.DrawType.NORMAL)
+                if (m_drawType != PictureMgr.DrawType.NONE)
                 {
                     PictureMgr picMgr = (PictureMgr)sender;
                     m_drawCommand = new DrawCommand(m_drawType, this.m_pen);
