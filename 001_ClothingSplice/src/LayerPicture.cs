@@ -884,7 +884,7 @@ namespace ClothingSplice
 
             // The source, the scaled image and the rendered image are all flipped, so later
             // resizes and drawing stay consistent.
-            Bitmap newBitmap = new Bitmap(m_srcImage);
+            Bitmap newBitmap = (Bitmap)m_srcImage.Clone(); // a copy made by new Bitmap(Image) does not flip under Mono
             newBitmap.RotateFlip(nRotateFlipType);
             m_srcImage = newBitmap;
 
@@ -894,7 +894,7 @@ namespace ClothingSplice
             m_newImage = newBitmap;
             target.Dispose();
 
-            newBitmap = new Bitmap(m_renderImg);
+            newBitmap = (Bitmap)m_renderImg.Clone();
             newBitmap.RotateFlip(nRotateFlipType);
             m_renderImg = newBitmap;
 
