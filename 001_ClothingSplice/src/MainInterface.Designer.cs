@@ -74,6 +74,7 @@ namespace ClothingSplice
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripLabel2 = new System.Windows.Forms.ToolStripLabel();
             this.FillTypeToolStripComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.FillSourceToolStripComboBox = new System.Windows.Forms.ToolStripComboBox();
             this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripLabel3 = new System.Windows.Forms.ToolStripLabel();
             this.PaintBucketToolStripLabel = new System.Windows.Forms.ToolStripLabel();
@@ -650,6 +651,7 @@ namespace ClothingSplice
             this.toolStripSeparator2,
             this.toolStripLabel2,
             this.FillTypeToolStripComboBox,
+            this.FillSourceToolStripComboBox,
             this.toolStripSeparator5,
             this.toolStripLabel3,
             this.PaintBucketToolStripLabel,
@@ -700,6 +702,17 @@ namespace ClothingSplice
             this.FillTypeToolStripComboBox.Name = "FillTypeToolStripComboBox";
             this.FillTypeToolStripComboBox.Size = new System.Drawing.Size(48, 25);
             this.FillTypeToolStripComboBox.SelectedIndexChanged += new System.EventHandler(this.FillTypeToolStripComboBox_SelectedIndexChanged);
+            // 
+            // FillSourceToolStripComboBox: fill from the layer as shown, or from its source image
+            // 
+            this.FillSourceToolStripComboBox.AutoSize = false;
+            this.FillSourceToolStripComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.FillSourceToolStripComboBox.Items.AddRange(new object[] {
+            "图层",
+            "原图"});
+            this.FillSourceToolStripComboBox.Name = "FillSourceToolStripComboBox";
+            this.FillSourceToolStripComboBox.Size = new System.Drawing.Size(48, 25);
+            this.FillSourceToolStripComboBox.SelectedIndexChanged += new System.EventHandler(this.FillSourceToolStripComboBox_SelectedIndexChanged);
             // 
             // toolStripSeparator5
             // 
@@ -1017,6 +1030,7 @@ namespace ClothingSplice
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripLabel toolStripLabel2;
         private System.Windows.Forms.ToolStripComboBox FillTypeToolStripComboBox;
+        private System.Windows.Forms.ToolStripComboBox FillSourceToolStripComboBox;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
         private System.Windows.Forms.ToolStrip PictureToolStrip;
         private System.Windows.Forms.ToolStripButton SaveToolStripButton;
