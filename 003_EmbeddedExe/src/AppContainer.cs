@@ -40,24 +40,27 @@ namespace EmbeddedExe
                 Process = process;
             }
 
+            private IntPtr m_mainWindow = IntPtr.Zero;
+
             /// <summary>
-            /// 属于该进程的第一个可见的顶层窗口，没有时为IntPtr.Zero
+            /// 属于该进程的第一个可见的顶层窗口，没有时为IntPtr.Zero；找到后记住它（放进控件后它不再是顶层窗口）
             /// </summary>
             public IntPtr MainWindowHandle
             {
                 get
                 {
-                    IntPtr found = IntPtr.Zero;
+                    if (m_mainWindow != IntPtr.Zero)
+                        return m_mainWindow;
                     EnumWindows((hwnd, lParam) =>
                     {
                         int pid;
                         GetWindowThreadProcessId(new IntPtr(hwnd), out pid);
                         if (pid != Process.Id || !IsWindowVisible(new IntPtr(hwnd)))
                             return true;
-                        found = new IntPtr(hwnd);
+                        m_mainWindow = new IntPtr(hwnd);
                         return false;
                     }, 0);
-                    return found;
+                    return m_mainWindow;
                 }
             }
         }
