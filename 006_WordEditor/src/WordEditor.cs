@@ -131,6 +131,24 @@ namespace WordEditor
         bool _isVisible;
         private string _fileName;
 
+        public WordEditorCtrl()
+        {
+            InitializeComponent();
+            oMissing = Missing.Value;
+            Downloadlockobj = new object();
+            Uploadlockobj = new object();
+            //平台文件客户端，上传队列经它上传；三维模型控件供导出模型图片
+            install = new INSTALLLib.InstallCtl();
+            UploadFileQueue.m_fileClient = install;
+            DownloadFileQueue.m_fileClient = new ModelShower.ShowModelCtrl();
+            DownloadFileQueue.OnComplate += DownloadFileQueue_OnComplate;
+            UploadFileQueue.OnComplate += UploadFileQueue_OnComplate;
+            WordApp = new Microsoft.Office.Interop.Word.Application();
+            WordApp.DocumentBeforeSave += WordApp_DocumentBeforeSave;
+            //网页设置完参数后再启动Word窗口
+            Load += delegate { InitWord(); };
+        }
+
         public bool ShiftWindow(int hWnd, int lParam)
         {
             StringBuilder sb = new StringBuilder(256);
@@ -213,8 +231,8 @@ namespace WordEditor
                             }
                             else
                             {
-                                WordDoc = WordApp.Documents.Open(filepath + filename, Microsoft.Office.Core.MsoTriState.msoTrue,
-                                    Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
+                                WordDoc = WordApp.Documents.Open(filepath + filename, Missing.Value,
+                                    Microsoft.Office.Core.MsoTriState.msoTrue, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
                                     Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
                                     Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                             }

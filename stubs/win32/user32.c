@@ -79,7 +79,7 @@ static Window x_parent(Window w)
 {
     Window r, parent = 0, *children = NULL;
     unsigned int n;
-    if (!open_x() || !query_tree(display, w, &r, &parent, &children, &n))
+    if (!w || !open_x() || !query_tree(display, w, &r, &parent, &children, &n))
         return 0;
     if (children)
         x_free(children);
@@ -229,7 +229,7 @@ Window GetParent(Window hwnd)
 
 int MoveWindow(Window hwnd, int x, int y, int width, int height, int repaint)
 {
-    if (!open_x() || width <= 0 || height <= 0)
+    if (!hwnd || !open_x() || width <= 0 || height <= 0)
         return 0;
     move_resize_window(display, frame_of(hwnd), x, y, width, height);
     x_flush(display);
