@@ -99,6 +99,23 @@ namespace Tests
             return field != null ? (string)field.GetValue(form) : form.Text;
         }
 
+        /// <summary>
+        /// Answers Mono's save dialog with a file name.
+        /// </summary>
+        public static Action<Form> SaveAs(string strPath)
+        {
+            return form =>
+            {
+                if (form.Text != "Save As")
+                {
+                    form.Close();
+                    return;
+                }
+                form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = strPath;
+                form.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            };
+        }
+
         public static void Pump(int nMilliseconds = 100)
         {
             DateTime end = DateTime.Now.AddMilliseconds(nMilliseconds);

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using Microsoft.Office.Interop.Word;
+using WordEditor;
+using Xunit;
+
+namespace Tests
+{
+    public class WordEditorTests
+    {
+        [DllImport("user32.dll")]
+        static extern IntPtr GetParent(IntPtr hWnd);
+
+        sealed class Editor : IDisposable
+        {
+            public readonly Server Server = new Server();
+            public readonly WordEditorCtrl Ctrl;
+            readonly System.Windows.Forms.Form m_form = new System.Windows.Forms.Form { Width = 700, Height = 500 };
+
+            public Editor()
+            {
+                Server.Put("lesson.doc", Encoding.ASCII.GetBytes("WORD-STAND-IN 1\n"));
+                Server.Put("shirt.png", Server.Png(8, 8));
+                Ctrl = new WordEditorCtrl { WebServer = "127.0.0.1", WebRoot = "", Port = Server.Port, IsVisible = true, Dock = DockStyle.Fill };
+                m_form.Controls.Add(Ctrl);
+                m_form.Show();
+                Ui.Pump();
+            }
+
+            public Document Doc { get { return Ui.Field<Document>(Ctrl, "WordDoc"); } }
+            public string ModelPath { get { return Ui.Field<INSTALLLib.InstallCtl>(Ctrl, "install").ModelPath; } }
+
+            public void Dispose()
+            {
+                Ui.Run(() => Ctrl.ReleaseWord());
+                m_form.Dispose();
+                Server.Dispose();
+            }
+        }
+
+        static bool Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                Ui.Pump(50);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void Word_IsDockedInTheControl_AndOpenFileFetchesOpensOrCreates()
+        {
+            using (Editor editor = new Editor())
+            {
+                IntPtr word = Ui.Field<IntPtr>(editor.Ctrl, "ptrHwnd");
+                Assert.Equal(editor.Ctrl.Handle, GetParent(word));
+
+                editor.Ctrl.OpenFile("lesson.doc", true);
+                Assert.Equal(editor.ModelPath + "lesson.doc", editor.Doc.FullName);
+                Assert.True(editor.Doc.ReadOnly);
+
+                editor.Ctrl.OpenFile("new.doc", false);
+                Assert.True(File.Exists(editor.ModelPath + "new.doc"));
+                Assert.False(editor.Doc.ReadOnly);
+
+                editor.Ctrl.OpenFile("draft.doc", true);
+                Assert.False(File.Exists(editor.ModelPath + "draft.doc"));
+
+                editor.Ctrl.OpenFile("../outside.doc", false);
+                Assert.Null(editor.Doc);
+            }
+        }
+
+        [Fact]
+        public void InsertRes_AddsThePictureOrControlThatTheExtensionNames()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Ctrl.OpenFile("lesson.doc", false);
+                editor.Ctrl.BaseUrl = "http://models/";
+                editor.Ctrl.InsertRes("http://127.0.0.1:" + editor.Server.Port + "/shirt.png");
+                editor.Ctrl.InsertRes(Path.Combine(editor.Server.Folder, "shirt.png"));
+                editor.Ctrl.InsertRes("/media/song.mp3");
+                editor.Ctrl.InsertRes("/media/intro.swf");
+                editor.Ctrl.InsertRes("/models/shirt.wrl;Shirt");
+                editor.Ctrl.InsertRes("/notes/readme.txt");
+
+                InlineShapes shapes = editor.Doc.InlineShapes;
+                Assert.Equal(5, shapes.Count);
+                Assert.Null(shapes[1].OLEFormat);
+                Assert.Equal("Picture", shapes[2].AlternativeText);
+                Assert.Equal("/media/song.mp3", ((WMPLib.WindowsMediaPlayer)shapes[3].OLEFormat.Object).URL);
+                Assert.Equal("/media/intro.swf", ((ShockwaveFlashObjects.ShockwaveFlash)shapes[4].OLEFormat.Object).Movie);
+                ModelShower.ShowModelCtrl model = (ModelShower.ShowModelCtrl)shapes[5].OLEFormat.Object;
+                Assert.Equal(new[] { "/models/shirt.wrl;Shirt", "http://models/" }, new[] { model.ModelFile, model.BaseUrl });
+                Assert.False(editor.Doc.Saved);
+            }
+        }
+
+        [Fact]
+        public void Import_UploadsTheDocument_AndRefusesAnEmptyNameOrASecondImport()
+        {
+            using (Editor editor = new Editor())
+            {
+                Assert.Equal(new[] { "无法导入文件，请填写合法的导入路径和名称!" }, Ui.Run(() => editor.Ctrl.Import("")));
+
+                List<string> messages = Ui.Run(() =>
+                {
+                    editor.Ctrl.Import("report.doc");
+                    editor.Ctrl.Import("other.doc");
+                    Wait(() => File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
+                    Ui.Pump(300);
+                });
+                Assert.True(File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
+                Assert.Equal(new[] { "当前有其他文件正在导入！", "上传完成！" }, messages);
+            }
+        }
+
+        [Fact]
+        public void Export_RefusesAReadOnlyDocument_AndSavesWhereTheUserChooses()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Ctrl.OpenFile("lesson.doc", true);
+                Assert.Equal(new[] { "文件是以只读方式打开,无法导出！" }, Ui.Run(() => editor.Ctrl.Export()));
+
+                editor.Ctrl.OpenFile("lesson.doc", false);
+                editor.Ctrl.InsertRes(Path.Combine(editor.Server.Folder, "shirt.png"));
+                string strTarget = Path.Combine(Path.GetTempPath(), "export_" + Guid.NewGuid().ToString("N") + ".doc");
+                List<string> messages = Ui.Run(() => editor.Ctrl.Export(), Ui.SaveAs(strTarget));
+                Assert.Equal(new[] { "Save As", "导出完成！" }, messages);
+                Assert.StartsWith("WORD-STAND-IN 1\npicture\tshirt.png", File.ReadAllText(strTarget));
+                // saving before the export sent the changed document to the platform too
+                Assert.Contains("picture", File.ReadAllText(Path.Combine(editor.Server.Folder, "lesson.doc")));
+            }
+        }
+
+        [Fact]
+        public void ReleaseWord_AsksToSaveAChangedDocument_ThenClosesAndQuits()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Ctrl.OpenFile("lesson.doc", false);
+                editor.Ctrl.InsertRes(Path.Combine(editor.Server.Folder, "shirt.png"));
+                Document doc = editor.Doc;
+                List<string> messages = Ui.Run(() => editor.Ctrl.ReleaseWord(), form => { form.DialogResult = DialogResult.Yes; });
+                Assert.Equal(new[] { "是否保存对当前文档的更改？" }, messages);
+                Assert.True(doc.Saved);
+                Assert.Contains("picture", File.ReadAllText(editor.ModelPath + "lesson.doc"));
+                Assert.Equal(0, Ui.Field<Microsoft.Office.Interop.Word.Application>(editor.Ctrl, "WordApp").Documents.Count);
+            }
+        }
+    }
+}
