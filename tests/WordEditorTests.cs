@@ -155,5 +155,35 @@ namespace Tests
                 Assert.Equal(0, Ui.Field<Microsoft.Office.Interop.Word.Application>(editor.Ctrl, "WordApp").Documents.Count);
             }
         }
+    
+        [Fact]
+        public void DownloadQueue_FetchesOrCopies_AndReportsFailures()
+        {
+            using (Server server = new Server())
+            {
+                server.Put("model.wrl", Encoding.ASCII.GetBytes("#VRML"));
+                string strTarget = Path.Combine(server.Folder, "copy.wrl");
+                List<string> done = new List<string>(), failed = new List<string>();
+                DownloadFileQueue.ComplateDelegate onDone = (file, url) => { lock (done) done.Add(file); };
+                DownloadFileQueue.FailDelegate onFail = url => { lock (failed) failed.Add(url); };
+                DownloadFileQueue.OnComplate += onDone;
+                DownloadFileQueue.OnFail += onFail;
+                try
+                {
+                    DownloadFileQueue.Queue(strTarget, "http://127.0.0.1:" + server.Port + "/model.wrl");
+                    DownloadFileQueue.Queue(strTarget + "2", "http://127.0.0.1:" + server.Port + "/missing.wrl");
+                    DownloadFileQueue.Queue(strTarget + "3", "not an address");
+                    Assert.True(Wait(() => done.Count + failed.Count == 3));
+                    Assert.Equal(new[] { strTarget }, done);
+                    Assert.Equal("#VRML", File.ReadAllText(strTarget));
+                    Assert.Equal(new[] { "http://127.0.0.1:" + server.Port + "/missing.wrl", "not an address" }, failed);
+                }
+                finally
+                {
+                    DownloadFileQueue.OnComplate -= onDone;
+                    DownloadFileQueue.OnFail -= onFail;
+                }
+            }
+        }
     }
 }
