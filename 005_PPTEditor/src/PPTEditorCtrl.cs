@@ -14,6 +14,7 @@ using System.Threading;
 using System.Windows.Forms;
 using PPTEditor.ShowProcessBar;
 using Microsoft.Office.Core;
+using WordEditor;
 
 namespace PPTEditor
 {

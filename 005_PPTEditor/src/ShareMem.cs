@@ -196,7 +196,7 @@ namespace PPTEditor
                 0, 0, (uint)lngSize);
             this.m_pwDataWrite = this.m_pwData;
             // The data area starts infoSize bytes into the view, right after the header.
-            this.m_pwDataRead = (IntPtr)(this.m_pwData.GetHashCode() + infoSize);
+            this.m_pwDataRead = IntPtr.Add(this.m_pwData, infoSize);
 
             // On failure the handle is closed and m_bInit stays false, so the later calls return
             // 1.
@@ -380,7 +380,7 @@ namespace PPTEditor
             if (m_bInit)
             {
                 // The append offset is the header size plus the current length.
-                this.m_pwDataWrite = (IntPtr)(this.m_pwData.GetHashCode() + m_length + infoSize);
+                this.m_pwDataWrite = IntPtr.Add(this.m_pwData, m_length + infoSize);
                 Marshal.Copy(bytData, 0, m_pwDataWrite, lngSize);
                 
 
@@ -526,10 +526,10 @@ namespace PPTEditor
             }
             if (m_bInit)
             {
-                // The header bytes become spaces (0x20) and the data bytes become zero. The header
-                // is then rewritten as "0/00".
+                // The header becomes UTF-16 spaces (0x20 0x00) and the data bytes become zero. The
+                // header is then rewritten as "0/00".
                 byte[] bytZero = new byte[infoSize + m_length];
-                for (int i = 0; i < infoSize; i++)
+                for (int i = 0; i < infoSize; i += 2)
                 {
                     bytZero[i] = 0X20;
                 }
@@ -609,10 +609,10 @@ namespace PPTEditor
                        continue;
                    }
 
-                   strbegin = strItemInfoContent.IndexOf("bColosed:");
+                   strbegin = strItemInfoContent.IndexOf("bClosed:");
                    if (strbegin != -1)
                    {
-                       int nameBegin = strbegin + "bColosed:".Length;
+                       int nameBegin = strbegin + "bClosed:".Length;
                        info.bClosed = Convert.ToBoolean(strItemInfoContent.Substring(nameBegin, strItemInfoContent.Length - nameBegin));
                        continue;
                    }

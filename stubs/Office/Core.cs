@@ -9,4 +9,9 @@ namespace Microsoft.Office.Core
         msoTriStateToggle = -3,
         msoTriStateMixed = -2,
     }
+
+    public enum MsoAutoShapeType
+    {
+        msoShapeRectangle = 1,
+    }
 }

@@ -310,3 +310,10 @@ int IsWindowVisible(Window hwnd)
         return 0;
     return *(int *)((char *)attributes + 92) == 2; /* IsViewable */
 }
+
+/* Posts the message: the same as SendMessage here. */
+int PostMessage(Window hwnd, unsigned int msg, unsigned long wparam, unsigned long lparam)
+{
+    SendMessage(hwnd, msg, wparam, lparam);
+    return hwnd != 0;
+}
