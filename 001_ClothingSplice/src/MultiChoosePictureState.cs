@@ -25,7 +25,7 @@ namespace ClothingSplice
 
         public override void Execute(object sender, MouseEventArgs e, PictureBox picBox)
         {
-            if (Control.MouseButtons == MouseButtons.Left || e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left)
             {
                 m_chooseArea = Helper.RenderHelper.AdjustDrawRect(e.X, e.Y, m_nStartX, m_nStartY);
                 picBox.Invalidate(false);

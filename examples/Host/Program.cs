@@ -78,14 +78,6 @@ namespace Host
 
         static Type FindType(string strName)
         {
-            foreach (AssemblyName name in typeof(Program).Assembly.GetReferencedAssemblies())
-            {
-                Type type = Assembly.Load(name).GetType(strName);
-                if (type != null)
-                {
-                    return type;
-                }
-            }
             foreach (string strFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
             {
                 Type type = Assembly.LoadFrom(strFile).GetType(strName);

@@ -32,6 +32,7 @@ typedef unsigned long (*XInternAtomFn)(void *, const char *, int);
 typedef int (*XSendEventFn)(void *, Window, int, long, void *);
 typedef int (*XFlushFn)(void *);
 typedef Window (*XDefaultRootWindowFn)(void *);
+typedef int (*XGetWindowAttributesFn)(void *, Window, void *);
 
 static void *display;
 static Window root;
@@ -46,6 +47,7 @@ static XMapWindowFn map_window;
 static XInternAtomFn intern_atom;
 static XSendEventFn send_event;
 static XFlushFn x_flush;
+static XGetWindowAttributesFn get_attributes;
 
 static int open_x(void)
 {
@@ -66,6 +68,7 @@ static int open_x(void)
     intern_atom = (XInternAtomFn)dlsym(x11, "XInternAtom");
     send_event = (XSendEventFn)dlsym(x11, "XSendEvent");
     x_flush = (XFlushFn)dlsym(x11, "XFlush");
+    get_attributes = (XGetWindowAttributesFn)dlsym(x11, "XGetWindowAttributes");
     XDefaultRootWindowFn default_root = (XDefaultRootWindowFn)dlsym(x11, "XDefaultRootWindow");
     if (open_display && query_keymap && keysym_to_keycode && default_root)
         display = open_display(NULL);
@@ -301,12 +304,7 @@ int GetWindowThreadProcessId(Window hwnd, int *pid)
 int IsWindowVisible(Window hwnd)
 {
     long attributes[32]; /* XWindowAttributes; map_state is the int at byte 92 on LP64 */
-    static int (*get_attributes)(void *, Window, void *);
-    if (!open_x())
-        return 0;
-    if (!get_attributes)
-        get_attributes = dlsym(dlopen("libX11.so.6", RTLD_NOW), "XGetWindowAttributes");
-    if (!get_attributes || !get_attributes(display, frame_of(hwnd), attributes))
+    if (!open_x() || !get_attributes(display, frame_of(hwnd), attributes))
         return 0;
     return *(int *)((char *)attributes + 92) == 2; /* IsViewable */
 }
