@@ -60,15 +60,6 @@ namespace Tests
             return text.ToString();
         }
 
-        static bool Wait(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-            {
-                Ui.Pump(50);
-            }
-            return done();
-        }
-
         static string Editor(string strName)
         {
             string strCommon = (string)Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion").GetValue("CommonFilesDir");
@@ -93,9 +84,9 @@ namespace Tests
                 byte[] name = Encoding.Unicode.GetBytes("motor.plc\0");
                 Marshal.Copy(name, 0, low, name.Length);
                 ctrl.OpenPlcFile(low.ToInt32());
-                Assert.True(Wait(() => Title(editor) == "PanasonicPlcEdit - motor.plc"), Title(editor));
+                Assert.True(Ui.Wait(() => Title(editor) == "PanasonicPlcEdit - motor.plc"), Title(editor));
                 ctrl.SendPlcIn();
-                Assert.True(Wait(() => Title(editor) == "PanasonicPlcEdit - registers refreshed"), Title(editor));
+                Assert.True(Ui.Wait(() => Title(editor) == "PanasonicPlcEdit - registers refreshed"), Title(editor));
 
                 Assert.Equal(new[] { "saved to the page" }, Ui.Run(() => ctrl.ShowMessage("saved to the page")));
             }
@@ -119,7 +110,7 @@ namespace Tests
             SendMessage(ctrl.Handle, WM_EXIT_RUN, 0, 0);
             COPYDATASTRUCT data = new COPYDATASTRUCT { lpData = "motor.plc", cbData = 9 };
             SendMessage(ctrl.Handle, WM_COPYDATA, 0, ref data);
-            Assert.True(Wait(() => events.Count == 3));
+            Assert.True(Ui.Wait(() => events.Count == 3));
             Assert.Equal(new[] { "run", "exit", "save" }, events);
         }
 

@@ -126,6 +126,18 @@ namespace Tests
             } while (DateTime.Now < end);
         }
 
+        /// <summary>
+        /// Pumps messages until done says so, for up to 5 seconds; returns what done says last.
+        /// </summary>
+        public static bool Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                Pump(50);
+            }
+            return done();
+        }
+
         public static T Field<T>(object obj, string strName)
         {
             return (T)obj.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).GetValue(obj);

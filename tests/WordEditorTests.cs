@@ -43,15 +43,6 @@ namespace Tests
             }
         }
 
-        static bool Wait(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-            {
-                Ui.Pump(50);
-            }
-            return done();
-        }
-
         [Fact]
         public void Word_IsDockedInTheControl_AndOpenFileFetchesOpensOrCreates()
         {
@@ -113,7 +104,7 @@ namespace Tests
                 {
                     editor.Ctrl.Import("report.doc");
                     editor.Ctrl.Import("other.doc");
-                    Wait(() => File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
+                    Ui.Wait(() => File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
                     Ui.Pump(300);
                 });
                 Assert.True(File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
@@ -173,7 +164,8 @@ namespace Tests
                     DownloadFileQueue.Queue(strTarget, "http://127.0.0.1:" + server.Port + "/model.wrl");
                     DownloadFileQueue.Queue(strTarget + "2", "http://127.0.0.1:" + server.Port + "/missing.wrl");
                     DownloadFileQueue.Queue(strTarget + "3", "not an address");
-                    Assert.True(Wait(() => done.Count + failed.Count == 3));
+                    // the failure boxes of PPTEditorCtrls, which hook the same queue, are closed
+                    Ui.Run(() => Assert.True(Ui.Wait(() => done.Count + failed.Count == 3)));
                     Assert.Equal(new[] { strTarget }, done);
                     Assert.Equal("#VRML", File.ReadAllText(strTarget));
                     Assert.Equal(new[] { "http://127.0.0.1:" + server.Port + "/missing.wrl", "not an address" }, failed);

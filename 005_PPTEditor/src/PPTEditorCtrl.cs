@@ -249,6 +249,49 @@ namespace PPTEditor
 
         #endregion
 
+        public PPTEditorCtrl()
+        {
+            InitializeComponent();
+            ChangeWin = new object();
+            lCtrlID = new object();
+            lThreadExit = new object();
+            ThreadExitobj = new object();
+            SynShareInfo = new object();
+            m_strOpenFile = "";//尚未打开文件
+            m_strFileFullName = "";
+            //平台文件客户端，上传队列经它上传
+            install = new INSTALLLib.InstallCtl();
+            UploadFileQueue.m_fileClient = install;
+            DownloadFileQueue.OnComplate += DownloadFileQueue_OnComplate;
+            DownloadFileQueue.OnFail += url => DownloadFileQueue_OnFail(url, url);
+            UploadFileQueue.OnComplate += UploadFileQueue_OnComplate;
+            UploadFileQueue.OnFail += url => UploadFileQueue_OnFail(url, url);
+            PPTApp = new Microsoft.Office.Interop.PowerPoint.Application();
+            PPTApp.PresentationSave += PPTApp_PresentationSave;
+            PPTApp.AfterNewPresentation += PPTApp_AfterNewPresentation;
+            //共享内存：向其他进程通报当前PPT是否已保存
+            MemSize = 4096;
+            MemShare = new ShareMem();
+            MemShare.Init("PPTEditorShareMem", MemSize);
+            ShareInfo = new MeMShareInfo();
+            GetShareInfoThread = new Thread(GetMemShareInfo);
+            GetShareInfoThread.IsBackground = true;
+            GetShareInfoThread.Start();
+            //网页设置完参数后再启动PPT窗口
+            Load += delegate { InitPPT(); };
+        }
+
+        /// <summary>
+        /// 停止共享内存线程并等它退出，之后才能关闭PPT
+        /// </summary>
+        private void StopShareInfoThread()
+        {
+            bShareInfoThreadExit = true;
+            lock (ThreadExitobj)
+            {
+            }
+        }
+
         #region Restore window style
         protected override void DefWndProc(ref Message m)
         {
@@ -570,8 +613,11 @@ namespace PPTEditor
                     {
                         MessageBox.Show("导出完成！");
                         IsDownloadFinish = false;
-                        CurPresent.Close();
-                        CurPresent = PPTApp.Presentations.Open(m_strFileFullName, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+                        lock (ChangeWin)
+                        {
+                            CurPresent.Close();
+                            CurPresent = PPTApp.Presentations.Open(m_strFileFullName, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+                        }
                     }
                 }
             }
@@ -1236,6 +1282,7 @@ namespace PPTEditor
             {
                 return;
             }
+            StopShareInfoThread();
             if (fVersion <= 12 && fVersion >= 9)
             {
                 lock (lCtrlID)
@@ -1350,6 +1397,7 @@ namespace PPTEditor
         }
         public void ReleasePPTWithoutShow()
         {
+            StopShareInfoThread();
             if (fVersion <= 12 && fVersion >= 9)
             {
                 lock (lCtrlID)
@@ -2032,13 +2080,16 @@ namespace PPTEditor
 
                 while (!bShareInfoThreadExit)
                 {
-                    if (ShareInfo.bSaved != (CurPresent.Saved == MsoTriState.msoFalse ? false : true))//接收原始PPT是否修改的状态
+                    lock (ChangeWin)//打开、关闭PPT时不读取
                     {
-                        MeMShareInfo MemInfo = new MeMShareInfo();
-                        MemShare.ReadMemInfo(ref MemInfo);
-                        ShareInfo.bSaved = !ShareInfo.bSaved;
-                        MemInfo.bSaved = ShareInfo.bSaved;
-                        MemShare.WriteMemInfo(MemInfo);
+                        if (CurPresent != null && ShareInfo.bSaved != (CurPresent.Saved == MsoTriState.msoFalse ? false : true))//接收原始PPT是否修改的状态
+                        {
+                            MeMShareInfo MemInfo = new MeMShareInfo();
+                            MemShare.ReadMemInfo(ref MemInfo);
+                            ShareInfo.bSaved = !ShareInfo.bSaved;
+                            MemInfo.bSaved = ShareInfo.bSaved;
+                            MemShare.WriteMemInfo(MemInfo);
+                        }
                     }
                     Thread.Sleep(300);
                 }

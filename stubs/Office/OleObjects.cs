@@ -82,8 +82,10 @@ namespace ModelShower
 {
     public class ShowModelCtrl : OleControls.OleObject
     {
+        public bool Visible { get; set; }
         public string ModelFile { get; set; }
         public string BaseUrl { get; set; }
+        public char LanguageVersion { get; set; }
 
         /// <summary>
         /// The viewer renders the model to an image beside it; the stand-in renders nothing.

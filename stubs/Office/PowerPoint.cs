@@ -5,7 +5,8 @@
 // Add makes an empty presentation, Save and SaveAs write it; PresentationSave fires after a save
 // and AfterNewPresentation after Add. The application's window is a form titled
 // "<presentation> - PowerPoint" that lists the slides and shapes; the slide show runs in a
-// window of its own.
+// window of its own. Keys sent to the application's window: Escape ends the slide shows, Ctrl+S
+// saves the active presentation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,12 +31,17 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         readonly Form m_window = new Form { Width = 600, Height = 400 };
         readonly ListBox m_list = new ListBox { Dock = DockStyle.Fill };
+        internal readonly List<SlideShowWindow> m_shows = new List<SlideShowWindow>();
+        bool m_bControl;
 
         public Application()
         {
             Presentations = new Presentations(this);
             Assistant = new Assistant();
             m_window.Controls.Add(m_list);
+            m_window.KeyPreview = true;
+            m_window.KeyDown += Window_KeyDown;
+            m_window.KeyUp += (s, e) => { if (e.KeyCode == Keys.ControlKey) m_bControl = false; };
             m_window.CreateControl();
             Refresh();
         }
@@ -76,6 +82,21 @@ namespace Microsoft.Office.Interop.PowerPoint
             foreach (Presentation pres in Presentations.ToList())
                 pres.Close();
             m_window.Dispose();
+        }
+
+        /// <summary>
+        /// Keys may come as posted messages, so the Control key's state is kept from its own
+        /// key messages.
+        /// </summary>
+        void Window_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.ControlKey)
+                m_bControl = true;
+            else if (e.KeyCode == Keys.Escape)
+                m_shows.ToList().ForEach(show => show.End());
+            else if (e.KeyCode == Keys.S && m_bControl && Presentations.Count > 0 && ActivePresentation.ReadOnly == MsoTriState.msoFalse
+                && Path.IsPathRooted(ActivePresentation.FullName))
+                ActivePresentation.Save();
         }
 
         internal void Saved(Presentation pres)
@@ -564,8 +585,15 @@ namespace Microsoft.Office.Interop.PowerPoint
             if (bFullScreen)
                 m_form.WindowState = FormWindowState.Maximized;
             m_form.Controls.Add(slides);
-            m_form.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) m_form.Close(); };
+            m_form.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) End(); };
+            m_form.FormClosed += (s, e) => pres.App.m_shows.Remove(this);
+            pres.App.m_shows.Add(this);
             m_form.Show();
+        }
+
+        internal void End()
+        {
+            m_form.Close();
         }
 
         public bool Running { get { return !m_form.IsDisposed; } }

@@ -33,6 +33,8 @@ typedef int (*XSendEventFn)(void *, Window, int, long, void *);
 typedef int (*XFlushFn)(void *);
 typedef Window (*XDefaultRootWindowFn)(void *);
 typedef int (*XGetWindowAttributesFn)(void *, Window, void *);
+typedef int (*XSetInputFocusFn)(void *, Window, int, unsigned long);
+typedef int (*XGetInputFocusFn)(void *, Window *, int *);
 
 static void *display;
 static Window root;
@@ -48,6 +50,8 @@ static XInternAtomFn intern_atom;
 static XSendEventFn send_event;
 static XFlushFn x_flush;
 static XGetWindowAttributesFn get_attributes;
+static XSetInputFocusFn set_input_focus;
+static XGetInputFocusFn get_input_focus;
 
 static int open_x(void)
 {
@@ -69,6 +73,8 @@ static int open_x(void)
     send_event = (XSendEventFn)dlsym(x11, "XSendEvent");
     x_flush = (XFlushFn)dlsym(x11, "XFlush");
     get_attributes = (XGetWindowAttributesFn)dlsym(x11, "XGetWindowAttributes");
+    set_input_focus = (XSetInputFocusFn)dlsym(x11, "XSetInputFocus");
+    get_input_focus = (XGetInputFocusFn)dlsym(x11, "XGetInputFocus");
     XDefaultRootWindowFn default_root = (XDefaultRootWindowFn)dlsym(x11, "XDefaultRootWindow");
     if (open_display && query_keymap && keysym_to_keycode && default_root)
         display = open_display(NULL);
@@ -314,4 +320,43 @@ int PostMessage(Window hwnd, unsigned int msg, unsigned long wparam, unsigned lo
 {
     SendMessage(hwnd, msg, wparam, lparam);
     return hwnd != 0;
+}
+
+/* Gives the keyboard focus to the window when it can be seen; returns the window that had it. */
+Window SetFocus(Window hwnd)
+{
+    Window old = 0;
+    int revert;
+    if (!hwnd || !IsWindowVisible(hwnd))
+        return 0;
+    get_input_focus(display, &old, &revert);
+    set_input_focus(display, hwnd, 2 /* RevertToParent */, 0 /* CurrentTime */);
+    x_flush(display);
+    return old;
+}
+
+/* Window styles are Windows' own: each window's GWL_STYLE is kept here, and changing it changes
+   nothing on the X side. A window starts as a visible overlapped window. */
+#define GWL_STYLE (-16)
+#define WS_VISIBLE_OVERLAPPEDWINDOW 0x10CF0000
+static struct { Window hwnd; int style; } styles[64];
+
+int GetWindowLong(Window hwnd, int index)
+{
+    for (int i = 0; i < 64; i++)
+        if (hwnd && styles[i].hwnd == hwnd)
+            return index == GWL_STYLE ? styles[i].style : 0;
+    return index == GWL_STYLE && hwnd ? WS_VISIBLE_OVERLAPPEDWINDOW : 0;
+}
+
+int SetWindowLong(Window hwnd, int index, int value)
+{
+    int old = GetWindowLong(hwnd, index);
+    for (int i = 0; i < 64 && hwnd && index == GWL_STYLE; i++)
+        if (styles[i].hwnd == hwnd || !styles[i].hwnd) {
+            styles[i].hwnd = hwnd;
+            styles[i].style = value;
+            break;
+        }
+    return old;
 }
