@@ -262,6 +262,7 @@ namespace PPTEditor
             //平台文件客户端，上传队列经它上传
             install = new INSTALLLib.InstallCtl();
             UploadFileQueue.m_fileClient = install;
+            //队列失败时只给出文件地址
             DownloadFileQueue.OnComplate += DownloadFileQueue_OnComplate;
             DownloadFileQueue.OnFail += url => DownloadFileQueue_OnFail(url, url);
             UploadFileQueue.OnComplate += UploadFileQueue_OnComplate;
