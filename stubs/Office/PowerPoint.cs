@@ -285,12 +285,11 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class CustomLayouts
     {
-        public CustomLayout this[PpSlideLayout Index] { get { return new CustomLayout { Layout = Index }; } }
+        public CustomLayout this[PpSlideLayout Index] { get { return new CustomLayout(); } }
     }
 
     public class CustomLayout
     {
-        public PpSlideLayout Layout { get; set; }
     }
 
     public class DocumentWindows
@@ -400,8 +399,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             m_links = links.ToList();
         }
-
-        public int Count { get { return m_links.Count; } }
 
         public IEnumerator GetEnumerator() { return m_links.GetEnumerator(); }
     }
@@ -520,12 +517,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal OLEFormat(string strProgID, object obj)
         {
             ClassType = strProgID;
-            ProgID = strProgID;
             Object = obj;
         }
 
         public string ClassType { get; private set; }
-        public string ProgID { get; private set; }
         public object Object { get; private set; }
     }
 
@@ -595,8 +590,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             m_form.Close();
         }
-
-        public bool Running { get { return !m_form.IsDisposed; } }
 
         public void Activate()
         {
