@@ -115,6 +115,26 @@ namespace Tests
         }
 
         [Fact]
+        public void MissingFiles_AreReported_AndTheEditorGoesOnWithTheRest()
+        {
+            using (Server server = new Server())
+            {
+                server.Put("course/layout_7.wrl", Encoding.UTF8.GetBytes(Layout.Replace("shirt.png", "gone.png")));
+                List<string> messages = new List<string>();
+                MainEditor editor = Open(server, MainEditor.StudyMode.TEACH_EDIT, "layout_7.wrl", messages);
+                Assert.Equal(new[] { "题目配图下载失败" }, messages);
+                Assert.Equal(new[] { typeof(Arrow), typeof(Topic) }, Graphics(editor).Select(g => g.GetType()));
+                Drag(editor, new Point(200, 100), new Point(210, 110));
+                Assert.True(Graphics(editor)[0].IsPicked(new Point(210, 110)));
+
+                messages.Clear();
+                MainEditor missing = Open(server, MainEditor.StudyMode.TEACH_EDIT, "layout_8.wrl", messages);
+                Assert.Equal(new[] { "布局文件 layout_8.wrl 下载失败" }, messages);
+                Assert.Empty(Graphics(missing));
+            }
+        }
+
+        [Fact]
         public void Save_RefusesAnIncompleteTopic_AndUploadsACompleteLayout()
         {
             using (Server server = ServeLayout())
@@ -150,7 +170,7 @@ namespace Tests
                 Assert.False(editor.Controls.OfType<ToolStrip>().Single().Visible);
                 Topic topic = Graphics(editor).OfType<Topic>().Single();
                 Assert.True(Ui.Field<TextBox>(topic, "m_descriptionBox").ReadOnly);
-                Assert.Equal("{\"editorNumber\":0,\"AnswerArray\":[{\"number\":4,\"answer\":\"\"}]}", editor.SubmitAnswerResult());
+                Assert.Equal("{\"editorNumber\":7,\"AnswerArray\":[{\"number\":4,\"answer\":\"\"}]}", editor.SubmitAnswerResult());
 
                 Ui.Field<ComboBox>(topic, "m_answerCB").SelectedItem = "V-neck";
                 Assert.Contains("{\"number\":4,\"answer\":\"V-neck\"}", editor.SubmitAnswerResult());

@@ -84,7 +84,7 @@ namespace ClothingThemeEditor
         {
             m_listGraphics.Clear();
             // The list is filled with null placeholders so each item can be stored at its zOrder
-            // index. A gap or duplicate zOrder leaves a null slot, and Paint would fail on it.
+            // index. A gap, a duplicate zOrder or a missing picture leaves a null slot, dropped below.
             int zOrderCount = ld.arrowArray.Count + ld.pictureArray.Count + ld.topicArray.Count;
             for (int i = 0; i < zOrderCount; i++)
             {
@@ -117,9 +117,7 @@ namespace ClothingThemeEditor
                 if (!isSuccess)
                 {                    
                     MessageBox.Show("题目配图下载失败");
-                    // Stops at the first failed download, so later pictures and all topics are not
-                    // placed.
-                    return;
+                    continue;
                 }
                 else
                 {
@@ -137,6 +135,7 @@ namespace ClothingThemeEditor
                 m_listGraphics[nd.zOrder] = topic;
             }
 
+            m_listGraphics.RemoveAll(g => g == null);
             if (m_listGraphics.Count > 0)
             {
                 m_mainEditor.SaveButtonEnable(true);

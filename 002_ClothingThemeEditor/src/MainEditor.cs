@@ -117,6 +117,7 @@ namespace ClothingThemeEditor
             if (!bDwonload)
             {
                 MessageBox.Show(string.Format("布局文件 {0} 下载失败", strLayoutFile));
+                return;
             }
 
             string strJson = File.ReadAllText(m_fileClient.ModelPath + strLayoutFile);
@@ -156,6 +157,7 @@ namespace ClothingThemeEditor
         public string SubmitAnswerResult()//提交答题结果
         {
             AnswerResult answerResult = new AnswerResult();
+            answerResult.editorNumber = EditorNumber;
             for (int i = 0; i < m_graphicsManager.ListGraphics.Count; ++i)
             {
                 VirtualGraphics virtualGraphics = m_graphicsManager.ListGraphics[i];
@@ -189,6 +191,7 @@ namespace ClothingThemeEditor
                     }
                 }
             }
+            EditPictureBox.Invalidate(false);
         }
 
         private void EditPictureBox_KeyDown(object sender, KeyEventArgs e)
