@@ -49,7 +49,7 @@ namespace PlcEditor
         {
             m_strName = strName;
             Text = strName;
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 32 };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
             foreach (var pair in new[] { Tuple.Create("Run", WM_RUN_PLC), Tuple.Create("Exit run", WM_EXIT_RUN), Tuple.Create("Save", WM_COPYDATA) })
             {
                 Button button = new Button { Text = pair.Item1, AutoSize = true };
