@@ -122,12 +122,25 @@ namespace Tests
 
                 editor.Ctrl.OpenFile("lesson.doc", false);
                 editor.Ctrl.InsertRes(Path.Combine(editor.Server.Folder, "shirt.png"));
-                string strTarget = Path.Combine(Path.GetTempPath(), "export_" + Guid.NewGuid().ToString("N") + ".doc");
-                List<string> messages = Ui.Run(() => editor.Ctrl.Export(), Ui.SaveAs(strTarget));
+                string strMedia = "http://127.0.0.1:" + editor.Server.Port + "/talk.wmv";
+                editor.Server.Put("talk.wmv", Encoding.ASCII.GetBytes("WMV"));
+                editor.Ctrl.InsertRes(strMedia);
+                string strFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "export_" + Guid.NewGuid().ToString("N"))).FullName;
+                string strTarget = Path.Combine(strFolder, "lesson_export.doc");
+                List<string> messages = Ui.Run(() =>
+                {
+                    editor.Ctrl.Export();
+                    Ui.Wait(() => File.Exists(Path.Combine(strFolder, "talk.wmv")));
+                    Ui.Pump(300);
+                }, Ui.SaveAs(strTarget));
                 Assert.Equal(new[] { "Save As", "导出完成！" }, messages);
                 Assert.StartsWith("WORD-STAND-IN 1\npicture\tshirt.png", File.ReadAllText(strTarget));
-                // saving before the export sent the changed document to the platform too
-                Assert.Contains("picture", File.ReadAllText(Path.Combine(editor.Server.Folder, "lesson.doc")));
+                Assert.Contains(Uri.EscapeDataString(Path.Combine(strFolder, "talk.wmv")), File.ReadAllText(strTarget));
+                Assert.Equal("WMV", File.ReadAllText(Path.Combine(strFolder, "talk.wmv")));
+                // saving before the export sent the changed document to the platform too, and the export's own save did not
+                string strServerCopy = File.ReadAllText(Path.Combine(editor.Server.Folder, "lesson.doc"));
+                Assert.Contains("picture", strServerCopy);
+                Assert.Contains(Uri.EscapeDataString(strMedia), strServerCopy);
             }
         }
 

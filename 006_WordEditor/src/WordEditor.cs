@@ -343,7 +343,7 @@ namespace WordEditor
                     CurFileName = WordDoc.Name;
                     WordDoc.Save();
 
-                    String localpath = filename.Substring(0, filename.LastIndexOf("\\") + 1);
+                    String localpath = filename.Substring(0, (filename.LastIndexOf("\\") > filename.LastIndexOf("/") ? filename.LastIndexOf("\\") : filename.LastIndexOf("/")) + 1);
                     InlineShapes oInlineShapes = WordDoc.InlineShapes;
                     int len =  oInlineShapes.Count;
                     for (int i = 1; i <= len; i++)
@@ -425,6 +425,7 @@ namespace WordEditor
                     }
                     if (!bReadOnly)
                     {
+                        bExported = false;//导出的另存不保存、不上传服务器上的文档
                         WordDoc.SaveAs(filename);
                     }
                     IsDownloadFinish = true;
