@@ -61,6 +61,8 @@ namespace Host
             Form form = new Form { Text = type.FullName, Width = Math.Max(control.Width + 40, 800), Height = Math.Max(control.Height + 60, 600) };
             control.Dock = DockStyle.Fill;
             form.Controls.Add(control);
+            // a page that unloads disposes its controls while their windows are still there
+            form.FormClosing += delegate { control.Dispose(); };
             form.Shown += delegate
             {
                 foreach (KeyValuePair<MethodInfo, string> call in calls)

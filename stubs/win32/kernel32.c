@@ -1,7 +1,6 @@
 /* Stand-in for the Windows DLL kernel32: the functions the parts call, for Mono on Linux.
    The build compiles it with gcc into the output folders as libKernel32.so and libkernel32.so
-   (the names the DllImports use; "Kernel32.dll" reaches it through PPTEditor.dll.config, see
-   ../shared/NOTES.md).
+   (the names the DllImports use; "Kernel32.dll" reaches it through PPTEditor.dll.config).
    Named file mappings are POSIX shared memory objects, so they are shared between processes: the
    first page holds the count of open handles, and the object is removed when the last handle
    closes, as Windows does. Libraries are the machine's shared libraries (dlopen); module handles

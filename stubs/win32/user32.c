@@ -1,6 +1,6 @@
 /* Stand-in for the Windows DLL user32: the functions the parts call, for Mono on Linux.
    The build compiles it with gcc into the output folders as libUSER32.so, libuser32.so and
-   libUser32.so (the names the DllImports use; see ../shared/NOTES.md).
+   libUser32.so (the names the DllImports use).
    Windows are the X windows of Mono's WinForms: a window handle is the X window a Control's
    Handle names (a form's client window, inside the form's outer window). The keyboard is read
    from the X display, a window's process from the X-Resource extension; libX11 and libXRes are
@@ -27,7 +27,6 @@ typedef int (*XFreeFn)(void *);
 typedef int (*XFetchNameFn)(void *, Window, char **);
 typedef int (*XReparentWindowFn)(void *, Window, Window, int, int);
 typedef int (*XMoveResizeWindowFn)(void *, Window, int, int, unsigned int, unsigned int);
-typedef int (*XMapWindowFn)(void *, Window);
 typedef unsigned long (*XInternAtomFn)(void *, const char *, int);
 typedef int (*XSendEventFn)(void *, Window, int, long, void *);
 typedef int (*XFlushFn)(void *);
@@ -45,7 +44,6 @@ static XFreeFn x_free;
 static XFetchNameFn fetch_name;
 static XReparentWindowFn reparent_window;
 static XMoveResizeWindowFn move_resize_window;
-static XMapWindowFn map_window;
 static XInternAtomFn intern_atom;
 static XSendEventFn send_event;
 static XFlushFn x_flush;
@@ -68,7 +66,6 @@ static int open_x(void)
     fetch_name = (XFetchNameFn)dlsym(x11, "XFetchName");
     reparent_window = (XReparentWindowFn)dlsym(x11, "XReparentWindow");
     move_resize_window = (XMoveResizeWindowFn)dlsym(x11, "XMoveResizeWindow");
-    map_window = (XMapWindowFn)dlsym(x11, "XMapWindow");
     intern_atom = (XInternAtomFn)dlsym(x11, "XInternAtom");
     send_event = (XSendEventFn)dlsym(x11, "XSendEvent");
     x_flush = (XFlushFn)dlsym(x11, "XFlush");
@@ -215,7 +212,8 @@ long SendMessage(Window hwnd, unsigned int msg, unsigned long wparam, unsigned l
     return 0;
 }
 
-/* Puts the window (with its frame) inside the new parent; returns the old parent. */
+/* Puts the window (with its frame) inside the new parent, mapped only if it was; returns the old
+   parent. */
 Window SetParent(Window child, Window parent)
 {
     Window frame = frame_of(child);
@@ -223,7 +221,6 @@ Window SetParent(Window child, Window parent)
     if (!old)
         return 0;
     reparent_window(display, frame, parent ? parent : root, 0, 0);
-    map_window(display, frame);
     x_flush(display);
     return old == root ? 0 : old;
 }
