@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using ClothingSplice;
@@ -64,6 +65,24 @@ namespace Tests
             public void Click(string strItem)
             {
                 Ui.Field<ToolStripItem>(Ctrl, strItem).PerformClick();
+            }
+
+            [DllImport("user32.dll")]
+            static extern bool IsWindowVisible(IntPtr hWnd);
+
+            /// <summary>
+            /// An item of a tool's option strip, reached as a person reaches it: the strip's window
+            /// can be seen and the item lies within the panel that holds the strip.
+            /// </summary>
+            public ToolStripItem Option(string strStrip, string strItem)
+            {
+                ToolStrip strip = Ui.Field<ToolStrip>(Ctrl, strStrip);
+                ToolStripItem item = strip.Items[strItem];
+                Ui.Pump(50);
+                Rectangle bounds = item.Bounds;
+                bounds.Offset(strip.Location);
+                Assert.True(IsWindowVisible(strip.Handle) && strip.Parent.ClientRectangle.Contains(bounds), strStrip + " is not shown");
+                return item;
             }
 
             /// <summary>
@@ -267,7 +286,8 @@ namespace Tests
                 layer.NewImage = (Image)img.Clone();
 
                 editor.Click("PaintBucketToolStripButton");
-                Ui.Field<ToolStripLabel>(editor.Ctrl, "PaintBucketToolStripLabel").BackColor = Color.Red;
+                Ui.Field<ColorDialog>(editor.Ctrl, "PaintBucketColorDialog").Color = Color.Red;
+                Ui.Run(() => editor.Option("FillParamsStrip", "PaintBucketToolStripLabel").PerformClick(), f => f.DialogResult = DialogResult.OK);
                 editor.Mouse(editor.R, "Move", 185, 140, MouseButtons.None);
                 editor.Mouse(editor.R, "Down", 185, 140);
                 editor.Mouse(editor.R, "Up", 185, 140);
@@ -280,6 +300,16 @@ namespace Tests
                 Assert.Equal(Color.FromArgb(200, 200, 200).ToArgb(), filled.GetPixel(30, 10).ToArgb());
                 editor.Click("UndoToolStripButton");
                 Assert.Same(layer, editor.Layers.Single());
+
+                // a texture fill also returns the mask of the filled pixels, that adjusting the
+                // texture (TextureAdjustForm) fills again
+                Bitmap texture = new Bitmap(4, 4);
+                Graphics.FromImage(texture).Clear(Color.Blue);
+                editor.Mgr.CreateNewTexture(texture);
+                Bitmap mask = editor.Mgr.RegionFillByImage(185, 140, texture, Color.FromArgb(255, 200, 200, 200), layer, false, editor.Mgr.GetFillTexture(0));
+                Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)layer.m_renderImg).GetPixel(2, 2).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), mask.GetPixel(2, 2).ToArgb());
+                Assert.Equal(0, mask.GetPixel(30, 10).A);
             }
         }
 
@@ -289,11 +319,14 @@ namespace Tests
             using (Editor editor = new Editor())
             {
                 editor.Click("TextToolStripButton");
+                Ui.Field<FontDialog>(editor.Ctrl, "fontDialog").Font = new Font(FontFamily.GenericSansSerif, 20);
+                Ui.Run(() => editor.Option("TextParamsStrip", "TextParamsStripButton").PerformClick(), f => f.DialogResult = DialogResult.OK);
                 editor.Mouse(editor.R, "Down", 50, 40);
                 editor.Mouse(editor.R, "Move", 150, 80);
                 editor.Mouse(editor.R, "Up", 150, 80);
                 TextBox box = editor.R.Controls.OfType<TextBox>().Single();
                 Assert.Equal(new Rectangle(50, 40, 100, 40), box.Bounds);
+                Assert.Equal(20f, box.Font.Size);
                 box.Text = "Logo";
                 Ui.Field<TreeView>(editor.Ctrl, "ResourceTreeView").Focus();
                 Ui.Pump();
@@ -312,8 +345,11 @@ namespace Tests
                 editor.OpenCategory();
                 LayerPicture layer = editor.Drop(0, 200, 150);
                 editor.Click("toolStripEraseButton");
+                ToolStripDropDownButton size = (ToolStripDropDownButton)editor.Option("EreaseStrip", "EreasetoolStripDropDownButton");
+                size.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "24").PerformClick();
                 editor.Drag(185, 150, 190, 150);
                 Assert.Equal(0, ((Bitmap)layer.m_renderImg).GetPixel(7, 15).A);
+                Assert.Equal(0, ((Bitmap)layer.m_renderImg).GetPixel(7, 5).A);
                 Assert.NotEqual(0, ((Bitmap)layer.m_renderImg).GetPixel(35, 5).A);
             }
         }
@@ -324,13 +360,13 @@ namespace Tests
             using (Editor editor = new Editor(false))
             {
                 editor.Click("toolStripLineButton");
-                editor.Click("StraighttoolStripButton");
+                editor.Option("DrawtoolStrip", "StraighttoolStripButton").PerformClick();
                 editor.Drag(20, 20, 120, 60);
                 LayerPicture line = editor.Layers.Single();
                 Assert.Equal("StraightGraph", line.m_drawGraphs.Single().GetType().Name);
                 Assert.Equal(new Rectangle(16, 16, 108, 48), line.LpRect);
 
-                editor.Click("CurvetoolStripButton");
+                editor.Option("DrawtoolStrip", "CurvetoolStripButton").PerformClick();
                 editor.Mouse(editor.R, "Down", 200, 200);
                 editor.Mouse(editor.R, "Up", 200, 200);
                 editor.Mouse(editor.R, "Move", 250, 150, MouseButtons.None);
@@ -349,8 +385,16 @@ namespace Tests
                 Assert.True(line.m_drawGraphs[0].Select);
                 editor.Drag(120, 60, 110, 30);
                 Assert.True(line.m_drawGraphs[0].Contain(new PointF(65, 25), line));
+                Assert.Equal(new Rectangle(16, 16, 98, 18), line.LpRect);
                 editor.Click("UndoToolStripButton");
                 Assert.True(line.m_drawGraphs[0].Contain(new PointF(70, 40), line));
+                Assert.Equal(new Rectangle(16, 16, 108, 48), line.LpRect);
+                editor.Click("ReDoToolStripButton");
+                Assert.Equal(new Rectangle(16, 16, 98, 18), line.LpRect);
+                // once another tool draws the lines into their layers, undo has no shape to put back
+                editor.Click("移动ToolStripButton");
+                editor.Click("UndoToolStripButton");
+                Assert.Empty(line.m_drawGraphs);
             }
         }
 
@@ -387,11 +431,19 @@ namespace Tests
                 editor.OpenCategory();
                 editor.Drop(0, 200, 150);
                 editor.Drop(1, 300, 250).Rotate(30);
+                editor.Click("toolStripLineButton");
+                editor.Option("DrawtoolStrip", "StraighttoolStripButton").PerformClick();
+                editor.Drag(20, 20, 120, 60);
                 editor.Ctrl.SaveGraphicsData += s => strJson = s;
                 editor.Click("SaveToolStripButton");
                 strFolder = editor.Server.Folder;
                 Assert.True(File.Exists(Path.Combine(strFolder, "design.png")));
                 Assert.True(File.Exists(Path.Combine(strFolder, "design.png_render1.png")));
+                // the line just drawn is in its layer's render
+                using (Bitmap line = new Bitmap(Path.Combine(strFolder, "design.png_render2.png")))
+                {
+                    Assert.NotEqual(0, line.GetPixel(54, 24).A);
+                }
                 Assert.Contains("\"srcFile\":\"b.png\"", strJson);
 
                 using (Editor reload = new Editor(false))
@@ -402,7 +454,7 @@ namespace Tests
                     }
                     reload.Ctrl.InitResLibrary(Library);
                     reload.Ctrl.InitProjectByJsonData(strJson);
-                    Assert.Equal(new[] { new Rectangle(180, 135, 40, 30), new Rectangle(290, 240, 20, 20) }, reload.Layers.Select(l => l.LpRect));
+                    Assert.Equal(new[] { new Rectangle(180, 135, 40, 30), new Rectangle(290, 240, 20, 20), new Rectangle(16, 16, 108, 48) }, reload.Layers.Select(l => l.LpRect));
                     Assert.Equal(30f, reload.Layers[1].m_fAngle);
                 }
             }

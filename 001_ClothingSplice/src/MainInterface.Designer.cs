@@ -344,6 +344,7 @@ namespace ClothingSplice
             this.RToolStripContainer.Size = new System.Drawing.Size(645, 531);
             this.RToolStripContainer.TabIndex = 1;
             this.RToolStripContainer.Text = "toolStripContainer1";
+            this.RToolStripContainer.TopToolStripPanel.AutoSize = false;
             this.RToolStripContainer.TopToolStripPanel.BackColor = System.Drawing.Color.NavajoWhite;
             this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.EreaseStrip);
             this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.TextParamsStrip);

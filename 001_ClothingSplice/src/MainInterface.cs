@@ -993,6 +993,7 @@ namespace ClothingSplice
         {
             if (SaveGraphicsData != null)
             {
+                m_treePicTbl.GraphToImage();
                 string strEditorJson = m_treePicTbl.ToJsonData(m_fileClient, RWorkPictureBox,
                    m_strProjectName, m_strPicFileName);
                 this.SaveGraphicsData(strEditorJson);

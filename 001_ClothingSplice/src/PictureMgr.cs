@@ -1552,7 +1552,7 @@ namespace ClothingSplice
                         *(int*)(pTargetPic) = *(int*)(pTarget2);
                         if (pTarget != (byte*)0)
                         {
-                            *(int*)(pTarget2) = Color.FromArgb(255, 255, 255, 255).ToArgb();
+                            *(int*)(pTextureAreaData + (pTarget2 - ptextureImageData)) = Color.FromArgb(255, 255, 255, 255).ToArgb();
                         }
 
                         // 将该像素点填充入填充队列 判定重复
@@ -1605,7 +1605,7 @@ namespace ClothingSplice
                         *(int*)(pTargetPic) = *(int*)(pTarget2);
                         if (pTarget != (byte*)0)
                         {
-                            *(int*)(pTarget2) = Color.FromArgb(255, 255, 255, 255).ToArgb();
+                            *(int*)(pTextureAreaData + (pTarget2 - ptextureImageData)) = Color.FromArgb(255, 255, 255, 255).ToArgb();
                         }
 
                         pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXLeft] = true;

@@ -136,9 +136,8 @@ namespace ClothingSplice
             InitializeComponent();
             InitTexturePicBox();
 
-            // The fill thread loops forever and is not a background thread, so it can keep the
-            // process alive after the form closes.
             this.m_fillThread = new Thread(this.RegionFillByNewTexture);
+            this.m_fillThread.IsBackground = true;
             this.m_fillThread.Start();
         }
         #endregion 

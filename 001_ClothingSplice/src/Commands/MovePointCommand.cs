@@ -1,8 +1,11 @@
+using System.Drawing;
+
 namespace ClothingSplice.Commands
 {
     /// <summary>
     /// Undoable change to one drawn shape, stored as before and after copies of the shape at a
-    /// fixed index in the layer's shape list.
+    /// fixed index in the layer's shape list, with the layer's area that each copy's points are
+    /// relative to.
     /// </summary>
     class MovePointCommand : Command
     {
@@ -11,6 +14,8 @@ namespace ClothingSplice.Commands
         private Draw.Graph m_curgp = null;  //绘图后Graph
         private LayerPicture m_lyPic = null; //选中的LayerPicture
         private int m_iIndex = -1;           //所选Graph在LayerPicture中的绘图元素链表中的Index
+        private Rectangle m_lastRect;        //绘图前图层区域
+        private Rectangle m_curRect;         //绘图后图层区域
 
         public MovePointCommand(PictureMgr pm, LayerPicture lp, int iIndex)
         {
@@ -24,13 +29,13 @@ namespace ClothingSplice.Commands
             get { return m_lastgp; }
             // Stores a copy, so later edits to the shape being dragged do not change the saved
             // state.
-            set { m_lastgp = value.Clone(); }
+            set { m_lastgp = value.Clone(); m_lastRect = m_lyPic.LpRect; }
         }
 
         public Draw.Graph Curgp
         {
             get { return m_curgp; }
-            set { m_curgp = value.Clone(); }
+            set { m_curgp = value.Clone(); m_curRect = m_lyPic.LpRect; }
         }
 
         public PictureMgr PicMgr
@@ -47,14 +52,30 @@ namespace ClothingSplice.Commands
 
         public override void Redo()
         {
-            // A fresh copy is put in each time, so edits after redo or undo do not alter the
-            // stored states.
-            m_lyPic.m_drawGraphs[m_iIndex] = m_curgp.Clone();
+            PutGraph(m_curgp, m_curRect);
         }
 
         public override void Undo()
         {
-            m_lyPic.m_drawGraphs[m_iIndex] = m_lastgp.Clone();
+            PutGraph(m_lastgp, m_lastRect);
+        }
+
+        /// <summary>
+        /// Puts a fresh copy of the shape back, so edits after redo or undo do not alter the stored
+        /// states, with the layer at the area its points are relative to and sized to it, as the
+        /// move did. Once the layer's shapes are drawn into its image (GraphToImage) there is no
+        /// shape left to put back.
+        /// </summary>
+        private void PutGraph(Draw.Graph gp, Rectangle rect)
+        {
+            if (m_iIndex >= m_lyPic.m_drawGraphs.Count)
+            {
+                return;
+            }
+            m_lyPic.m_drawGraphs[m_iIndex] = gp.Clone();
+            m_lyPic.LpRect = rect;
+            m_lyPic.m_drawGraphs[m_iIndex].AdjustImgSize(m_lyPic);
+            m_lyPic.RecountAjustAreaPts();
         }
 
     }

@@ -56,6 +56,9 @@ namespace ClothingSplice.States
             {
                 m_bMouseDown = false;
                 m_graph.BPointSelect = false;
+                m_graph.AdjustImgSize(m_lyPic);
+                m_lyPic.RecountAjustAreaPts();
+                picBox.Invalidate(false);
                 m_movePointCmd.Curgp = m_graph;
                 ((PictureMgr)sender).AddUndoCmd(m_movePointCmd);
             }
