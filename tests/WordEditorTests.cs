@@ -64,6 +64,11 @@ namespace Tests
 
                 editor.Ctrl.OpenFile("../outside.doc", false);
                 Assert.Null(editor.Doc);
+
+                // a damaged document is reported, not dropped in silence
+                editor.Server.Put("broken.doc", Encoding.ASCII.GetBytes("WORD-STAND-IN 1\npicture\n"));
+                Assert.Single(Ui.Run(() => editor.Ctrl.OpenFile("broken.doc", true)));
+                Assert.Null(editor.Doc);
             }
         }
 
@@ -80,15 +85,17 @@ namespace Tests
                 editor.Ctrl.InsertRes("/media/intro.swf");
                 editor.Ctrl.InsertRes("/models/shirt.wrl;Shirt");
                 editor.Ctrl.InsertRes("/notes/readme.txt");
+                editor.Ctrl.InsertRes("http://127.0.0.1:" + editor.Server.Port + "/shirt.png;Shirt");
 
                 InlineShapes shapes = editor.Doc.InlineShapes;
-                Assert.Equal(5, shapes.Count);
+                Assert.Equal(6, shapes.Count);
+                Assert.Equal("Picture", shapes[6].AlternativeText);
                 Assert.Null(shapes[1].OLEFormat);
                 Assert.Equal("Picture", shapes[2].AlternativeText);
                 Assert.Equal("/media/song.mp3", ((WMPLib.WindowsMediaPlayer)shapes[3].OLEFormat.Object).URL);
                 Assert.Equal("/media/intro.swf", ((ShockwaveFlashObjects.ShockwaveFlash)shapes[4].OLEFormat.Object).Movie);
                 ModelShower.ShowModelCtrl model = (ModelShower.ShowModelCtrl)shapes[5].OLEFormat.Object;
-                Assert.Equal(new[] { "/models/shirt.wrl;Shirt", "http://models/" }, new[] { model.ModelFile, model.BaseUrl });
+                Assert.Equal(new[] { "/models/shirt.wrl", "http://models/" }, new[] { model.ModelFile, model.BaseUrl });
                 Assert.False(editor.Doc.Saved);
             }
         }
@@ -109,6 +116,16 @@ namespace Tests
                 });
                 Assert.True(File.Exists(Path.Combine(editor.Server.Folder, "report.doc")));
                 Assert.Equal(new[] { "当前有其他文件正在导入！", "上传完成！" }, messages);
+
+                // a failed upload is reported as such, and the user can import again
+                int nPort = editor.Ctrl.Port;
+                using (Server closed = new Server())
+                {
+                    editor.Ctrl.Port = closed.Port;
+                }
+                Assert.Equal(new[] { "上传失败！" }, Ui.Run(() => { editor.Ctrl.Import("offline.doc"); Ui.Pump(1500); }));
+                editor.Ctrl.Port = nPort;
+                Assert.Equal(new[] { "上传完成！" }, Ui.Run(() => { editor.Ctrl.Import("offline.doc"); Ui.Wait(() => File.Exists(Path.Combine(editor.Server.Folder, "offline.doc"))); Ui.Pump(300); }));
             }
         }
 
@@ -117,6 +134,8 @@ namespace Tests
         {
             using (Editor editor = new Editor())
             {
+                editor.Ctrl.OpenFile("", false);
+                Assert.Equal(new[] { "当前打开文档为本地文档,无需导出！" }, Ui.Run(() => editor.Ctrl.Export()));
                 editor.Ctrl.OpenFile("lesson.doc", true);
                 Assert.Equal(new[] { "文件是以只读方式打开,无法导出！" }, Ui.Run(() => editor.Ctrl.Export()));
 

@@ -259,10 +259,10 @@ namespace EmbeddedExe
         public string ReadRegedit()
         {
             RegistryKey registryHKML = Registry.LocalMachine;
-            RegistryKey software = registryHKML.OpenSubKey("Software");
-            RegistryKey microsoft = software.OpenSubKey("Microsoft");
-            RegistryKey windows = microsoft.OpenSubKey("Windows");
-            RegistryKey currentversion = windows.OpenSubKey("CurrentVersion");
+            using RegistryKey software = registryHKML.OpenSubKey("Software");
+            using RegistryKey microsoft = software.OpenSubKey("Microsoft");
+            using RegistryKey windows = microsoft.OpenSubKey("Windows");
+            using RegistryKey currentversion = windows.OpenSubKey("CurrentVersion");
             return currentversion.GetValue("CommonFilesDir").ToString();
         }
         //打开PLC文件

@@ -27,6 +27,9 @@ namespace WordEditor
 
         static Queue<FileQueueInfo> Stacks = new Queue<FileQueueInfo>();
 
+        // True while the worker fetches the item it took out of Stacks.
+        static bool bDownloading;
+
         static DownloadFileQueue()
         {
             // Starts signaled, so the first wait returns at once and the loop checks the queue
@@ -49,6 +52,7 @@ namespace WordEditor
                 lock (Stacks)
                 {
                     if (Stacks.Count > 0) item = Stacks.Dequeue();
+                    bDownloading = item != null;
                 }
                 if (item != null)
                 {
@@ -59,7 +63,7 @@ namespace WordEditor
                         // http or file raises no event.
                         if ("http".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                         {
-                            WebClient myWebClient = new WebClient();
+                            using WebClient myWebClient = new WebClient();
 
 
                             // The whole response is held in memory first, then copied to disk
@@ -68,7 +72,7 @@ namespace WordEditor
                             {
                                 byte[] bytes = new byte[1024];
                                 // FileMode.Create replaces any existing file at the target path.
-                                FileStream filestream = new FileStream(item.FileName, FileMode.Create);
+                                using FileStream filestream = new FileStream(item.FileName, FileMode.Create);
                                 int total = 0;
                                 do
                                 {
@@ -80,7 +84,6 @@ namespace WordEditor
                                 // listeners can open the file.
                                 if (OnComplate != null) OnComplate(item.FileName, item.Url);
                             }
-                            myWebClient.Dispose();
                         }
                         else if ("file".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                         {
@@ -108,6 +111,7 @@ namespace WordEditor
                 }
                 // Waits only when the queue is empty. A Set from Queue since the last wait lets
                 // the loop run once more.
+                lock (Stacks) bDownloading = false;
                 if (Stacks.Count <= 0) autoEvent.WaitOne();
             }
         }
@@ -133,14 +137,13 @@ namespace WordEditor
         }
 
         /// <summary>
-        /// The item being transferred is already out of the queue, so this can return true before
-        /// its event fires.
+        /// The item being transferred is already out of the queue; bDownloading covers it.
         /// </summary>
         public static bool IsFinished()
         {
             lock (Stacks)
             {
-                if (Stacks.Count > 0)
+                if (Stacks.Count > 0 || bDownloading)
                     return false;
                 return true;
             }

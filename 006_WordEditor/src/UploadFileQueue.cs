@@ -27,6 +27,9 @@ namespace WordEditor
 
         static Queue<FileQueueInfo> Stacks = new Queue<FileQueueInfo>();
 
+        // True while the worker uploads the item it took out of Stacks.
+        static bool bUploading;
+
         static UploadFileQueue()
         {
             // Starts signaled, so the first wait returns at once and the loop checks the queue
@@ -46,6 +49,7 @@ namespace WordEditor
                 lock (Stacks)
                 {
                     if (Stacks.Count > 0) item = Stacks.Dequeue();
+                    bUploading = item != null;
                 }
                 if (item != null)
                 {
@@ -61,8 +65,7 @@ namespace WordEditor
                             string str = path + item.FileName;
                             if (System.IO.File.Exists(str))
                             {
-                                // Exceptions thrown by the client are caught inside RunMothod and
-                                // do not reach the catch below.
+                                // Exceptions thrown by the client reach the catch below.
                                 RunMothod(m_fileClient, "UploadFile", str);
                             }
                             else
@@ -85,6 +88,7 @@ namespace WordEditor
                 }
                 // Waits only when the queue is empty. A Set from Queue since the last wait lets
                 // the loop run once more.
+                lock (Stacks) bUploading = false;
                 if (Stacks.Count <= 0) autoEvent.WaitOne();
             }
         }
@@ -109,14 +113,14 @@ namespace WordEditor
         {
             lock (Stacks)
             {
-                if (Stacks.Count > 0)
+                if (Stacks.Count > 0 || bUploading)
                     return false;
                 return true;
             }
         }
 
         /// <summary>
-        /// Returns null when obj is null or the invoked member throws.
+        /// Returns null when obj is null; what the invoked member throws reaches the caller.
         /// </summary>
         private static object RunMothod(object obj, string mothod, params object[] args)
         {
@@ -128,6 +132,7 @@ namespace WordEditor
             catch (Exception)
             {
                 obj = null;
+                throw;
             }
             return null;
         }

@@ -143,6 +143,7 @@ namespace WordEditor
             DownloadFileQueue.m_fileClient = new ModelShower.ShowModelCtrl();
             DownloadFileQueue.OnComplate += DownloadFileQueue_OnComplate;
             UploadFileQueue.OnComplate += UploadFileQueue_OnComplate;
+            UploadFileQueue.OnFail += UploadFileQueue_OnFail;
             WordApp = new Microsoft.Office.Interop.Word.Application();
             WordApp.DocumentBeforeSave += WordApp_DocumentBeforeSave;
             //网页设置完参数后再启动Word窗口
@@ -256,9 +257,9 @@ namespace WordEditor
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                MessageBox.Show(e.Message);
             }
         }
 
@@ -315,7 +316,7 @@ namespace WordEditor
                 return;
             }
             
-            if (!System.IO.File.Exists(WordDoc.FullName))
+            if (!System.IO.File.Exists(WordDoc?.FullName))
             {
                 MessageBox.Show("当前打开文档为本地文档,无需导出！","提示");
                 return;
@@ -460,7 +461,7 @@ namespace WordEditor
             switch (iType)
             {
                 case 0:
-                    AddPicture(url, false, true, objRange);
+                    AddPicture(filename, false, true, objRange);
                     break;
                 case 1:
                     AddOleMedia(filename,objRange);
@@ -469,7 +470,7 @@ namespace WordEditor
                     AddFlashObj(filename,objRange);
                     break;
                 case 3:
-                    Add3DModelObj(url,objRange);
+                    Add3DModelObj(filename,objRange);
                     break;
             }
             
@@ -523,19 +524,18 @@ namespace WordEditor
                     int index = filePath.LastIndexOf("\\") > filePath.LastIndexOf("/") ? filePath.LastIndexOf("\\") : filePath.LastIndexOf("/");
                     
                     string new_filePath = temp+"\\"+ filePath.Substring(index+1);
-                    System.Net.WebClient client = new System.Net.WebClient();
+                    using System.Net.WebClient client = new System.Net.WebClient();
                     //从Web取得图片,存入内存
                     using (MemoryStream strem = new MemoryStream(client.DownloadData(uri)))
                     {
                         byte[] b = new byte[1024];
                         //写入临时文件
-                        FileStream stream = new FileStream(new_filePath, FileMode.Create);
+                        using FileStream stream = new FileStream(new_filePath, FileMode.Create);
                         int i = 0;
                         while ((i = strem.Read(b, 0, b.Length)) > 0)
                             stream.Write(b, 0, i);
                         stream.Close();
                     }
-                    client.Dispose();
                     linkToFile = false;
                     saveWithDocument = true;
                     //在光标处插入临时文件
@@ -770,6 +770,21 @@ namespace WordEditor
 
             }
         }
+        private void UploadFileQueue_OnFail(string url)
+        {
+            lock (Uploadlockobj)
+            {
+                //上传队列是所有控件共用的，只处理本控件导入的文件
+                if (nUploadFile <= 0)
+                {
+                    return;
+                }
+                nUploadFile--;
+                IsUploadFinish = false;
+            }
+            MessageBox.Show("上传失败！");
+        }
+
         private void WordApp_DocumentSave(Microsoft.Office.Interop.Word.Document Doc)
         {
             if (install != null && !string.IsNullOrEmpty(WordDoc.FullName) && bExported)
@@ -933,9 +948,10 @@ namespace WordEditor
                     return obj.GetType().InvokeMember(mothod, System.Reflection.BindingFlags.InvokeMethod, null, obj, args);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 obj = null;
+                MessageBox.Show((e.InnerException ?? e).Message);
             }
             return null;
         }
