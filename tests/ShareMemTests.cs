@@ -52,6 +52,17 @@ namespace Tests
             Assert.Equal(0, first.GetCount());
             first.Close();
             second.Close();
+
+            // a second Close leaves alone the handle that a later memory was given
+            string strOther = Name();
+            ShareMem third = new ShareMem(), fourth = new ShareMem();
+            Assert.Equal(0, third.Init(strOther, 1024));
+            Assert.Equal(0, third.Write(hello, hello.Length));
+            first.Close();
+            Assert.Equal(0, fourth.Init(strOther, 1024));
+            Assert.Equal("hello/0", ReadAll(fourth));
+            third.Close();
+            fourth.Close();
         }
 
         [Fact]
@@ -105,8 +116,8 @@ namespace Tests
         [Fact]
         public void DLLWrapper_CallsAnExportOfAMachineLibrary()
         {
-            int nModule = DLLWrapper.LoadLibrary("libm.so.6");
-            Assert.NotEqual(0, nModule);
+            IntPtr nModule = DLLWrapper.LoadLibrary("libm.so.6");
+            Assert.NotEqual(IntPtr.Zero, nModule);
             Cos cos = (Cos)DLLWrapper.GetFunctionAddress(nModule, "cos", typeof(Cos));
             Assert.Equal(1.0, cos(0.0));
             Assert.Equal(-1.0, cos(Math.PI), 6);

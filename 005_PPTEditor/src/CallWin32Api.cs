@@ -7,34 +7,34 @@ namespace PPTEditor
 {
     /// <summary>
     /// Loads native functions at run time. Module handles and function addresses are carried as
-    /// Int32.
+    /// IntPtr.
     /// </summary>
     public class DLLWrapper
     {
         [DllImport("Kernel32")]
-        public extern static Int32 LoadLibrary(String funcname);
+        public extern static IntPtr LoadLibrary(String funcname);
         [DllImport("Kernel32")]
-        public extern static Int32 GetProcAddress(Int32 handle, String funcname);
+        public extern static IntPtr GetProcAddress(IntPtr handle, String funcname);
         
         [DllImport("Kernel32")]
-        public extern static Int32 FreeLibrary(Int32 handle);
+        public extern static Int32 FreeLibrary(IntPtr handle);
 
         /// <summary>
         /// Returns null when the export is not found, since GetProcAddress returns 0. t must be a
         /// non-generic delegate type matching the native signature. The delegate must not be called
         /// after FreeLibrary on its module.
         /// </summary>
-        public static Delegate GetFunctionAddress(Int32 dllModule, String functionName, Type t)
+        public static Delegate GetFunctionAddress(IntPtr dllModule, String functionName, Type t)
         {
-            Int32 addr = GetProcAddress(dllModule, functionName);
+            IntPtr addr = GetProcAddress(dllModule, functionName);
             
-            if (addr == 0)
+            if (addr == IntPtr.Zero)
             {
                 return null;
             }
             else
             {
-                return Marshal.GetDelegateForFunctionPointer(new IntPtr(addr), t);
+                return Marshal.GetDelegateForFunctionPointer(addr, t);
             }
         }
 

@@ -342,9 +342,12 @@ namespace PPTEditor
         ~PPTEditorCtrl()
         {
             MessageBoxManager.Unregister();
-            System.Windows.Forms.SendKeys.SendWait("^s");
+            KeyEvent.SendKeys.Send(PptWindow, KeyEvent.VK.VK_CONTROL, KeyEvent.KeyAction.KeyDown);
+            KeyEvent.SendKeys.Send(PptWindow, KeyEvent.VK.VK_S, KeyEvent.KeyAction.KeyDown);
+            KeyEvent.SendKeys.Send(PptWindow, KeyEvent.VK.VK_S, KeyEvent.KeyAction.KeyUp);
+            KeyEvent.SendKeys.Send(PptWindow, KeyEvent.VK.VK_CONTROL, KeyEvent.KeyAction.KeyUp);
             ReleasePPT();
-            MemShare.Close();
+            MemShare?.Close();
         }
 
         #region Member Parameter
@@ -624,6 +627,7 @@ namespace PPTEditor
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
         /// <summary>
@@ -751,12 +755,15 @@ namespace PPTEditor
 
             if (fVersion <= 12 && fVersion >= 9)
             {
-                ShiftThread = new Thread(new ThreadStart(ShiftWindow));
+                //压栈线程仍在运行时沿用它
+                if (ShiftThread == null || !ShiftThread.IsAlive)
+                    ShiftThread = new Thread(new ThreadStart(ShiftWindow));
                 lock (lCtrlID)
                 {
                     CtrlID = 0;
                 }
-                ShiftThread.Start();
+                if (ShiftThread.ThreadState == System.Threading.ThreadState.Unstarted)
+                    ShiftThread.Start();
             }
            
         }
@@ -903,17 +910,20 @@ namespace PPTEditor
                 }
                 catch (Exception ex)
                 {
-
+                    MessageBox.Show(ex.Message);
                 }
             }
             if (fVersion <= 12 && fVersion >= 9 && isLoading == false)
             {
-                ShiftThread = new Thread(new ThreadStart(ShiftWindow));
+                //压栈线程仍在运行时沿用它
+                if (ShiftThread == null || !ShiftThread.IsAlive)
+                    ShiftThread = new Thread(new ThreadStart(ShiftWindow));
                 lock (lCtrlID)
                 {
                     CtrlID = 0;
                 }
-                ShiftThread.Start();
+                if (ShiftThread.ThreadState == System.Threading.ThreadState.Unstarted)
+                    ShiftThread.Start();
             }
         }
 
@@ -958,7 +968,7 @@ namespace PPTEditor
                 }
                 if (fVersion <= 12 && fVersion >= 9)
                 {
-                    if (ShiftThread == null)
+                    if (ShiftThread == null || !ShiftThread.IsAlive)
                     {
                         ShiftThread = new Thread(new ThreadStart(ShiftWindow));
                     }
@@ -966,7 +976,8 @@ namespace PPTEditor
                     {
                         CtrlID = 0;
                     }
-                    ShiftThread.Start();
+                    if (ShiftThread.ThreadState == System.Threading.ThreadState.Unstarted)
+                        ShiftThread.Start();
                 }
             }
         }
@@ -1031,7 +1042,7 @@ namespace PPTEditor
         }
         public void Export()
         {
-            lock (lockobj)
+            lock (Downloadlockobj)
             {
                 if (nDownloadFile > 0)
                 {

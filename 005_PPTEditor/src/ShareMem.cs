@@ -51,7 +51,7 @@ namespace PPTEditor
             IntPtr lParam     // second message parameter
             );
 
-        [DllImport("Kernel32.dll", CharSet = CharSet.Auto)]
+        [DllImport("Kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern IntPtr CreateFileMapping(
          int hFile,               // handle to file
          IntPtr lpAttributes,     // security
@@ -166,9 +166,10 @@ namespace PPTEditor
 
             // ERROR_ALREADY_EXISTS means another process created the mapping first, and this
             // instance joins it.
-            if (ShareMem.GetLastError() == ERROR_ALREADY_EXISTS)
+            if (Marshal.GetLastWin32Error() == ERROR_ALREADY_EXISTS)
             {
                 m_bAlreadyExist = true;
+                ShareMem.CloseHandle(this.m_hSharedMemoryFile);
                 this.m_hSharedMemoryFile = ShareMem.OpenFileMapping(FILE_MAP_ALL_ACCESS, false, strName);
             }
 
@@ -180,7 +181,7 @@ namespace PPTEditor
                 return 2;
             }
 
-            if (ShareMem.GetLastError() == ERROR_ALREADY_EXISTS)
+            if (Marshal.GetLastWin32Error() == ERROR_ALREADY_EXISTS)
             {
                 m_bAlreadyExist = true;
             }
@@ -234,6 +235,7 @@ namespace PPTEditor
             {
                 UnmapViewOfFile(this.m_pwData);
                 ShareMem.CloseHandle(this.m_hSharedMemoryFile);
+                this.m_bInit = false;
             }
         
         }

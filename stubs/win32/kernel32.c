@@ -4,8 +4,7 @@
    Named file mappings are POSIX shared memory objects, so they are shared between processes: the
    first page holds the count of open handles, and the object is removed when the last handle
    closes, as Windows does. Libraries are the machine's shared libraries (dlopen); module handles
-   are small numbers, and GetProcAddress returns the address of a jump to the function placed in
-   the low 2 GiB, so both fit in the 32-bit values the callers keep. */
+   are dlopen's handles and GetProcAddress returns the function's address. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <errno.h>
@@ -77,7 +76,7 @@ static struct mapping *mapping_of(void *handle)
 }
 
 /* Only mappings backed by the paging file (hFile -1) with a name are supported. */
-void *CreateFileMapping(int file, void *attributes, unsigned int protect, unsigned int size_high, unsigned int size_low, const char *name)
+static void *create_file_mapping(int file, void *attributes, unsigned int protect, unsigned int size_high, unsigned int size_low, const char *name)
 {
     char n[256];
     if (file != -1 || !name || !*name) {
@@ -101,6 +100,14 @@ void *CreateFileMapping(int file, void *attributes, unsigned int protect, unsign
         return NULL;
     }
     return new_handle(fd, n);
+}
+
+/* A DllImport with SetLastError keeps errno under Mono, so the error is left there too. */
+void *CreateFileMapping(int file, void *attributes, unsigned int protect, unsigned int size_high, unsigned int size_low, const char *name)
+{
+    void *handle = create_file_mapping(file, attributes, protect, size_high, size_low, name);
+    errno = last_error;
+    return handle;
 }
 
 void *OpenFileMapping(int access, int inherit, const char *name)
@@ -169,64 +176,22 @@ int CloseHandle(void *handle)
     return 1;
 }
 
-static void *modules[MAX_HANDLES];
-
-int LoadLibrary(const char *name)
+void *LoadLibrary(const char *name)
 {
     void *module = dlopen(name, RTLD_NOW);
-    if (!module) {
+    if (!module)
         last_error = ERROR_FILE_NOT_FOUND;
-        return 0;
-    }
-    for (int i = 0; i < MAX_HANDLES; i++) {
-        if (!modules[i]) {
-            modules[i] = module;
-            return i + 1;
-        }
-    }
-    dlclose(module);
-    return 0;
+    return module;
 }
 
-int FreeLibrary(int handle)
+int FreeLibrary(void *handle)
 {
-    if (handle < 1 || handle > MAX_HANDLES || !modules[handle - 1])
-        return 0;
-    dlclose(modules[handle - 1]);
-    modules[handle - 1] = NULL;
-    return 1;
+    return handle && dlclose(handle) == 0;
 }
 
-/* 16-byte jumps to exported functions, in a page below 2 GiB */
-static unsigned char *jumps;
-static int njumps;
-
-int GetProcAddress(int handle, const char *name)
+void *GetProcAddress(void *handle, const char *name)
 {
-    if (handle < 1 || handle > MAX_HANDLES || !modules[handle - 1])
-        return 0;
-    void *function = dlsym(modules[handle - 1], name);
-    if (!function)
-        return 0;
-    if (!jumps) {
-        jumps = mmap(NULL, PAGE, PROT_READ | PROT_WRITE | PROT_EXEC, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
-        if (jumps == MAP_FAILED) {
-            jumps = NULL;
-            return 0;
-        }
-    }
-    for (int i = 0; i < njumps; i++)
-        if (memcmp(jumps + i * 16 + 2, &function, 8) == 0)
-            return (int)(intptr_t)(jumps + i * 16);
-    if (njumps >= PAGE / 16)
-        return 0;
-    unsigned char *jump = jumps + njumps++ * 16;
-    jump[0] = 0x48; /* movabs rax, function */
-    jump[1] = 0xb8;
-    memcpy(jump + 2, &function, 8);
-    jump[10] = 0xff; /* jmp rax */
-    jump[11] = 0xe0;
-    return (int)(intptr_t)jump;
+    return handle ? dlsym(handle, name) : NULL;
 }
 
 /* Windows closes a process's handles when it ends; so does this. */
