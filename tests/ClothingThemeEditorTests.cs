@@ -152,12 +152,21 @@ namespace Tests
                 Assert.False(File.Exists(Path.Combine(server.Folder, "course/layout_7.wrl")));
 
                 name.Text = "Sleeve";
+                TextBox score = (TextBox)editor.Controls.Find("TopicPoint_4", true).Single();
+                score.Text = "１０";
+                Assert.Equal(new[] { "请填写分数" }, Ui.Run(() => Tool(editor, "SaveButton").PerformClick()));
+                Assert.Null(strSql);
+                score.Text = "10";
                 Assert.Empty(Ui.Run(() => Tool(editor, "SaveButton").PerformClick()));
                 string strSaved = File.ReadAllText(Path.Combine(server.Folder, "course/layout_7.wrl"));
                 Assert.Contains("\"description\":\"Sleeve\"", strSaved);
                 Assert.Contains("\"fileName\":\"shirt.png\"", strSaved);
                 Assert.True(File.Exists(Path.Combine(server.Folder, "course/shirt.png")));
                 Assert.Equal("{\"editorNumber\":7,\"layoutFile\":\"layout_7.wrl\",\"pictureArray\":[{\"fileName\":\"shirt.png\"}],\"topicArray\":[{\"number\":4,\"correctAnswer\":\"Round\",\"score\":10}]}", strSql);
+
+                // a page that does not listen to UpdateSqlData can still save
+                MainEditor unheard = Open(server, MainEditor.StudyMode.TEACH_EDIT, "layout_7.wrl");
+                Assert.Empty(Ui.Run(() => Tool(unheard, "SaveButton").PerformClick()));
             }
         }
 

@@ -308,7 +308,7 @@ namespace ClothingThemeEditor
             // button is pressed.
             if (m_graphManager != null)
             {
-                Pen pen = new Pen(Color.Black, 2);
+                using Pen pen = new Pen(Color.Black, 2);
                 pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                 graphics.DrawLine(pen, m_ptStart, m_ptEnd);
             }            

@@ -218,7 +218,7 @@ namespace ClothingThemeEditor
         {
             UpdateToolScript(sender, EditToolStrip);
 
-            OpenFileDialog dlg = new OpenFileDialog();
+            using OpenFileDialog dlg = new OpenFileDialog();
             dlg.Multiselect = false;
             dlg.Filter = "所有图片文件|*.jpg;*.png;*.gif;*.bmp|Jpeg图像(*.jpg)|*.jpg|gif图像(*.gif)|*.gif|png图像(*.png)|*.png|位图图像(*.bmp)|*.bmp|所有文件(*.*)|*.*";
             if (dlg.ShowDialog() == DialogResult.OK)
@@ -278,7 +278,7 @@ namespace ClothingThemeEditor
             }
             string strJson = JsonHelper.stringify(layoutData);
             string strFilename = "layout_"+EditorNumber.ToString() + ".wrl";
-            string strNewFile = "C:\\" + strFilename;
+            string strNewFile = Path.Combine(Path.GetTempPath(), strFilename);
             File.WriteAllText(strNewFile, strJson);
             m_fileClient.UploadFile(strNewFile);//存layout的json文件到服务器
             File.Delete(strNewFile);
@@ -314,7 +314,7 @@ namespace ClothingThemeEditor
                 editorSQLData.pictureArray.Add(pictureSqlData);
             }
             string strEditorSQLDataJson = JsonHelper.stringify(editorSQLData);
-            UpdateSqlData(strEditorSQLDataJson);//委托更新sql语句
+            UpdateSqlData?.Invoke(strEditorSQLDataJson);//委托更新sql语句
         }
 
         #endregion//events
@@ -387,15 +387,16 @@ namespace ClothingThemeEditor
         #endregion
 
 
-        public void GetInterfaceSafetyOptions(ref Guid riid, ref int pdwSupportedOptions, ref int pdwEnabledOptions)
+        public int GetInterfaceSafetyOptions(ref Guid riid, ref int pdwSupportedOptions, ref int pdwEnabledOptions)
         {
             pdwSupportedOptions = (int)(ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER);
             pdwEnabledOptions = (int)(ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA);
+            return 0; //S_OK
         }
 
-        public void SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask, int dwEnabledOptions)
+        public int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask, int dwEnabledOptions)
         {
-
+            return 0; //S_OK
         }
 
         #region 组件设计器生成的代码

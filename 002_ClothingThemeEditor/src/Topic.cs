@@ -213,7 +213,7 @@ namespace ClothingThemeEditor
         /// <param name="pt">课件问题控件的左上角坐标</param>
         public void PaintCtrlArea(Graphics graphics, Point pt)
         {
-            Pen pen = new Pen(System.Drawing.Color.Black, 2);
+            using Pen pen = new Pen(System.Drawing.Color.Black, 2);
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
             graphics.DrawRectangle(pen, pt.X, pt.Y, m_topicArea.Width, m_topicArea.Height);
         }
@@ -269,6 +269,13 @@ namespace ClothingThemeEditor
             m_picBox.Controls.Remove(m_pointBox);
             m_picBox.Controls.Remove(m_answerCB);
             m_picBox.Controls.Remove(m_editAnswerButton);
+            m_label1.Dispose();
+            m_label2.Dispose();
+            m_descriptionBox.Dispose();
+            m_pointBox.Dispose();
+            m_answerCB.Dispose();
+            m_editAnswerButton.Dispose();
+            m_editAnswerButton.Font.Dispose();
         }
         /// <summary>
         /// 调整图形(改变图形的大小)
@@ -293,7 +300,7 @@ namespace ClothingThemeEditor
         /// <param name="graphics">绘图对象</param>
         public override void PaintAdjustArea(Graphics graphics)
         {
-            Pen pen = new Pen(Brushes.Blue, 2);
+            using Pen pen = new Pen(Brushes.Blue, 2);
             graphics.DrawRectangle(pen, m_topicArea);
         }
          /// <summary>
@@ -307,7 +314,7 @@ namespace ClothingThemeEditor
             topicData.zOrder = nZOrder;
             topicData.number = m_usIndex;
             topicData.description = m_descriptionBox.Text;
-            // Convert.ToInt32 throws on empty text. IsToGrahicsData has to pass first.
+            // Convert.ToInt32 throws on text that is not a number. IsToGrahicsData has to pass first.
             topicData.score = Convert.ToInt32(m_pointBox.Text);
             topicData.leftTopPt = new CustomPt(m_topicArea.X, m_topicArea.Y);
             // SelectedItem must not be null here. IsToGrahicsData checks this too.
@@ -332,8 +339,8 @@ namespace ClothingThemeEditor
                 return false;
             }
 
-            //测试分字框是否填写
-            if (m_pointBox.Text.Length == 0)
+            //测试分字框是否填写（整数）
+            if (m_pointBox.Text.Length == 0 || !int.TryParse(m_pointBox.Text, out _))
             {
                 MessageBox.Show("请填写分数");
                 return false;

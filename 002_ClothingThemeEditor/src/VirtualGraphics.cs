@@ -33,7 +33,7 @@ namespace ClothingThemeEditor
         public Picture(string strFile)
         {
             m_fileName = "pic_" + System.Guid.NewGuid() + ".png";
-            m_file = "C:\\" + m_fileName;
+            m_file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), m_fileName);
             m_Image = Image.FromFile(strFile);
             m_Rect = new Rectangle(0, 0, m_Image.Width, m_Image.Height);
         }
@@ -93,7 +93,7 @@ namespace ClothingThemeEditor
 
         public override void PaintAdjustArea(Graphics graphics)
         {
-            Pen pen = new Pen(Brushes.Red, 1);
+            using Pen pen = new Pen(Brushes.Red, 1);
             graphics.DrawRectangle(pen, new Rectangle(m_Rect.X - 1, m_Rect.Y - 1, m_Rect.Width + 2, m_Rect.Height + 2));
         }
 
@@ -243,9 +243,10 @@ namespace ClothingThemeEditor
         public override void Paint(Graphics graphics)
         {
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            Pen pen = new Pen(Color.Black, 2);
+            using Pen pen = new Pen(Color.Black, 2);
+            using AdjustableArrowCap cap = new AdjustableArrowCap(5, 5);
             pen.StartCap = LineCap.NoAnchor;
-            pen.CustomEndCap = new AdjustableArrowCap(5, 5);
+            pen.CustomEndCap = cap;
             graphics.DrawLine(pen, m_ptStart, m_ptEnd);
         }
 
@@ -257,7 +258,7 @@ namespace ClothingThemeEditor
             int nY2 = m_ptEnd.Y - m_nRadius;
             int nLength = m_nRadius * 2;
             int nLength2 = nLength - 2;
-            Pen pen = new Pen(Color.Black, 1);
+            using Pen pen = new Pen(Color.Black, 1);
             graphics.DrawEllipse(pen, nX, nY, nLength, nLength);
             graphics.DrawEllipse(pen, nX2, nY2, nLength, nLength);
             graphics.FillEllipse(Brushes.White, nX + 1, nY + 1, nLength2, nLength2);

@@ -11,17 +11,17 @@ namespace ActiveXSafety
     public interface IObjectSafety
     {
         /// <summary>
-        /// PreserveSig stops a failing HRESULT from becoming an exception. The void return means
-        /// the HRESULT is not seen.
+        /// PreserveSig stops a failing HRESULT from becoming an exception; the int return is the
+        /// HRESULT the caller reads.
         /// </summary>
         [PreserveSig]
-        void GetInterfaceSafetyOptions(ref Guid riid, [MarshalAs(UnmanagedType.U4)] ref int pdwSupportedOptions, [MarshalAs(UnmanagedType.U4)] ref int pdwEnabledOptions);
+        int GetInterfaceSafetyOptions(ref Guid riid, [MarshalAs(UnmanagedType.U4)] ref int pdwSupportedOptions, [MarshalAs(UnmanagedType.U4)] ref int pdwEnabledOptions);
 
         /// <summary>
         /// The Guid and member order must match the COM interface definition, because calls go
         /// through the vtable by position.
         /// </summary>
         [PreserveSig]
-        void SetInterfaceSafetyOptions(ref Guid riid, [MarshalAs(UnmanagedType.U4)] int dwOptionSetMask, [MarshalAs(UnmanagedType.U4)] int dwEnabledOptions);
+        int SetInterfaceSafetyOptions(ref Guid riid, [MarshalAs(UnmanagedType.U4)] int dwOptionSetMask, [MarshalAs(UnmanagedType.U4)] int dwEnabledOptions);
     }
 }
