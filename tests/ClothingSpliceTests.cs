@@ -153,6 +153,12 @@ namespace Tests
                 Assert.Equal(new[] { "c.png" }, editor.Mgr.GetPicturesList(editor.L).Cast<BasePicture>().Select(p => p.m_srcFilName));
                 Ui.Call(editor.Ctrl, "MoveFirstPage_Click", null, EventArgs.Empty);
                 Assert.Equal("1", Ui.Field<ToolStripItem>(editor.Ctrl, "PositionPage").Text);
+
+                // page 0 is refused, and three files at three a page make one page
+                Ui.Field<ToolStripItem>(editor.Ctrl, "GotoPage").Text = "0";
+                Assert.Equal("1", Ui.Field<ToolStripItem>(editor.Ctrl, "PositionPage").Text);
+                Ui.Field<ToolStripItem>(editor.Ctrl, "EveryPageShowNum").Text = "3";
+                Assert.Equal("1", Ui.Field<ToolStripItem>(editor.Ctrl, "TotalPage").Text);
             }
         }
 
@@ -170,6 +176,12 @@ namespace Tests
                 Assert.Empty(editor.Layers);
                 editor.Click("ReDoToolStripButton");
                 Assert.Same(layer, editor.Layers.Single());
+
+                // a new step after an undo leaves nothing to redo
+                editor.Click("UndoToolStripButton");
+                editor.Drop(1, 300, 150);
+                Assert.Empty(editor.Mgr.m_redoCmdList);
+                Assert.False(Ui.Field<ToolStripItem>(editor.Ctrl, "ReDoToolStripButton").Enabled);
             }
         }
 
@@ -194,8 +206,10 @@ namespace Tests
                 editor.Click("ReDoToolStripButton");
                 Assert.Equal(new Size(60, 50), a.LpRect.Size);
 
-                // the rotate handle turns the layer to the pointer
+                // the rotate handle turns the layer to the pointer; over the centre it keeps the angle
                 Point rotate = a.m_adjustAreaPts.rotate;
+                editor.Drag(rotate.X, rotate.Y, a.m_centerPt.X, a.m_centerPt.Y);
+                Assert.Equal(0f, a.m_fAngle);
                 editor.Drag(rotate.X, rotate.Y, a.m_centerPt.X + 100, a.m_centerPt.Y);
                 Assert.Equal(90f, a.m_fAngle, 1);
 
@@ -208,6 +222,10 @@ namespace Tests
                 Point aAt = a.LpRect.Location, bAt = b.LpRect.Location;
                 editor.Drag(b.LpRect.X + 5, b.LpRect.Y + 5, b.LpRect.X + 15, b.LpRect.Y + 25);
                 Assert.Equal(new Point(aAt.X + 10, aAt.Y + 20), a.LpRect.Location);
+                Assert.Equal(new Point(bAt.X + 10, bAt.Y + 20), b.LpRect.Location);
+                editor.Click("UndoToolStripButton");
+                Assert.Equal(aAt, a.LpRect.Location);
+                editor.Click("ReDoToolStripButton");
                 Assert.Equal(new Point(bAt.X + 10, bAt.Y + 20), b.LpRect.Location);
             }
         }
@@ -333,8 +351,7 @@ namespace Tests
                 LayerPicture layer = editor.Layers.Single();
                 Assert.Equal(new Rectangle(50, 40, 100, 40), layer.LpRect);
                 Assert.Equal(ImgType.NewPicture, layer.m_imgType);
-                Assert.Empty(editor.R.Controls.OfType<TextBox>());
-            }
+                Assert.Empty(editor.R.Controls.OfType<TextBox>());            }
         }
 
         [Fact]

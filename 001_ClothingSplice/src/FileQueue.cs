@@ -89,11 +89,11 @@ namespace ClothingSplice
                                     {
                                         m_fileClient.GetFile(finfo.FileName);
                                     }
-                                    // When an existing file is refreshed successfully, OnComplate
-                                    // fires here and again below, so listeners can receive two
-                                    // completions for one request.
+                                    // A refreshed file reports its completion here only; the
+                                    // check below is skipped.
                                     if (OnComplate != null)
                                         OnComplate(finfo.FileName, finfo.Url);//下载完成
+                                    continue;
                                 }
                                 catch (Exception)
                                 {

@@ -620,7 +620,10 @@ namespace ClothingSplice
                     // The reference vector points straight up from the centre, so 0 degrees means
                     // the rotate handle is above the centre. The method returns early, so
                     // m_newImage is not rebuilt while turning.
-                    m_fAngle = CalcRotateAngle(m_centerPt, new Point(m_centerPt.X, m_centerPt.Y - 10), pt);
+                    float fAngle = CalcRotateAngle(m_centerPt, new Point(m_centerPt.X, m_centerPt.Y - 10), pt);
+                    //-1为无效角度（指针正好在中心点上），保持原角度
+                    if (fAngle != -1)
+                        m_fAngle = fAngle;
                     return;
                 default:
                     break;
@@ -693,7 +696,7 @@ namespace ClothingSplice
             // The handles are drawn in screen coordinates. The caller must have removed any
             // rotation transform first, because the handle points are already rotated.
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            Pen pen = new Pen(Color.Black, 1);
+            using Pen pen = new Pen(Color.Black, 1);
 
             Helper.RenderHelper.RenderCircle(graphics, pen, m_adjustAreaPts.leftTop, m_nRadius);
             Helper.RenderHelper.RenderCircle(graphics, pen, m_adjustAreaPts.topCenter, m_nRadius);
@@ -706,7 +709,7 @@ namespace ClothingSplice
             Helper.RenderHelper.RenderCircle(graphics, pen, m_adjustAreaPts.bottomCenter, m_nRadius);
             Helper.RenderHelper.RenderCircle(graphics, pen, m_adjustAreaPts.rightBottom, m_nRadius);
 
-            Pen pen2 = new Pen(Color.Red, 1);
+            using Pen pen2 = new Pen(Color.Red, 1);
             Helper.RenderHelper.RenderCircle(graphics, pen2, m_adjustAreaPts.rotate, m_nRadius);
         }
 
@@ -923,7 +926,8 @@ namespace ClothingSplice
 
             // The drawings go onto a copy each frame, so selection points and unbaked drawings
             // never change m_renderImg.
-            Bitmap bmpDraw = new Bitmap(m_renderImg.Clone() as Image);
+            using Image renderCopy = m_renderImg.Clone() as Image;
+            Bitmap bmpDraw = new Bitmap(renderCopy);
 
             //将涂鸦涂在图层上
             Graphics curGp = Graphics.FromImage(bmpDraw);
@@ -1000,7 +1004,7 @@ namespace ClothingSplice
                 return false;
             }
 
-            Bitmap bmpDraw = new Bitmap(m_renderImg);
+            using Bitmap bmpDraw = new Bitmap(m_renderImg);
 
             // Going through the LpRect setter moves the centre by the same offset, so the rotation
             // pivot shifts with the box. Both are restored at the end.
@@ -1039,7 +1043,7 @@ namespace ClothingSplice
                 return;
             }
 
-            Graphics curGp = Graphics.FromImage(m_renderImg);
+            using Graphics curGp = Graphics.FromImage(m_renderImg);
             foreach (Graph graph in m_drawGraphs)
             {
                 graph.DrawGrap(curGp);

@@ -107,7 +107,7 @@ namespace ClothingSplice
             }
             m_curFillColor = Color.White;
             m_curFillTexture = new Bitmap(PaintBucketToolStripLabel.Width, PaintBucketToolStripLabel.Height);
-            Graphics formGraphics = Graphics.FromImage(m_curFillTexture);
+            using Graphics formGraphics = Graphics.FromImage(m_curFillTexture);
             formGraphics.FillRectangle(Brushes.White, new Rectangle(0, 0, m_curFillTexture.Width, m_curFillTexture.Height));
             PaintBucketToolStripLabel.Tag = m_curFillTexture;
             ResourceTreeView.Nodes.Clear();
@@ -860,7 +860,7 @@ namespace ClothingSplice
         {
             //initialize PaintBucketToolStripLabel area
             Bitmap bb = new Bitmap(label.Width, label.Height);
-            Graphics gr = Graphics.FromImage(bb);
+            using Graphics gr = Graphics.FromImage(bb);
             gr.DrawImage(basicPic.m_renderImg, new Rectangle(0, 0, bb.Width, bb.Height));
             label.BackgroundImage = bb;
             m_curFillTexture = bb;
@@ -1042,6 +1042,7 @@ namespace ClothingSplice
                     for (int n = 0; n < RButtonMenuStrip.Items.Count; n++)
                     {
                         ToolStripItem item = RButtonMenuStrip.Items[n];
+                        item.Visible = true;
                         item.Enabled = true;
                     }
                     if (m_treePicTbl.ClonePic == null)
@@ -1128,7 +1129,7 @@ namespace ClothingSplice
                     Rslt = S_OK;
                     pdwEnabledOptions = 0;
                     if (_fSafeForScripting == true)
-                        pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_DATA;
+                        pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER;
                     break;
                 case _IID_IPersistStorage:
                 case _IID_IPersistStream:
@@ -1241,7 +1242,7 @@ namespace ClothingSplice
         public void initShowPage()
         {
             m_ShowCurPage = 1;
-            TotalPage.Text = (m_FileList.Count / m_ShowNumEvePage + 1).ToString();
+            TotalPage.Text = ((m_FileList.Count - 1) / m_ShowNumEvePage + 1).ToString();
             PositionPage.Text = m_ShowCurPage.ToString();
         }
 
@@ -1284,7 +1285,7 @@ namespace ClothingSplice
             try
             {
                 int num = Convert.ToInt32(GotoPage.Text);
-                if (num >= 0 && num <= m_FileList.Count / m_ShowNumEvePage + 1)
+                if (num >= 1 && num <= (m_FileList.Count - 1) / m_ShowNumEvePage + 1)
                 {
                     m_ShowCurPage = num;
                     PositionPage.Text = m_ShowCurPage.ToString();
@@ -1306,7 +1307,7 @@ namespace ClothingSplice
                 m_ShowCurPage = 1;
                 PositionPage.Text = m_ShowCurPage.ToString();
                 m_ShowNumEvePage = num;
-                TotalPage.Text = (m_FileList.Count / m_ShowNumEvePage + 1).ToString();
+                TotalPage.Text = ((m_FileList.Count - 1) / m_ShowNumEvePage + 1).ToString();
                 ShowLPicture();
             }
             catch
@@ -1326,7 +1327,7 @@ namespace ClothingSplice
 
         private void MoveNextPage_Click(object sender, EventArgs e)
         {
-            if (m_ShowCurPage < m_FileList.Count / m_ShowNumEvePage + 1)
+            if (m_ShowCurPage < (m_FileList.Count - 1) / m_ShowNumEvePage + 1)
             {
                 m_ShowCurPage = m_ShowCurPage + 1;
                 PositionPage.Text = m_ShowCurPage.ToString();
@@ -1336,7 +1337,7 @@ namespace ClothingSplice
 
         private void MoveLastPage_Click(object sender, EventArgs e)
         {
-            m_ShowCurPage = m_FileList.Count / m_ShowNumEvePage + 1;
+            m_ShowCurPage = (m_FileList.Count - 1) / m_ShowNumEvePage + 1;
             PositionPage.Text = m_ShowCurPage.ToString();
             ShowLPicture();
         }

@@ -54,6 +54,7 @@ namespace ClothingSplice
             {
                 PictureMgr pm = (PictureMgr)sender;
                 pm.AddUndoCmd(m_mvPicCmd);
+                m_bMove = false;
             }
             picBox.Cursor = Cursors.Default;
         }

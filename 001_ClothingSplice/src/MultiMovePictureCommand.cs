@@ -32,12 +32,12 @@ namespace ClothingSplice.Commands
 
         public override void Redo()
         {
-            for (int i = 0; i < m_movePicList.Count; i++)
+            for (int i = 0; i < m_movePicList.Count && i < m_startPosList.Count; i++)
             {
                 LayerPicture picLp = m_movePicList[i];                
-                //重新计算区域
+                //重新计算区域（起始位置加上累计的偏移）
                 picLp.RecountAreaPts(
-                    picLp.LpRect.X + m_nDisX, picLp.LpRect.Y + m_nDisY);
+                    m_startPosList[i].X + m_nDisX, m_startPosList[i].Y + m_nDisY);
             }
         }
 
@@ -58,12 +58,12 @@ namespace ClothingSplice.Commands
         }
 
         /// <summary>
-        /// Must be called with the final drag offset before Redo; it stays 0,0 until then.
+        /// Adds one drag step to the offset from the start positions, which Redo applies.
         /// </summary>
         public void SetDisXandY(int nDisX, int nDisY)
         {
-            m_nDisX = nDisX;
-            m_nDisY = nDisY;
+            m_nDisX += nDisX;
+            m_nDisY += nDisY;
         }
     }
 }

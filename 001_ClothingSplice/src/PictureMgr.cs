@@ -571,12 +571,14 @@ namespace ClothingSplice
         }
 
         /// <summary>
-        /// Caps history at m_nMaxUndoCounts (30) by dropping the oldest command. The redo list is
-        /// not cleared here.
+        /// Caps history at m_nMaxUndoCounts (30) by dropping the oldest command. A new command
+        /// clears the redo list.
         /// </summary>
         public void AddUndoCmd(Command cmd)
         {
             m_undoCmdList.Add(cmd);
+            m_redoCmdList.Clear();
+            m_redoButton.Enabled = false;
 
             if (m_undoCmdList.Count > m_nMaxUndoCounts)
             {
@@ -812,12 +814,13 @@ namespace ClothingSplice
                 float fRate = m_nMaterialRation / 100.0f;
                 int nNewWidth = (int)(material.Width * fRate);
                 int nNewHeight = (int)(material.Height * fRate);
-                Bitmap karmaImage = new Bitmap(nNewWidth, nNewHeight);
+                using Bitmap karmaImage = new Bitmap(nNewWidth, nNewHeight);
                 Graphics g = Graphics.FromImage(karmaImage);
                 g.DrawImage(material, 0, 0, karmaImage.Width, karmaImage.Height);
                 g.Dispose();
-                Bitmap bmp = (Bitmap)RegionFillByImage(nX, nY, (Image)karmaImage, Color.FromArgb(nPickColor),
-                    newLayerPiture, m_bFillSource, texture).Clone();
+                using Bitmap textureArea = RegionFillByImage(nX, nY, (Image)karmaImage, Color.FromArgb(nPickColor),
+                    newLayerPiture, m_bFillSource, texture);
+                Bitmap bmp = (Bitmap)textureArea.Clone();
 
 
                 m_RWorkPicBox.Invalidate();
@@ -868,6 +871,7 @@ namespace ClothingSplice
             }
 
             pickColor = curBitmap.GetPixel(nRelativelyX, nRelativelyY).ToArgb();
+            curBitmap.Dispose();
             if (pickColor != 0)
             {
                 return true;
@@ -1549,7 +1553,8 @@ namespace ClothingSplice
                     // 更改填充区域图像相应的点的颜色值
                     try
                     {
-                        *(int*)(pTargetPic) = *(int*)(pTarget2);
+                        if (pTarget2 != (byte*)0)
+                            *(int*)(pTargetPic) = *(int*)(pTarget2);
                         if (pTarget != (byte*)0)
                         {
                             *(int*)(pTextureAreaData + (pTarget2 - ptextureImageData)) = Color.FromArgb(255, 255, 255, 255).ToArgb();
@@ -1602,7 +1607,8 @@ namespace ClothingSplice
                     // 更改填充区域图像相应的点的颜色值(textureImageData)
                     try
                     {
-                        *(int*)(pTargetPic) = *(int*)(pTarget2);
+                        if (pTarget2 != (byte*)0)
+                            *(int*)(pTargetPic) = *(int*)(pTarget2);
                         if (pTarget != (byte*)0)
                         {
                             *(int*)(pTextureAreaData + (pTarget2 - ptextureImageData)) = Color.FromArgb(255, 255, 255, 255).ToArgb();
@@ -1694,7 +1700,9 @@ namespace ClothingSplice
                 }
             }
             layerPic.m_renderImg = Bmp2;
-            m_RWorkPicBox.Invalidate();
+            // Called from the texture window's fill thread, so the repaint is asked for on the UI
+            // thread.
+            m_RWorkPicBox.BeginInvoke(new MethodInvoker(m_RWorkPicBox.Invalidate));
         }
 
         private bool IsSeedPixelFilled(int nSeedX, int nSeedY, int nWidth, List<bool> pixelFillList)
@@ -1835,6 +1843,7 @@ namespace ClothingSplice
 
             gra.DrawLine(drawLineCommand.Pen, startPoint, endPoint);
             gra.Dispose();
+            newLayerPiture.m_renderImg = newImg;
             m_RWorkPicBox.Invalidate();
         }
 
@@ -1863,6 +1872,7 @@ namespace ClothingSplice
             Graphics gra = Graphics.FromImage(newImg);
             gra.DrawCurve(drawLineCommand.Pen, newPoints, 1);
             gra.Dispose();
+            newLayerPiture.m_renderImg = newImg;
             m_RWorkPicBox.Invalidate();
         }
 
@@ -2301,7 +2311,7 @@ namespace ClothingSplice
             {
                 LayerPicture picture = (LayerPicture)m_RPictureList[i];
                 string picFileRender = picFileName + "_render" + i + ".png";
-                string myPath = "C:\\" + picFileRender;
+                string myPath = portalPath + picFileRender;
                 picture.m_renderImg.Save(myPath);
                 fileClient.UploadFile(myPath);
                 File.Delete(myPath);
@@ -2311,7 +2321,7 @@ namespace ClothingSplice
                     // Editor-created layers get a source file name on every save, so reloading
                     // finds their pixels.
                     picture.m_srcFilName = picFileName + "_text_src" + i + ".png";
-                    string myPath1 = "C:\\" + picture.m_srcFilName;
+                    string myPath1 = portalPath + picture.m_srcFilName;
                     picture.SrcImage.Save(myPath1);
                     fileClient.UploadFile(myPath1);
                     File.Delete(myPath1);

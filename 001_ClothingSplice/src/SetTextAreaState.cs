@@ -65,20 +65,21 @@ namespace ClothingSplice
         }
 
         /// <summary>
-        /// Empty text adds no layer; the box is removed either way, so each drag yields at most one
-        /// text layer.
+        /// Empty text, or a box of zero size (a click without a drag), adds no layer; the box is
+        /// removed and disposed either way, so each drag yields at most one text layer.
         /// </summary>
         public void TextBoxLeave(object sender, EventArgs e)
         {
             var tb = (TextBox) sender;
             var contain = tb.Text;
-            if (contain.Length > 0)
+            if (contain.Length > 0 && tb.Width > 0 && tb.Height > 0)
             {
                 // The text is drawn onto a transparent bitmap the size of the box, and it keeps
                 // the box's position as its layer rectangle.
                 Bitmap bm2 = new Bitmap(tb.Width, tb.Height);
                 Graphics g = Graphics.FromImage(bm2);
-                g.DrawString(contain, tb.Font, new SolidBrush(tb.ForeColor), new Rectangle(0, 0, tb.Width, tb.Height));
+                using SolidBrush brush = new SolidBrush(tb.ForeColor);
+                g.DrawString(contain, tb.Font, brush, new Rectangle(0, 0, tb.Width, tb.Height));
                 g.Dispose();
                 var lyPic = new LayerPicture(m_picMgr.SetUpdate);
                 lyPic.SrcImage = bm2;
@@ -96,6 +97,7 @@ namespace ClothingSplice
                 m_picMgr.AddUndoCmd(cmd);
             }
             m_picMgr.GetRWorkPictureBox().Controls.Remove(tb);
+            tb.Dispose();
         }
 
         /// <summary>

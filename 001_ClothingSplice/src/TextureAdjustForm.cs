@@ -260,7 +260,8 @@ namespace ClothingSplice
 
         void TexturePictureBox_MouseMove(object sender, MouseEventArgs e)
         {
-            if (m_bLDown)
+            // With no fill texture there is nothing to move.
+            if (m_bLDown && m_curFillTexture != null)
             {
                 int nMovedX = e.X - m_nLastX;
                 int nMovedY = e.Y - m_nLastY;
@@ -287,6 +288,7 @@ namespace ClothingSplice
                         bitmap = GetNormalTexture();
                     }
                     //避免填充等窗口刷新的时候出错
+                    m_curFillTexture.LastImage?.Dispose();
                     m_curFillTexture.LastImage = bitmap;
                 }
 
@@ -506,13 +508,15 @@ namespace ClothingSplice
                 nSrcWidth1, nSrcHeight1);
 
             //填充原材料中的区域
-            Bitmap ret = new Bitmap(src.Width, src.Height);
+            using Bitmap ret = new Bitmap(src.Width, src.Height);
             Graphics graph = Graphics.FromImage(ret);
             img0 = new Bitmap(m_curFillTexture.image,nWidth, nHeight);
             TextureBrush textureBrush = new TextureBrush(
                 img0, WrapMode.Tile);
             graph.FillRectangle(textureBrush, 0, 0, src.Width, src.Height);
             graph.Dispose();
+            textureBrush.Dispose();
+            img0.Dispose();
 
             //从原材料中截出目标区域
             img1 = new Bitmap(area.Width, area.Height);
@@ -549,9 +553,9 @@ namespace ClothingSplice
                                 m_textureLayer, m_TextureArea);
                         }
                     }
-                    // Invalidate is called from the fill thread on a control owned by the UI
-                    // thread.
-                    m_picMgr.GetRWorkPictureBox().Invalidate();
+                    // The control is owned by the UI thread, so the repaint is asked for there.
+                    PictureBox picBox = m_picMgr.GetRWorkPictureBox();
+                    picBox.BeginInvoke(new MethodInvoker(picBox.Invalidate));
                 }
             }
         }
@@ -602,6 +606,7 @@ namespace ClothingSplice
                             }
                             if (texturBitmap != null)
                                 graphics.DrawImage(texturBitmap, 0, 0);
+                            texturBitmap?.Dispose();
                         }
                     }
                 }

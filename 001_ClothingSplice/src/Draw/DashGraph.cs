@@ -135,7 +135,7 @@ namespace ClothingSplice.Draw
 
         public override bool ShowPoint(Graphics gp)
         {
-            SolidBrush sd = new SolidBrush(Color.FromArgb(255, 0, 0));
+            using SolidBrush sd = new SolidBrush(Color.FromArgb(255, 0, 0));
             for (int i = 0; i < 2; i++)
             {
                 gp.FillRectangle(sd, m_relativePoints[i].X - 4, m_relativePoints[i].Y - 4, 8, 8);

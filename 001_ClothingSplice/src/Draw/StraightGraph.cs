@@ -153,7 +153,7 @@ namespace ClothingSplice.Draw
 
         public override bool ShowPoint(Graphics gp)
         {
-            SolidBrush sd = new SolidBrush(Color.FromArgb(255, 0, 0));
+            using SolidBrush sd = new SolidBrush(Color.FromArgb(255, 0, 0));
             for (int i = 0; i < 2; i++)
             {
                 // Draws an 8x8 red handle centred on each endpoint, using the stored relative

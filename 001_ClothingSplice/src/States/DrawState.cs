@@ -130,7 +130,7 @@ namespace ClothingSplice.States
             // The first Enter creates a transparent layer the size of the work picture box and
             // adds it to the picture list right away. Later Enters only push another point into
             // the same graph.
-            if (m_drawCommand == null)
+            if (m_drawCommand == null || m_lp == null)
             {
                 if (m_drawType != PictureMgr.DrawType.NONE)
                 {
@@ -192,7 +192,9 @@ namespace ClothingSplice.States
                 // and redo act on the resized layer.
                 m_drawCommand.Gp.AdjustImgSize(m_lp);
                 m_lp.RecountAjustAreaPts();
-                picMgr.AddUndoCmd(m_drawCommand);
+                //曲线多次按下释放，命令只记录一次
+                if (!picMgr.m_undoCmdList.Contains(m_drawCommand))
+                    picMgr.AddUndoCmd(m_drawCommand);
             }
         }
 

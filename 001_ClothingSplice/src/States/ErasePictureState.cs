@@ -27,7 +27,7 @@ namespace ClothingSplice.States
         {
             PictureMgr picMgr = (PictureMgr)sender;
             Bitmap bmp = new Bitmap(m_eraseSize, m_eraseSize);
-            Graphics graphics = Graphics.FromImage(bmp);
+            using Graphics graphics = Graphics.FromImage(bmp);
             graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             graphics.Clear(Color.Transparent);

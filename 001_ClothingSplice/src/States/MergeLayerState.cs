@@ -37,9 +37,10 @@ namespace ClothingSplice.States
 
         public override void End(object sender, System.Windows.Forms.MouseEventArgs e, PictureBox picBox)
         {
-            // Pushed on release even when the count check blocked the merge.
+            // Pushed on release only when a merge was made (it set the merged layer).
             PictureMgr pm = (PictureMgr)sender;
-            pm.AddUndoCmd(m_mergeLayerCommand);
+            if (m_mergeLayerCommand.MergeLayper != null)
+                pm.AddUndoCmd(m_mergeLayerCommand);
         }
 
         public override void Paint(Graphics graphics)
