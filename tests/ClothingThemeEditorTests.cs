@@ -139,6 +139,8 @@ namespace Tests
         {
             using (Server server = ServeLayout())
             {
+                // the layout shows the picture larger than the file is
+                server.Put("course/shirt.png", Server.Png(20, 15));
                 MainEditor editor = Open(server, MainEditor.StudyMode.TEACH_EDIT, "layout_7.wrl");
                 File.Delete(Path.Combine(server.Folder, "course/layout_7.wrl"));
                 string strSql = null;
@@ -160,7 +162,7 @@ namespace Tests
                 Assert.Empty(Ui.Run(() => Tool(editor, "SaveButton").PerformClick()));
                 string strSaved = File.ReadAllText(Path.Combine(server.Folder, "course/layout_7.wrl"));
                 Assert.Contains("\"description\":\"Sleeve\"", strSaved);
-                Assert.Contains("\"fileName\":\"shirt.png\"", strSaved);
+                Assert.Contains("\"fileName\":\"shirt.png\",\"leftTopPt\":{\"X\":20,\"Y\":20},\"Width\":40,\"Height\":30", strSaved);
                 Assert.True(File.Exists(Path.Combine(server.Folder, "course/shirt.png")));
                 Assert.Equal("{\"editorNumber\":7,\"layoutFile\":\"layout_7.wrl\",\"pictureArray\":[{\"fileName\":\"shirt.png\"}],\"topicArray\":[{\"number\":4,\"correctAnswer\":\"Round\",\"score\":10}]}", strSql);
 

@@ -103,8 +103,8 @@ namespace ClothingThemeEditor
             pictureData.zOrder = nZOrder;
             pictureData.fileName = m_fileName;
             pictureData.leftTopPt = new CustomPt(m_Rect.X, m_Rect.Y);
-            pictureData.Width = m_Image.Width;
-            pictureData.Height = m_Image.Height;
+            pictureData.Width = m_Rect.Width;
+            pictureData.Height = m_Rect.Height;
             pictureData.file = m_file;
             pictureData.Image = m_Image;
             layoutData.pictureArray.Add(pictureData);
