@@ -44,5 +44,5 @@ namespace GridImage
         ColumnHeader = 2,
         NonClientArea = 3,
         NoWhere = 4,
-    } ; 
+    }
 }

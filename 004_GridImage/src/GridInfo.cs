@@ -72,7 +72,7 @@ namespace GridImage
             int iWid = m_width / iRow;
             int iHei = m_height / iLine;
             
-            if (!(m_lsGridInfo == null))
+            if (m_lsGridInfo != null)
             {
                 m_lsGridInfo.Clear();
             }
@@ -115,7 +115,7 @@ namespace GridImage
         /// </summary>
         public void DelGrid()
         {
-            if (!(m_parentGridInfo == null))
+            if (m_parentGridInfo != null)
             {
                 m_parentGridInfo.m_lsGridInfo.Clear();
                 m_parentGridInfo.m_lsGridInfo = null;
@@ -212,13 +212,13 @@ namespace GridImage
         /// Moves and resizes this cell, then re-spreads its children with the same remainder rule
         /// as InstrtGrid, keeping the current row and column counts.
         /// </summary>
-        public void Resize(int iX, int iY, int iGirdWidth, int iGirdHeight)
+        public void Resize(int iX, int iY, int iGridWidth, int iGridHeight)
         {
             m_posX = iX;
             m_posY = iY;
 
-            m_width = iGirdWidth;
-            m_height = iGirdHeight;
+            m_width = iGridWidth;
+            m_height = iGridHeight;
 
             if (m_lsGridInfo == null || m_lsGridInfo.Count < 1)
             {
@@ -272,7 +272,7 @@ namespace GridImage
                 for (int j = 0; j < m_lsGridInfo[i].Count; j++)
                 {
                     m_lsGridInfo[i][j].ParentGridInfo = this;
-                    if (!(m_lsGridInfo[i][j].m_lsGridInfo == null))
+                    if (m_lsGridInfo[i][j].m_lsGridInfo != null)
                     {
                         m_lsGridInfo[i][j].RepairParent();                        
                      }
