@@ -44,7 +44,7 @@ namespace EmbeddedExe
             public int cbData;
             [MarshalAs(UnmanagedType.LPStr)]
             public string lpData;
-        } ;
+        }
 #pragma warning restore CS0649
 
         [DllImport("User32.dll", EntryPoint = "SendMessage")]
@@ -76,7 +76,7 @@ namespace EmbeddedExe
         public string m_strDongle = "";
         public string m_strWebRoot = "";
         public string m_strAppExePath = "";
-        public eMode m_eWokrMode = eMode.E_NONE;
+        public eMode m_eWorkMode = eMode.E_NONE;
         public eLoadType m_eLoadType = eLoadType.E_MULTISIM;
 
         private System.ComponentModel.IContainer components = null;
@@ -140,8 +140,8 @@ namespace EmbeddedExe
 
         public int WorkMode
         {
-            set { m_eWokrMode = (eMode)value; }
-            get { return (int)m_eWokrMode; }
+            set { m_eWorkMode = (eMode)value; }
+            get { return (int)m_eWorkMode; }
         }
 
         public int LoadType
@@ -188,37 +188,37 @@ namespace EmbeddedExe
         {
             app.ParentWnd = this.Handle;
             
-            if (m_eWokrMode == eMode.E_NONE)
+            if (m_eWorkMode == eMode.E_NONE)
             {
-                string strCommomPath = ReadRegedit();
+                string strCommonPath = ReadRegedit();
                 if (m_eLoadType == eLoadType.E_MULTISIM)
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\MitsubishiPlcEdit.exe";					  
+                    strCommonPath += "\\DorleNo\\Dll\\MitsubishiPlcEdit.exe";					  
                 }
                 else if (m_eLoadType == eLoadType.E_PANASONIC)
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\PanasonicPlcEdit.exe";
+                    strCommonPath += "\\DorleNo\\Dll\\PanasonicPlcEdit.exe";
                 }
                 else if (m_eLoadType == eLoadType.E_OML)
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\OmRonPlcEdit.exe";
+                    strCommonPath += "\\DorleNo\\Dll\\OmRonPlcEdit.exe";
                 }
                 else if (m_eLoadType == eLoadType.E_SISMENS)
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\SmsLadderEdit.exe";
+                    strCommonPath += "\\DorleNo\\Dll\\SmsLadderEdit.exe";
                 }
                 else if (m_eLoadType == eLoadType.E_SISMENS_300)
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\SmsLadderEdit.exe";
+                    strCommonPath += "\\DorleNo\\Dll\\SmsLadderEdit.exe";
                 }
                 else
                 {
-                    strCommomPath += "\\DorleNo\\Dll\\MitsubishiPlcEdit.exe";
+                    strCommonPath += "\\DorleNo\\Dll\\MitsubishiPlcEdit.exe";
                 }
-                app.AppFilename = strCommomPath;
+                app.AppFilename = strCommonPath;
                 app.Start();  
             }
-            else if (m_eWokrMode == eMode.E_FIXPATH_SHOW) // 路径不能改变
+            else if (m_eWorkMode == eMode.E_FIXPATH_SHOW) // 路径不能改变
             {
                 if (m_strAppExePath != "" )
                 {
@@ -238,7 +238,7 @@ namespace EmbeddedExe
                     MessageBox.Show("您所选择的路径为空，请重新选择！");
                 }
             }
-            else if (m_eWokrMode == eMode.E_FIXPATH_MANAGE)// 可以修改路径
+            else if (m_eWorkMode == eMode.E_FIXPATH_MANAGE)// 可以修改路径
             {
                 if (m_strAppExePath != "")
                 {
@@ -258,8 +258,8 @@ namespace EmbeddedExe
         }
         public string ReadRegedit()
         {
-            RegistryKey registryHKML = Registry.LocalMachine;
-            using RegistryKey software = registryHKML.OpenSubKey("Software");
+            RegistryKey registryHKLM = Registry.LocalMachine;
+            using RegistryKey software = registryHKLM.OpenSubKey("Software");
             using RegistryKey microsoft = software.OpenSubKey("Microsoft");
             using RegistryKey windows = microsoft.OpenSubKey("Windows");
             using RegistryKey currentversion = windows.OpenSubKey("CurrentVersion");
@@ -269,11 +269,11 @@ namespace EmbeddedExe
         public void OpenPlcFile(int addr)
         {
             IntPtr lpPar = new IntPtr(addr);
-            String pChar = System.Runtime.InteropServices.Marshal.PtrToStringUni(lpPar);
+            String pChar = Marshal.PtrToStringUni(lpPar);
             COPYDATASTRUCT parc;
-            parc.dwData = (IntPtr)0;
+            parc.dwData = IntPtr.Zero;
             parc.lpData = pChar;
-            parc.cbData = System.Text.Encoding.Default.GetBytes(pChar).Length;
+            parc.cbData = Encoding.Default.GetBytes(pChar).Length;
             SendMessage(app.m_AppProcess.MainWindowHandle, WM_COPYDATA, 0, ref parc);
         }
 
@@ -312,7 +312,7 @@ namespace EmbeddedExe
                 if (SavePlcFile != null)
                 {
                     String object_ret = object_in.lpData;                                  //提取字符串
-                    System.IntPtr ptrout=Marshal.StringToHGlobalUni(object_ret);           //字符串内存保持
+                    IntPtr ptrout=Marshal.StringToHGlobalUni(object_ret);           //字符串内存保持
                     SavePlcFile(ptrout.ToInt32());
                 }
                 break;
