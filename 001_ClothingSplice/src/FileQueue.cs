@@ -29,7 +29,7 @@ namespace ClothingSplice
         public delegate void FailDelegate(string file, string url);
         public static event FailDelegate OnFail;
         static AutoResetEvent autoEvent;
-        private static Queue<FileQueueInfo> Stacks = new Queue<FileQueueInfo>();
+        private static Queue<FileQueueInfo> PendingFiles = new Queue<FileQueueInfo>();
         public static INSTALLLib.InstallCtl m_fileClient;
         static FileQueue()
         {
@@ -51,10 +51,10 @@ namespace ClothingSplice
             while (true)
             {
                 FileQueueInfo finfo = null;
-                lock (Stacks)
+                lock (PendingFiles)
                 {
-                    if (Stacks.Count > 0)
-                        finfo = Stacks.Dequeue();
+                    if (PendingFiles.Count > 0)
+                        finfo = PendingFiles.Dequeue();
                 }
                 if (finfo != null)
                 {
@@ -121,7 +121,7 @@ namespace ClothingSplice
                 }
                 // Read outside the lock. A Set from Queue leaves the event signaled, so an item
                 // added just after this check is still picked up.
-                if (Stacks.Count <= 0)
+                if (PendingFiles.Count <= 0)
                 {
                     autoEvent.WaitOne();//线程挂起
                 }
@@ -139,9 +139,9 @@ namespace ClothingSplice
             // events.
             if (string.IsNullOrEmpty(url))
                 return;
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                Stacks.Enqueue(new FileQueueInfo { Url = url, FileName = filename, IsFromImg = isFromImg });
+                PendingFiles.Enqueue(new FileQueueInfo { Url = url, FileName = filename, IsFromImg = isFromImg });
                 autoEvent.Set();//线程继续
             }
         }
@@ -153,9 +153,9 @@ namespace ClothingSplice
         {
             if (string.IsNullOrEmpty(filename))
                 return;
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                Stacks.Enqueue(new FileQueueInfo { FileName = filename });
+                PendingFiles.Enqueue(new FileQueueInfo { FileName = filename });
                 autoEvent.Set();//线程继续
             }
         }
@@ -165,9 +165,9 @@ namespace ClothingSplice
         /// </summary>
         public static void Pause()
         {
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                Stacks.Clear();
+                PendingFiles.Clear();
             }
         }
 

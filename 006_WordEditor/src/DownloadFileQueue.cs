@@ -25,9 +25,9 @@ namespace WordEditor
             public string Url { get; set; }
         }
 
-        static Queue<FileQueueInfo> Stacks = new Queue<FileQueueInfo>();
+        static Queue<FileQueueInfo> PendingFiles = new Queue<FileQueueInfo>();
 
-        // True while the worker fetches the item it took out of Stacks.
+        // True while the worker fetches the item it took out of PendingFiles.
         static bool bDownloading;
 
         static DownloadFileQueue()
@@ -49,9 +49,9 @@ namespace WordEditor
                 // The item is taken out under the lock, but the transfer runs outside it, so Queue
                 // callers are not blocked during a download.
                 FileQueueInfo item = null;
-                lock (Stacks)
+                lock (PendingFiles)
                 {
-                    if (Stacks.Count > 0) item = Stacks.Dequeue();
+                    if (PendingFiles.Count > 0) item = PendingFiles.Dequeue();
                     bDownloading = item != null;
                 }
                 if (item != null)
@@ -73,12 +73,12 @@ namespace WordEditor
                                 byte[] bytes = new byte[1024];
                                 // FileMode.Create replaces any existing file at the target path.
                                 using FileStream filestream = new FileStream(item.FileName, FileMode.Create);
-                                int total = 0;
+                                int count = 0;
                                 do
                                 {
-                                    total = stream.Read(bytes, 0, bytes.Length);
-                                    if (total > 0) filestream.Write(bytes, 0, total);
-                                } while (total > 0);
+                                    count = stream.Read(bytes, 0, bytes.Length);
+                                    if (count > 0) filestream.Write(bytes, 0, count);
+                                } while (count > 0);
                                 filestream.Close();
                                 // Completion fires only after the file stream is closed, so
                                 // listeners can open the file.
@@ -111,8 +111,8 @@ namespace WordEditor
                 }
                 // Waits only when the queue is empty. A Set from Queue since the last wait lets
                 // the loop run once more.
-                lock (Stacks) bDownloading = false;
-                if (Stacks.Count <= 0) autoEvent.WaitOne();
+                lock (PendingFiles) bDownloading = false;
+                if (PendingFiles.Count <= 0) autoEvent.WaitOne();
             }
         }
 
@@ -123,9 +123,9 @@ namespace WordEditor
         {
             if (string.IsNullOrEmpty(url))
                 return;
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                Stacks.Enqueue(new FileQueueInfo
+                PendingFiles.Enqueue(new FileQueueInfo
                 {
                     Url = url,
                     FileName = filename
@@ -141,9 +141,9 @@ namespace WordEditor
         /// </summary>
         public static bool IsFinished()
         {
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                if (Stacks.Count > 0 || bDownloading)
+                if (PendingFiles.Count > 0 || bDownloading)
                     return false;
                 return true;
             }

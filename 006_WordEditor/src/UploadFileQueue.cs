@@ -25,9 +25,9 @@ namespace WordEditor
             public string Url { get; set; }
         }
 
-        static Queue<FileQueueInfo> Stacks = new Queue<FileQueueInfo>();
+        static Queue<FileQueueInfo> PendingFiles = new Queue<FileQueueInfo>();
 
-        // True while the worker uploads the item it took out of Stacks.
+        // True while the worker uploads the item it took out of PendingFiles.
         static bool bUploading;
 
         static UploadFileQueue()
@@ -46,9 +46,9 @@ namespace WordEditor
             while (true)
             {
                 FileQueueInfo item = null;
-                lock (Stacks)
+                lock (PendingFiles)
                 {
-                    if (Stacks.Count > 0) item = Stacks.Dequeue();
+                    if (PendingFiles.Count > 0) item = PendingFiles.Dequeue();
                     bUploading = item != null;
                 }
                 if (item != null)
@@ -66,7 +66,7 @@ namespace WordEditor
                             if (System.IO.File.Exists(str))
                             {
                                 // Exceptions thrown by the client reach the catch below.
-                                RunMothod(m_fileClient, "UploadFile", str);
+                                RunMethod(m_fileClient, "UploadFile", str);
                             }
                             else
                             {
@@ -88,8 +88,8 @@ namespace WordEditor
                 }
                 // Waits only when the queue is empty. A Set from Queue since the last wait lets
                 // the loop run once more.
-                lock (Stacks) bUploading = false;
-                if (Stacks.Count <= 0) autoEvent.WaitOne();
+                lock (PendingFiles) bUploading = false;
+                if (PendingFiles.Count <= 0) autoEvent.WaitOne();
             }
         }
 
@@ -98,9 +98,9 @@ namespace WordEditor
         /// </summary>
         public static void Queue(string filename, string url)
         {
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                Stacks.Enqueue(new FileQueueInfo
+                PendingFiles.Enqueue(new FileQueueInfo
                 {
                     Url = url,
                     FileName = filename
@@ -111,9 +111,9 @@ namespace WordEditor
 
         public static bool IsFinished()
         {
-            lock (Stacks)
+            lock (PendingFiles)
             {
-                if (Stacks.Count > 0 || bUploading)
+                if (PendingFiles.Count > 0 || bUploading)
                     return false;
                 return true;
             }
@@ -122,12 +122,12 @@ namespace WordEditor
         /// <summary>
         /// Returns null when obj is null; what the invoked member throws reaches the caller.
         /// </summary>
-        private static object RunMothod(object obj, string mothod, params object[] args)
+        private static object RunMethod(object obj, string method, params object[] args)
         {
             try
             {
                 if (obj != null)
-                    return obj.GetType().InvokeMember(mothod, System.Reflection.BindingFlags.InvokeMethod, null, obj, args);
+                    return obj.GetType().InvokeMember(method, System.Reflection.BindingFlags.InvokeMethod, null, obj, args);
             }
             catch (Exception)
             {
