@@ -83,7 +83,7 @@ namespace PPTEditor
 
         public delegate void PPTDisposedHandle();
         public event PPTDisposedHandle OnPPTDisposed;
-        public void GetInterfacceSafyOptions(int riid,out int pdwSupportedOptions,
+        public void GetInterfaceSafetyOptions(int riid,out int pdwSupportedOptions,
             out int pdwEnabledOptions)
         {
             pdwEnabledOptions = 2;
@@ -1532,12 +1532,12 @@ namespace PPTEditor
             return Activator.CreateInstance(objAppType);// 创建组件COM对象实例  
         }
 
-        private object RunMethod(object obj, string mothod, params object[] args)//使用反射的方式运行指定对象的方法，并返回方法的返回值
+        private object RunMethod(object obj, string method, params object[] args)//使用反射的方式运行指定对象的方法，并返回方法的返回值
         {
             try
             {
                 if (obj != null)
-                    return obj.GetType().InvokeMember(mothod, BindingFlags.InvokeMethod, null, obj, args);
+                    return obj.GetType().InvokeMember(method, BindingFlags.InvokeMethod, null, obj, args);
             }
             catch (Exception)
             {

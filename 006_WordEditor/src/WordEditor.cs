@@ -153,7 +153,7 @@ namespace WordEditor
         public bool ShiftWindow(int hWnd, int lParam)
         {
             StringBuilder sb = new StringBuilder(256);
-            int i = GetWindowText(hWnd, sb, 256);
+            GetWindowText(hWnd, sb, 256);
             string windowname = WordDoc.Name + " - Microsoft Word";
             if (windowname == sb.ToString())
             {
@@ -212,7 +212,7 @@ namespace WordEditor
                     string filepath = "";
                     if (install != null)
                     {
-                        RunMothod(install, "GetFile", filename);
+                        RunMethod(install, "GetFile", filename);
                         filepath = GetProperty(install, "ModelPath") as string;
                     }
                     if (!IsWithinFolder(filepath, filepath + filename))
@@ -290,9 +290,9 @@ namespace WordEditor
                     UploadFileQueue.Queue(filename,"");
                     nUploadFile++;
                 }
-                foreach (Microsoft.Office.Interop.Word.Hyperlink i in WordDoc.Hyperlinks)
+                foreach (Microsoft.Office.Interop.Word.Hyperlink link in WordDoc.Hyperlinks)
                 {
-                    MessageBox.Show(i.Address);
+                    MessageBox.Show(link.Address);
                 }
             }
             IsUploadFinish = true;
@@ -363,7 +363,7 @@ namespace WordEditor
                                 {
 
                                     SetProperty(DownloadFileQueue.m_fileClient, "BaseUrl", url);
-                                    RunMothod(DownloadFileQueue.m_fileClient, "ExportImage", file, localpath);
+                                    RunMethod(DownloadFileQueue.m_fileClient, "ExportImage", file, localpath);
 
                                     int index = file.LastIndexOf("\\") > file.LastIndexOf("/") ? file.LastIndexOf("\\") : file.LastIndexOf("/");
 
@@ -526,15 +526,15 @@ namespace WordEditor
                     string new_filePath = temp+"\\"+ filePath.Substring(index+1);
                     using System.Net.WebClient client = new System.Net.WebClient();
                     //从Web取得图片,存入内存
-                    using (MemoryStream strem = new MemoryStream(client.DownloadData(uri)))
+                    using (MemoryStream memoryStream = new MemoryStream(client.DownloadData(uri)))
                     {
                         byte[] b = new byte[1024];
                         //写入临时文件
-                        using FileStream stream = new FileStream(new_filePath, FileMode.Create);
+                        using FileStream fileStream = new FileStream(new_filePath, FileMode.Create);
                         int i = 0;
-                        while ((i = strem.Read(b, 0, b.Length)) > 0)
-                            stream.Write(b, 0, i);
-                        stream.Close();
+                        while ((i = memoryStream.Read(b, 0, b.Length)) > 0)
+                            fileStream.Write(b, 0, i);
+                        fileStream.Close();
                     }
                     linkToFile = false;
                     saveWithDocument = true;
@@ -789,7 +789,7 @@ namespace WordEditor
         {
             if (install != null && !string.IsNullOrEmpty(WordDoc.FullName) && bExported)
             {
-                RunMothod(install, "UploadFile", Doc.FullName);
+                RunMethod(install, "UploadFile", Doc.FullName);
             }
         }
 
@@ -939,13 +939,13 @@ namespace WordEditor
             return Path.GetFullPath(path).StartsWith(baseFull, StringComparison.OrdinalIgnoreCase);
         }
 
-        object RunMothod(object obj, string mothod, params object[] args)
+        object RunMethod(object obj, string method, params object[] args)
         {
             try
             {
                 if (obj != null)
                 {
-                    return obj.GetType().InvokeMember(mothod, System.Reflection.BindingFlags.InvokeMethod, null, obj, args);
+                    return obj.GetType().InvokeMember(method, System.Reflection.BindingFlags.InvokeMethod, null, obj, args);
                 }
             }
             catch (Exception e)
@@ -987,12 +987,10 @@ namespace WordEditor
         #endregion
         #region IObjectSafety 接口实现
 
-        public void GetInterfacceSafyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
+        public void GetInterfaceSafetyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            pdwEnabledOptions = (int)(
-            CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_DATA);
-            pdwSupportedOptions = (int)(
-            CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_CALLER);
+            pdwEnabledOptions = (int)CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwSupportedOptions = (int)CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_CALLER;
         }
         //实现该接口声明的方法  
         public void SetInterfaceSafetyOptions(int riid, int dwOptionsSetMask, int dwEnabledOptions)
@@ -1008,7 +1006,7 @@ namespace WordEditor
     public interface IObjectSafety
     {
         [PreserveSig()]
-        void GetInterfacceSafyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
+        void GetInterfaceSafetyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
         [PreserveSig()]
         void SetInterfaceSafetyOptions(int riid, int dwOptionsSetMask, int dwEnabledOptions);
     }
