@@ -98,28 +98,14 @@ namespace PPTEditor
         {
             int processId;
             IntPtr ptrForegroundWindow;
-            bool bFlag;
-            bool bFlag1;
-            bool bFlag2;
-            bool bFlag3;
 
             do
             {
-                bFlag3 = false;
-                try
+                lock (lCtrlID)
                 {
-                    Monitor.Enter(lCtrlID, ref bFlag3);
                     if (CtrlID == 1)
                     {
                         break;
-                    }
-              
-                }
-                finally
-                {
-                    if (bFlag3)
-                    {
-                        Monitor.Exit(lCtrlID);
                     }
                 }
 
@@ -128,10 +114,8 @@ namespace PPTEditor
                 GetWindowThreadProcessId(ptrForegroundWindow, out processId);
                 if (processId == startXProcessID)
                 {
-                    bFlag = false;
-                    try
+                    lock (ChangeWin)
                     {
-                        Monitor.Enter(ChangeWin, ref bFlag);
                         try
                         {
                             if (!bCurPresent)
@@ -145,23 +129,13 @@ namespace PPTEditor
                         {
 
                         }
-
-                    }
-                    finally
-                    {
-                        if (bFlag)
-                        {
-                            Monitor.Exit(ChangeWin);
-                        }
                     }
 
                 }
                 else if (processId == pptProcessID)
                 {
-                    bFlag1 = false;
-                    try
+                    lock (ChangeWin)
                     {
-                        Monitor.Enter(ChangeWin, ref bFlag1);
                         try
                         {
                             if (PPTApp.ActivePresentation.FullName == CurPresent.FullName && bCurPresent == false)
@@ -174,22 +148,13 @@ namespace PPTEditor
                         {
                         }
                     }
-                    finally
-                    {
-                        if (bFlag1)
-                        {
-                            Monitor.Exit(ChangeWin);
-                        }
-                    }
 
 
                 }
                 else
                 {
-                    bFlag2 = false;
-                    try
+                    lock (ChangeWin)
                     {
-                        Monitor.Enter(ChangeWin, ref bFlag2);
                         try
                         {
                             if (bCurPresent == true) 
@@ -201,13 +166,6 @@ namespace PPTEditor
                         }
                         catch (Exception)
                         {
-                        }
-                    }
-                    finally
-                    {
-                        if (bFlag2)
-                        {
-                            Monitor.Exit(ChangeWin);
                         }
                     }
                 }
@@ -302,10 +260,6 @@ namespace PPTEditor
                 case 0x02:  //The main window has been destroyedm but the child window has not been destroyed.
                     break;
                 case 0x05:  //The window has been resized
-                    IntPtr wparam = m.LParam;
-
-                    int width = (int)m.LParam;
-                    int height = (int)m.LParam;
                     break;
                 default:
                     break;
@@ -365,7 +319,7 @@ namespace PPTEditor
                 if (value == 'E')
                 {
                     _language = LanguageType.E_English;
-                    _languageTod = 'E';
+                    _languageCode = 'E';
                     MessageBoxManager.OK = English.OK;
                     MessageBoxManager.Cancel = English.Cancel;
                     MessageBoxManager.Retry = English.Retry;
@@ -378,7 +332,7 @@ namespace PPTEditor
                 else
                 {
                     _language = LanguageType.E_Chinese;
-                    _languageTod = 'C';
+                    _languageCode = 'C';
                     MessageBoxManager.OK = Chinese.OK;
                     MessageBoxManager.Cancel = Chinese.Cancel;
                     MessageBoxManager.Retry = Chinese.Retry;
@@ -393,12 +347,12 @@ namespace PPTEditor
             {
                 if (_language == LanguageType.E_English)
                 {
-                    _languageTod='E';
+                    _languageCode='E';
                 }
-                return _languageTod;
+                return _languageCode;
             }
         }
-        private char _languageTod;
+        private char _languageCode;
         /// <summary>
         /// Web根目录
         /// </summary>
@@ -545,8 +499,8 @@ namespace PPTEditor
                         }
                         else
                         {
-                            Slide temp = (Slide)pptView.Slide;
-                            nNewSlideIndex = temp.SlideIndex;
+                            Slide curSlide = (Slide)pptView.Slide;
+                            nNewSlideIndex = curSlide.SlideIndex;
                         }
                         pptView.GotoSlide(nNewSlideIndex);
                         Slide s = slides[nNewSlideIndex];
@@ -799,8 +753,7 @@ namespace PPTEditor
                                 string strClientMD5 = "";
                                 string strServiceMD5 = "";
                                 ReadMD5FromIni(ref strClientMD5, ref strServiceMD5, file);
-                                string cMD5 = "";
-                                cMD5 = GetClientMD5(modelpath + file); //获得文件的md5
+                                string cMD5 = GetClientMD5(modelpath + file); //获得文件的md5
                                 if (cMD5 != strClientMD5)
                                 {
                                     if (pfDownload != null)
@@ -822,8 +775,7 @@ namespace PPTEditor
                                 }
                                 else
                                 {
-                                    string sMD5 = "";
-                                    sMD5 = GetServiceMD5(file);
+                                    string sMD5 = GetServiceMD5(file);
                                     if ((sMD5 != strServiceMD5))//判断MD5是否一致
                                     {
                                         if (pfDownload != null)
@@ -1031,9 +983,9 @@ namespace PPTEditor
                 } 
                 foreach (Slide slide in this.CurPresent.Slides)
                 {
-                    foreach (Hyperlink temp in slide.Hyperlinks)
+                    foreach (Hyperlink link in slide.Hyperlinks)
                     {
-                        MessageBox.Show(temp.Address);
+                        MessageBox.Show(link.Address);
                     }
                 }
             }
@@ -1132,25 +1084,25 @@ namespace PPTEditor
                     {
                         Slide slide = slides[i];
                         Microsoft.Office.Interop.PowerPoint.Shapes shps = slide.Shapes;
-                        int test = shps.Count;
-                        for (int j = 1; j <= test; j++)
+                        int shapeCount = shps.Count;
+                        for (int j = 1; j <= shapeCount; j++)
                         {
                             string name = (string)GetProperty(shps[j],"Name");
                             if (name.Contains("ShowModelCtl") || name.Contains("ShowModelCtrl"))
                             {
-                               string imagename1 = GetProperty(shps[j].OLEFormat.Object, "ModelFile") as string;
+                               string modelFile = GetProperty(shps[j].OLEFormat.Object, "ModelFile") as string;
                                string baseurl = GetProperty(shps[j].OLEFormat.Object, "BaseUrl") as string;
-                                if(!string.IsNullOrEmpty(imagename1))
+                                if(!string.IsNullOrEmpty(modelFile))
                                 {
                                     SetProperty(obj, "BaseUrl", baseurl);
-                                    RunMethod(obj, "ExportImage", imagename1, filepath);
-                                    int temp = imagename1.LastIndexOf("\\") > imagename1.LastIndexOf("/") ? imagename1.LastIndexOf("\\") : imagename1.LastIndexOf("/");
-                                    string filename = imagename1.Substring(temp + 1);
+                                    RunMethod(obj, "ExportImage", modelFile, filepath);
+                                    int index = modelFile.LastIndexOf("\\") > modelFile.LastIndexOf("/") ? modelFile.LastIndexOf("\\") : modelFile.LastIndexOf("/");
+                                    string filename = modelFile.Substring(index + 1);
                                     string tempfilename = filepath + filename;//设定在本地的图片名字
 
                                     lock (Downloadlockobj)
                                     {
-                                        DownloadFileQueue.Queue(tempfilename, imagename1);
+                                        DownloadFileQueue.Queue(tempfilename, modelFile);
                                         nDownloadFile++;
                                     }
                                     SetProperty(shps[j].OLEFormat.Object, "ModelFile", tempfilename);
@@ -1163,8 +1115,8 @@ namespace PPTEditor
                                 string moviepath = GetProperty(shps[j].OLEFormat.Object, "Movie") as string;
                                 if (!string.IsNullOrEmpty(moviepath))
                                 {
-                                    int temp = moviepath.LastIndexOf("\\") > moviepath.LastIndexOf("/") ? moviepath.LastIndexOf("\\") : moviepath.LastIndexOf("/");
-                                    string filename = moviepath.Substring(temp + 1);
+                                    int index = moviepath.LastIndexOf("\\") > moviepath.LastIndexOf("/") ? moviepath.LastIndexOf("\\") : moviepath.LastIndexOf("/");
+                                    string filename = moviepath.Substring(index + 1);
                                     string tempfilename = filepath + filename;//设定在本地的图片名字
 
                                     lock (Downloadlockobj)
@@ -1180,8 +1132,8 @@ namespace PPTEditor
                                 string URLPath = GetProperty(shps[j].OLEFormat.Object, "URL") as string;
                                 if (!string.IsNullOrEmpty(URLPath))
                                 {
-                                    int temp = URLPath.LastIndexOf("\\") > URLPath.LastIndexOf("/") ? URLPath.LastIndexOf("\\") : URLPath.LastIndexOf("/");
-                                    string filename = URLPath.Substring(temp + 1);
+                                    int index = URLPath.LastIndexOf("\\") > URLPath.LastIndexOf("/") ? URLPath.LastIndexOf("\\") : URLPath.LastIndexOf("/");
+                                    string filename = URLPath.Substring(index + 1);
                                     string tempfilename = filepath + filename; //设定在本地的图片名字
 
                                     lock (Downloadlockobj)
@@ -1243,8 +1195,8 @@ namespace PPTEditor
                         }
                         else
                         {
-                            Slide temp = (Slide)pptView.Slide;
-                            nNewSlideIndex = temp.SlideIndex;
+                            Slide curSlide = (Slide)pptView.Slide;
+                            nNewSlideIndex = curSlide.SlideIndex;
                         }
                         pptView.GotoSlide(nNewSlideIndex);
                         Slide curslide = s[nNewSlideIndex];
@@ -1275,10 +1227,8 @@ namespace PPTEditor
         }
         public string GetServiceMD5(string strfile)
         {
-            string strMD5 = "";
             int n = 1;//1表示文件的md5
-            strMD5 = Convert.ToString(RunMethod(install, "GetValueString", strfile,n));
-            return strMD5;
+            return Convert.ToString(RunMethod(install, "GetValueString", strfile,n));
         }
         public string GetClientMD5(string strFile)
         {
@@ -1374,10 +1324,8 @@ namespace PPTEditor
                 bRelease = true;
                 return;
             }
-            string strClientMD5 = "";
-            string strServiceMD5 = "";
-            strClientMD5 = GetClientMD5(m_strFileFullName);
-            strServiceMD5 = GetServiceMD5(m_strOpenFile);
+            string strClientMD5 = GetClientMD5(m_strFileFullName);
+            string strServiceMD5 = GetServiceMD5(m_strOpenFile);
             if (strServiceMD5 != strClientMD5)
             {
                 SaveMD5ToIni(strClientMD5, strClientMD5, m_strOpenFile);
@@ -1527,7 +1475,7 @@ namespace PPTEditor
         private object GetActiveXObject(Guid clsid)
         {
             Type objAppType = Type.GetTypeFromCLSID(clsid);// 首先， 按照GUID从注册表中加载COM组件  
-            if (objAppType == default(Type))
+            if (objAppType == null)
                 return null;
             return Activator.CreateInstance(objAppType);// 创建组件COM对象实例  
         }
@@ -1727,7 +1675,7 @@ namespace PPTEditor
                 ShpObjTp.InvokeMember("Visible", BindingFlags.SetProperty, null, ShpObj, new object[] { true });
                 ShpObjTp.InvokeMember("ModelFile", BindingFlags.SetProperty, null, ShpObj, new object[] { fileName });
                 ShpObjTp.InvokeMember("BaseUrl", BindingFlags.SetProperty, null, ShpObj, new object[] { _baseurl });
-                ShpObjTp.InvokeMember("LanguageVersion", BindingFlags.SetProperty, null, ShpObj, new object[] { _languageTod });
+                ShpObjTp.InvokeMember("LanguageVersion", BindingFlags.SetProperty, null, ShpObj, new object[] { _languageCode });
                 return ShpObj;
             }
             catch (Exception x)
@@ -1989,7 +1937,7 @@ namespace PPTEditor
                     //保存MD5值到文件
                     for (int i = 0; i < strList.Count; i++)
                     {
-                        sWrite.WriteLine((string)strList[i]);
+                        sWrite.WriteLine(strList[i]);
                     }
                     sWrite.Close();
                     sWrite.Dispose();
@@ -2085,16 +2033,13 @@ namespace PPTEditor
         //为了解决PPT对象关闭时不能自动关闭所共享的内存区域而新定义的对象
         private void GetMemShareInfo()
         {
-            bool lockTaken = false;
-            try
+            lock (ThreadExitobj)
             {
-                Monitor.Enter(ThreadExitobj, ref lockTaken);
-
                 while (!bShareInfoThreadExit)
                 {
                     lock (ChangeWin)//打开、关闭PPT时不读取
                     {
-                        if (CurPresent != null && ShareInfo.bSaved != (CurPresent.Saved == MsoTriState.msoFalse ? false : true))//接收原始PPT是否修改的状态
+                        if (CurPresent != null && ShareInfo.bSaved != (CurPresent.Saved != MsoTriState.msoFalse))//接收原始PPT是否修改的状态
                         {
                             MeMShareInfo MemInfo = new MeMShareInfo();
                             MemShare.ReadMemInfo(ref MemInfo);
@@ -2105,10 +2050,6 @@ namespace PPTEditor
                     }
                     Thread.Sleep(300);
                 }
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(ThreadExitobj);
             }
 
         }

@@ -152,9 +152,9 @@ namespace PPTEditor
                 // Passing INVALID_HANDLE_VALUE as the file backs the mapping with the paging file.
                 // If the name already exists, Windows returns the existing object.
                 this.m_hSharedMemoryFile = ShareMem.CreateFileMapping(
-                (int)INVALID_HANDLE_VALUE,
+                INVALID_HANDLE_VALUE,
                 IntPtr.Zero,
-                (uint)(PAGE_READWRITE),
+                (uint)PAGE_READWRITE,
                 0,
                 (uint)lngSize,
                 strName);
@@ -484,10 +484,9 @@ namespace PPTEditor
                 byte[] bytData = new byte[m_length];
                 this.Read( ref bytData );
 
-                String aa = Encoding.Unicode.GetString(bytData);
+                String strData = Encoding.Unicode.GetString(bytData);
                 
-                string[] strArray = null;
-                strArray = System.Text.RegularExpressions.Regex.Split(aa, "/0");
+                string[] strArray = Regex.Split(strData, "/0");
                 
                 foreach (string item in strArray)
                 {
@@ -586,8 +585,7 @@ namespace PPTEditor
                String[] strInfoArray = strInfoContent.Split(';');
                foreach (String strItemInfoContent in strInfoArray)
                {
-                   int strbegin = -1;
-                   strbegin  = strItemInfoContent.IndexOf("FileName:");
+                   int strbegin = strItemInfoContent.IndexOf("FileName:");
                    if (strbegin != -1)
                    {
                        int nameBegin = strbegin + "FileName:".Length;
