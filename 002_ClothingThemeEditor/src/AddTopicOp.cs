@@ -50,9 +50,9 @@ namespace ClothingThemeEditor
         /// <summary>
         /// 完成bufferG画图工作
         /// </summary>
-        public override void Paint(Graphics grahpics)
+        public override void Paint(Graphics graphics)
         {
-            m_topicCtrl.PaintCtrlArea(grahpics, m_curPt);            
+            m_topicCtrl.PaintCtrlArea(graphics, m_curPt);            
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ClothingThemeEditor
             m_graphMgr.ChangeGraphicsOpState(new ChooseGraphicsOp());
         }
 
-        public override void Paint(Graphics grahpics)
+        public override void Paint(Graphics graphics)
         {
 
         }

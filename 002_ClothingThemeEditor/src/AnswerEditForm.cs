@@ -23,7 +23,6 @@ namespace ClothingThemeEditor
                 answerArray[i] = (String)m_answerCB.Items[i];
             }
             textBox1.Lines = answerArray;
-            return;
         }
 
         private void Canclebutton_Click(object sender, EventArgs e)
@@ -43,7 +42,6 @@ namespace ClothingThemeEditor
             }
 
             Close();
-            return;
         }
  
         private ComboBox m_answerCB;

@@ -43,7 +43,7 @@ namespace ClothingThemeEditor
 
         }
 
-        public override void Paint(Graphics grahpics)
+        public override void Paint(Graphics graphics)
         {
 
         }

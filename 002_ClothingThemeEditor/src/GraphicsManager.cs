@@ -14,7 +14,7 @@ namespace ClothingThemeEditor
         public abstract void Down(GraphicsManager graphManager, PictureBox picBox, Point pt);
         public abstract void Move(GraphicsManager graphManager, PictureBox picBox, Point pt);
         public abstract void Up(ToolStripButton arrowButton, PictureBox picBox, Point pt);
-        public abstract void Paint(Graphics grahpics);
+        public abstract void Paint(Graphics graphics);
     }
 
 
@@ -50,7 +50,7 @@ namespace ClothingThemeEditor
             m_graphMgr.ChangeGraphicsOpState(new ChooseGraphicsOp());
         }
 
-        public override void Paint(Graphics grahpics)
+        public override void Paint(Graphics graphics)
         {
         }
 

@@ -113,8 +113,8 @@ namespace ClothingThemeEditor
                 return;
             }
             //通过文件名字加载布局文件
-            bool bDwonload = DownLoadFile(strLayoutFile);
-            if (!bDwonload)
+            bool bDownload = DownLoadFile(strLayoutFile);
+            if (!bDownload)
             {
                 MessageBox.Show(string.Format("布局文件 {0} 下载失败", strLayoutFile));
                 return;
@@ -211,12 +211,12 @@ namespace ClothingThemeEditor
             m_graphicsManager.ChangeGraphicsOpState(new AddArrowGraphics());//转变操作状态
             ((ToolStripButton)sender).BackColor = Color.Red;
             EditPictureBox.Cursor = Cursors.Cross;
-            UpdateToolScript(sender, EditToolStrip);
+            UpdateToolStrip(sender, EditToolStrip);
         }
 
         private void PictureButton_Click(object sender, EventArgs e)
         {
-            UpdateToolScript(sender, EditToolStrip);
+            UpdateToolStrip(sender, EditToolStrip);
 
             using OpenFileDialog dlg = new OpenFileDialog();
             dlg.Multiselect = false;
@@ -242,10 +242,10 @@ namespace ClothingThemeEditor
         {
             m_graphicsManager.ChangeGraphicsOpState(new AddTopicOp(m_graphicsManager));
             EditPictureBox.Cursor = Cursors.Cross;
-            UpdateToolScript(sender, EditToolStrip);
+            UpdateToolStrip(sender, EditToolStrip);
         }
 
-        private void UpdateToolScript(object sender, ToolStrip toolStrip)
+        private void UpdateToolStrip(object sender, ToolStrip toolStrip)
         {
             ToolStripItemCollection toolItemArray = toolStrip.Items;
             for (int i = 0; i < toolItemArray.Count; ++i)
@@ -265,7 +265,7 @@ namespace ClothingThemeEditor
             for (int i = 0; i < m_graphicsManager.ListGraphics.Count; ++i)
             {
                 VirtualGraphics virtualGraphics = m_graphicsManager.ListGraphics[i];
-                if (!virtualGraphics.IsToGrahicsData())
+                if (!virtualGraphics.IsToGraphicsData())
                 {
                     return;
                 }
@@ -389,8 +389,8 @@ namespace ClothingThemeEditor
 
         public int GetInterfaceSafetyOptions(ref Guid riid, ref int pdwSupportedOptions, ref int pdwEnabledOptions)
         {
-            pdwSupportedOptions = (int)(ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER);
-            pdwEnabledOptions = (int)(ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA);
+            pdwSupportedOptions = (int)ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER;
+            pdwEnabledOptions = (int)ActiveXSafety.ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA;
             return 0; //S_OK
         }
 

@@ -29,7 +29,7 @@ namespace ClothingThemeEditor
         /// <summary>
         /// 完成bufferG画图工作
         /// </summary>
-        public override void Paint(Graphics grahpics)
+        public override void Paint(Graphics graphics)
         {
         }
     }

@@ -314,10 +314,10 @@ namespace ClothingThemeEditor
             topicData.zOrder = nZOrder;
             topicData.number = m_usIndex;
             topicData.description = m_descriptionBox.Text;
-            // Convert.ToInt32 throws on text that is not a number. IsToGrahicsData has to pass first.
+            // Convert.ToInt32 throws on text that is not a number. IsToGraphicsData has to pass first.
             topicData.score = Convert.ToInt32(m_pointBox.Text);
             topicData.leftTopPt = new CustomPt(m_topicArea.X, m_topicArea.Y);
-            // SelectedItem must not be null here. IsToGrahicsData checks this too.
+            // SelectedItem must not be null here. IsToGraphicsData checks this too.
             topicData.CorrectAnswer = m_answerCB.SelectedItem.ToString();
             topicData.answerList = new List<string>();
             for (int i = 0; i < m_answerCB.Items.Count; ++i)
@@ -330,7 +330,7 @@ namespace ClothingThemeEditor
         /// 测试课件问题是否设置完整, 完整返回true，不完整返回false
         /// 每个课件问题控件，都要有题目名称，分数( 正整数)，备选答案（至少有一个备选答案）
         /// </summary>
-        public override bool IsToGrahicsData()
+        public override bool IsToGraphicsData()
         {
             //测试题目名称是否设置
             if (m_descriptionBox.Text.Length == 0)

@@ -20,7 +20,7 @@ namespace ClothingThemeEditor
         public abstract void PaintAdjustArea(Graphics graphics);
         public abstract void ToGraphicsData(LayoutData layoutData, int nZOrder);
 
-        public abstract bool IsToGrahicsData();
+        public abstract bool IsToGraphicsData();
     }
 
     public class Picture : VirtualGraphics
@@ -110,7 +110,7 @@ namespace ClothingThemeEditor
             layoutData.pictureArray.Add(pictureData);
         }
 
-        public override bool IsToGrahicsData()
+        public override bool IsToGraphicsData()
         {
             return true;
         }
@@ -274,7 +274,7 @@ namespace ClothingThemeEditor
             layoutData.arrowArray.Add(arrowData);
         }
 
-        public override bool IsToGrahicsData()
+        public override bool IsToGraphicsData()
         {
             return true;
         }
