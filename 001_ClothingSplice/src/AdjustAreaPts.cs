@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using String = System.String;
 
 namespace ClothingSplice
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using String = System.String;
 
 namespace ClothingSplice
 {

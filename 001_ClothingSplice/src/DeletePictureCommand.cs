@@ -1,5 +1,4 @@
 using System;
-using String = System.String;
 
 namespace ClothingSplice
 {

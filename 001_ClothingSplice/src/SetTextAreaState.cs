@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Graphics = System.Drawing.Graphics;
-using String = System.String;
 namespace ClothingSplice
 {
     class SetTextAreaState : State

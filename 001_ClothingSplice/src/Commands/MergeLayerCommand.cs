@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using String = System.String;
 
 namespace ClothingSplice.Commands
 {

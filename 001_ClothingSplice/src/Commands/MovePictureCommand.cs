@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using String = System.String;
 
 namespace ClothingSplice.Commands
 {
