@@ -263,7 +263,7 @@ namespace Tests
                 editor.Mouse(editor.R, "Move", 200, 150, MouseButtons.None);
                 editor.Mouse(editor.R, "Down", 200, 150);
                 Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)layer.m_renderImg).GetPixel(39, 0).ToArgb());
-                Assert.Equal(LPFilpType.Horiz, layer.m_flipType);
+                Assert.Equal(LPFlipType.Horiz, layer.m_flipType);
                 editor.Mouse(editor.R, "Up", 200, 150);
                 editor.Click("UndoToolStripButton");
                 Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)layer.m_renderImg).GetPixel(0, 0).ToArgb());

@@ -97,7 +97,7 @@ namespace ClothingSplice
         public float m_fAngle;//图像旋转角度
         public AdjustType m_adjustType;//调整图像大小类型
         public AdjustAreaPts m_adjustAreaPts;//图像可调整点的位置
-        public LPFilpType m_flipType;//图像旋翻转类型
+        public LPFlipType m_flipType;//图像旋翻转类型
         public ImgType m_imgType;//相框图像的类型
         public LayerPicture(PictureMgr.SetUpdateCallback funcCallback)
             : base(funcCallback)
@@ -869,20 +869,20 @@ namespace ClothingSplice
             return false;
         }
 
-        public void FilpPicture(PictureMgr.ToolsType type)
+        public void FlipPicture(PictureMgr.ToolsType type)
         {
             RotateFlipType nRotateFlipType;
             if (type == PictureMgr.ToolsType.FILP_HORIZ)
             {
                 nRotateFlipType = RotateFlipType.RotateNoneFlipX;
                 // XOR toggles the flag, so flipping twice returns to the original state.
-                m_flipType ^= LPFilpType.Horiz;
+                m_flipType ^= LPFlipType.Horiz;
             }
             else
             {
                 // Rotating 180 degrees and then flipping in X gives a vertical flip.
                 nRotateFlipType = RotateFlipType.Rotate180FlipX;
-                m_flipType ^= LPFilpType.Vertical;
+                m_flipType ^= LPFlipType.Vertical;
             }
 
             // The source, the scaled image and the rendered image are all flipped, so later

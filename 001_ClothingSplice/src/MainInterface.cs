@@ -951,14 +951,14 @@ namespace ClothingSplice
 
         private void 水平翻转ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            FilpPictureCommand cmd = new FilpPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_HORIZ);
+            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_HORIZ);
             cmd.Redo();
             m_treePicTbl.AddUndoCmd(cmd);
         }
 
         private void 垂直翻转ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            FilpPictureCommand cmd = new FilpPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_VERTICAL);
+            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_VERTICAL);
             cmd.Redo();
             m_treePicTbl.AddUndoCmd(cmd);
         }
@@ -970,7 +970,7 @@ namespace ClothingSplice
                 ShowData data = new ShowData(EShowType.ROTATE);
                 data.SetData(((LayerPicture)m_treePicTbl.GetHitPicture()).m_fAngle);
                 data.ShowDialog();
-                FilpPictureCommand cmd = new FilpPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.ROTATEFREE,data.GetData());
+                FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.ROTATEFREE,data.GetData());
                 cmd.Redo();
                 m_treePicTbl.AddUndoCmd(cmd);
             }

@@ -164,19 +164,19 @@ namespace ClothingSplice
                 // lock Image.FromFile holds.
                 RPic.SrcImage = new Bitmap(image);
                 image.Dispose();
-                RPic.m_flipType = LPFilpType.None;
+                RPic.m_flipType = LPFlipType.None;
                 if (rect.Length >= 5)
                 {
-                    RPic.m_flipType = (LPFilpType)Convert.ToInt32(rect[4]);
+                    RPic.m_flipType = (LPFlipType)Convert.ToInt32(rect[4]);
 
-                    if (RPic.m_flipType != LPFilpType.None)
+                    if (RPic.m_flipType != LPFlipType.None)
                     {
                         System.Drawing.RotateFlipType filpType;
-                        if (RPic.m_flipType == LPFilpType.Horiz)
+                        if (RPic.m_flipType == LPFlipType.Horiz)
                         {
                             filpType = System.Drawing.RotateFlipType.RotateNoneFlipX;
                         }
-                        else if (RPic.m_flipType == LPFilpType.Vertical)
+                        else if (RPic.m_flipType == LPFlipType.Vertical)
                         {
                             filpType = System.Drawing.RotateFlipType.RotateNoneFlipY;
                         }
@@ -2155,7 +2155,7 @@ namespace ClothingSplice
                 {
                     case ToolsType.FILP_VERTICAL:
                     case ToolsType.FILP_HORIZ:
-                        m_pCurStateChild = new FilpPictureState(m_curToolType);
+                        m_pCurStateChild = new FlipPictureState(m_curToolType);
                         break;
                     case ToolsType.DELETE:
                         m_pCurStateChild = new DeletePictureState();

@@ -5,7 +5,7 @@ namespace ClothingSplice
     /// <summary>
     /// HxV means flipped both horizontally and vertically.
     /// </summary>
-    public enum LPFilpType
+    public enum LPFlipType
     {
         None,
         Horiz,

@@ -8,11 +8,11 @@ namespace ClothingSplice
     /// Flips the clicked layer horizontally or vertically, depending on the tool type given at
     /// construction.
     /// </summary>
-    public class FilpPictureState : State
+    public class FlipPictureState : State
     {
         PictureMgr.ToolsType m_curToolType;
 
-        public FilpPictureState(PictureMgr.ToolsType toolType)
+        public FlipPictureState(PictureMgr.ToolsType toolType)
         {
             m_curToolType = toolType; 
         }
@@ -39,7 +39,7 @@ namespace ClothingSplice
 
             // Each click makes its own command, applies it at once and pushes it to undo, so every
             // flip is undone separately.
-            FilpPictureCommand flipPC = new FilpPictureCommand(lyPicture, m_curToolType);
+            FlipPictureCommand flipPC = new FlipPictureCommand(lyPicture, m_curToolType);
 
             flipPC.Redo();
             pm.AddUndoCmd(flipPC);

@@ -4,13 +4,13 @@ namespace ClothingSplice
     /// Undoable flip or free-rotate step on one picture layer; flips reverse by repeating the same
     /// flip.
     /// </summary>
-    class FilpPictureCommand:Command
+    class FlipPictureCommand:Command
     {
         LayerPicture m_lyPic;
         PictureMgr.ToolsType m_type;
         private float m_curfAngle;
         private float m_lastfAngle;
-        public FilpPictureCommand(LayerPicture lyPic,PictureMgr.ToolsType type)
+        public FlipPictureCommand(LayerPicture lyPic,PictureMgr.ToolsType type)
         {
             m_lyPic = lyPic;
             m_type = type;
@@ -19,7 +19,7 @@ namespace ClothingSplice
         /// The angle overload is meant for ROTATEFREE; the other constructor leaves both angles at
         /// zero.
         /// </summary>
-        public FilpPictureCommand(LayerPicture lyPic, PictureMgr.ToolsType type, float fAngle)
+        public FlipPictureCommand(LayerPicture lyPic, PictureMgr.ToolsType type, float fAngle)
         {
             m_lyPic = lyPic;
             m_type = type;
@@ -35,7 +35,7 @@ namespace ClothingSplice
                     m_lyPic.Rotate(m_curfAngle);
                     return;
                 }
-            m_lyPic.FilpPicture(m_type);
+            m_lyPic.FlipPicture(m_type);
         }
 
         public override void Undo()
@@ -45,7 +45,7 @@ namespace ClothingSplice
                 m_lyPic.Rotate(m_lastfAngle);
                 return;
             }
-            m_lyPic.FilpPicture(m_type);
+            m_lyPic.FlipPicture(m_type);
         }
     }
 }
