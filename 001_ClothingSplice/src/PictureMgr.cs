@@ -767,34 +767,34 @@ namespace ClothingSplice
             if (m_HitPicture == null)
             { return; }
             //先建立一个新图层
-            LayerPicture newLayerPiture = new LayerPicture(new SetUpdateCallback(SetUpdate));
+            LayerPicture newLayerPicture = new LayerPicture(new SetUpdateCallback(SetUpdate));
             // AddPicture runs before the images are set, so the new layer takes the next NLayer
             // and ends up above the hit picture.
-            AddPicture(newLayerPiture, m_RWorkPicBox);
-            newLayerPiture.SrcImage = new Bitmap(m_HitPicture.m_renderImg, m_HitPicture.Rect.Width, m_HitPicture.Rect.Height);
-            newLayerPiture.Rect = m_HitPicture.Rect;
-            newLayerPiture.m_fAngle = ((LayerPicture)m_HitPicture).m_fAngle;
-            newLayerPiture.m_centerPt = ((LayerPicture)m_HitPicture).m_centerPt;
+            AddPicture(newLayerPicture, m_RWorkPicBox);
+            newLayerPicture.SrcImage = new Bitmap(m_HitPicture.m_renderImg, m_HitPicture.Rect.Width, m_HitPicture.Rect.Height);
+            newLayerPicture.Rect = m_HitPicture.Rect;
+            newLayerPicture.m_fAngle = ((LayerPicture)m_HitPicture).m_fAngle;
+            newLayerPicture.m_centerPt = ((LayerPicture)m_HitPicture).m_centerPt;
             // Update Layer
-            newLayerPiture.CalcAdjustAreaPts();
-            newLayerPiture.m_renderImg = (Image)newLayerPiture.SrcImage.Clone();
-            newLayerPiture.NewImage = (Image)newLayerPiture.SrcImage.Clone();
-            newLayerPiture.m_imgType = ImgType.NewPicture;
-            newLayerPiture.m_srcFilName = "AnyWay";
+            newLayerPicture.CalcAdjustAreaPts();
+            newLayerPicture.m_renderImg = (Image)newLayerPicture.SrcImage.Clone();
+            newLayerPicture.NewImage = (Image)newLayerPicture.SrcImage.Clone();
+            newLayerPicture.m_imgType = ImgType.NewPicture;
+            newLayerPicture.m_srcFilName = "AnyWay";
 
             // 贴花的处理问题
-            int iNewLayerWidth = newLayerPiture.m_renderImg.Width;
-            int iNewLayerHeight = newLayerPiture.m_renderImg.Height;
+            int iNewLayerWidth = newLayerPicture.m_renderImg.Width;
+            int iNewLayerHeight = newLayerPicture.m_renderImg.Height;
             // 此处重置新图层的真实坐标是为了后面计算该图层绘制的像素点是否带Alpha值
-            newLayerPiture.LpRect = new Rectangle(m_HitPicture.Rect.X, m_HitPicture.Rect.Y, iNewLayerWidth, iNewLayerHeight);
+            newLayerPicture.LpRect = new Rectangle(m_HitPicture.Rect.X, m_HitPicture.Rect.Y, iNewLayerWidth, iNewLayerHeight);
             // Samples the seed colour before filling. Every later tolerance comparison uses this
             // colour.
-            bool isPixelAvailable = GetPickPointColor(nX, nY, ref newLayerPiture, ref nPickColor);
-            regionFillCmd.SetLayerPicture(newLayerPiture);
+            bool isPixelAvailable = GetPickPointColor(nX, nY, ref newLayerPicture, ref nPickColor);
+            regionFillCmd.SetLayerPicture(newLayerPicture);
             if (m_curPaintBucketLabel.BackgroundImage == null)
             {
                 RegionFillByColor(nX, nY, m_curPaintBucketLabel.BackColor.ToArgb(),
-                    Color.FromArgb(nPickColor), newLayerPiture);
+                    Color.FromArgb(nPickColor), newLayerPicture);
             }
             else
             {
@@ -819,7 +819,7 @@ namespace ClothingSplice
                 g.DrawImage(material, 0, 0, karmaImage.Width, karmaImage.Height);
                 g.Dispose();
                 using Bitmap textureArea = RegionFillByImage(nX, nY, (Image)karmaImage, Color.FromArgb(nPickColor),
-                    newLayerPiture, m_bFillSource, texture);
+                    newLayerPicture, m_bFillSource, texture);
                 Bitmap bmp = (Bitmap)textureArea.Clone();
 
 
@@ -832,7 +832,7 @@ namespace ClothingSplice
                 }
                 else
                 {
-                    TextureAdjustForm myTextureFrm = new TextureAdjustForm(this, newLayerPiture, 100, 100, bmp);
+                    TextureAdjustForm myTextureFrm = new TextureAdjustForm(this, newLayerPicture, 100, 100, bmp);
                     myTextureFrm.ShowDialog();
                 }
             }
@@ -1768,7 +1768,7 @@ namespace ClothingSplice
                     picture.DrawGrap(graphics0, drawRect);
                 }
                 graphics0.Dispose();
-                mlc.SetMergerLayerPictures(laypers);
+                mlc.SetMergeLayerPictures(laypers);
                 // 移动图层，再对选中图层操作的过程中，总会发生诡异的错误
                 // 清除原有图层的移动锚，而换做是一个新增的图层的方式可以尝试解决
                 // 值得一提的是，剪切，移动，复制，拖动过程中的图片只是起到提供操作相应的标记作用，
@@ -1799,7 +1799,7 @@ namespace ClothingSplice
                 newLayerPicture.m_srcFilName = "AnyWay";
                 newLayerPicture.m_drawGraphs.Clear();
                 pm.AddPicture(newLayerPicture, pm.GetRWorkPictureBox());
-                mlc.MergeLayper = newLayerPicture;
+                mlc.MergeLayer = newLayerPicture;
             }
         }
         /// <summary>
@@ -1823,27 +1823,27 @@ namespace ClothingSplice
         /// <param name="drawLineCommand">画命令</param>
         public void DrawLine(DrawCommand drawLineCommand)
         {
-            LayerPicture newLayerPiture = drawLineCommand.LyPic;
+            LayerPicture newLayerPicture = drawLineCommand.LyPic;
 
-            if (newLayerPiture == null || drawLineCommand.Points.Count < 2)
+            if (newLayerPicture == null || drawLineCommand.Points.Count < 2)
             {
                 return;
             }
-            Point startPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPiture.m_fAngle),
-                new Point(drawLineCommand.Points[0].X, drawLineCommand.Points[0].Y), newLayerPiture.m_centerPt);
-            Point endPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPiture.m_fAngle),
-                new Point(drawLineCommand.Points[1].X, drawLineCommand.Points[1].Y), newLayerPiture.m_centerPt);
+            Point startPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPicture.m_fAngle),
+                new Point(drawLineCommand.Points[0].X, drawLineCommand.Points[0].Y), newLayerPicture.m_centerPt);
+            Point endPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPicture.m_fAngle),
+                new Point(drawLineCommand.Points[1].X, drawLineCommand.Points[1].Y), newLayerPicture.m_centerPt);
 
 
-            startPoint = new Point(startPoint.X - newLayerPiture.Rect.X, startPoint.Y - newLayerPiture.Rect.Y);
-            endPoint = new Point(endPoint.X - newLayerPiture.Rect.X, endPoint.Y - newLayerPiture.Rect.Y);
+            startPoint = new Point(startPoint.X - newLayerPicture.Rect.X, startPoint.Y - newLayerPicture.Rect.Y);
+            endPoint = new Point(endPoint.X - newLayerPicture.Rect.X, endPoint.Y - newLayerPicture.Rect.Y);
 
-            Bitmap newImg = new Bitmap(drawLineCommand.LastRenderImg, newLayerPiture.Rect.Width, newLayerPiture.Rect.Height);
+            Bitmap newImg = new Bitmap(drawLineCommand.LastRenderImg, newLayerPicture.Rect.Width, newLayerPicture.Rect.Height);
             Graphics gra = Graphics.FromImage(newImg);
 
             gra.DrawLine(drawLineCommand.Pen, startPoint, endPoint);
             gra.Dispose();
-            newLayerPiture.m_renderImg = newImg;
+            newLayerPicture.m_renderImg = newImg;
             m_RWorkPicBox.Invalidate();
         }
 
@@ -1853,26 +1853,26 @@ namespace ClothingSplice
         /// <param name="drawLineCommand">画曲线命令</param>
         public void DrawCurve(DrawCommand drawLineCommand)
         {
-            LayerPicture newLayerPiture = (LayerPicture)m_HitPicture;
+            LayerPicture newLayerPicture = (LayerPicture)m_HitPicture;
 
-            if (newLayerPiture == null || drawLineCommand.Points.Count == 0)
+            if (newLayerPicture == null || drawLineCommand.Points.Count == 0)
             {
                 return;
             }
             Point[] newPoints = new Point[drawLineCommand.Points.Count];
             for (int i = 0; i < drawLineCommand.Points.Count; i++)
             {
-                Point tmPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPiture.m_fAngle),
-                            new Point(drawLineCommand.Points[i].X, drawLineCommand.Points[i].Y), newLayerPiture.m_centerPt);
-                newPoints[i] = new Point(tmPoint.X - newLayerPiture.Rect.X, tmPoint.Y - newLayerPiture.Rect.Y);
+                Point tmPoint = AngleHelper.CalcRotateCoordBefore(AngleHelper.AngleToRadian(newLayerPicture.m_fAngle),
+                            new Point(drawLineCommand.Points[i].X, drawLineCommand.Points[i].Y), newLayerPicture.m_centerPt);
+                newPoints[i] = new Point(tmPoint.X - newLayerPicture.Rect.X, tmPoint.Y - newLayerPicture.Rect.Y);
             }
 
 
-            Bitmap newImg = new Bitmap(drawLineCommand.LastRenderImg, newLayerPiture.Rect.Width, newLayerPiture.Rect.Height);
+            Bitmap newImg = new Bitmap(drawLineCommand.LastRenderImg, newLayerPicture.Rect.Width, newLayerPicture.Rect.Height);
             Graphics gra = Graphics.FromImage(newImg);
             gra.DrawCurve(drawLineCommand.Pen, newPoints, 1);
             gra.Dispose();
-            newLayerPiture.m_renderImg = newImg;
+            newLayerPicture.m_renderImg = newImg;
             m_RWorkPicBox.Invalidate();
         }
 

@@ -91,10 +91,10 @@ namespace ClothingSplice
                     tmpPt.Y - nHeight / 2, nWidth, nHeight);
 
                 picMgr.AddPicture(lp, picBox);
-                AddPictureCommand comand = new AddPictureCommand(picMgr, lp);
+                AddPictureCommand command = new AddPictureCommand(picMgr, lp);
                 // The add runs first and only then goes on the undo stack, so undoing removes a
                 // layer that is already in the box.
-                picMgr.AddUndoCmd(comand);
+                picMgr.AddUndoCmd(command);
             }
         }
 

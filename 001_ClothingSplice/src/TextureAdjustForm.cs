@@ -334,12 +334,12 @@ namespace ClothingSplice
                 // angle or size reuses the old mask.
                 if (m_tempBitmap == null)
                 {
-                    Graphics grahpics = Graphics.FromImage(tempBitmap);
+                    Graphics tileGraphics = Graphics.FromImage(tempBitmap);
                     TextureBrush textureBrush = new TextureBrush(
                         m_curFillTexture.image, WrapMode.Tile);
-                    grahpics.FillRectangle(textureBrush, 0, 0,
+                    tileGraphics.FillRectangle(textureBrush, 0, 0,
                         (int)fWidth, (int)fHeight);
-                    grahpics.Dispose();
+                    tileGraphics.Dispose();
 
                     Graphics graphics = Graphics.FromImage(ret);
                     //平移变换到结果图像的中央

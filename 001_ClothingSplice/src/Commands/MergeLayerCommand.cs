@@ -4,32 +4,32 @@ using System.Collections.Generic;
 namespace ClothingSplice.Commands
 {
     /// <summary>
-    /// MergeLayper and SetMergerLayerPictures must both be set before Redo or Undo is called.
+    /// MergeLayer and SetMergeLayerPictures must both be set before Redo or Undo is called.
     /// </summary>
     public class MergeLayerCommand : Command
     {
         List<LayerPicture> m_mergeLayerPictures;
-        PictureMgr m_pictuerMgr;
-        LayerPicture m_mergeLayper;
+        PictureMgr m_pictureMgr;
+        LayerPicture m_mergeLayer;
 
-        public LayerPicture MergeLayper
+        public LayerPicture MergeLayer
         {
-            get { return m_mergeLayper; }
-            set { m_mergeLayper = value; }
+            get { return m_mergeLayer; }
+            set { m_mergeLayer = value; }
         }
 
         public MergeLayerCommand(PictureMgr mgr)
         {
-            m_pictuerMgr = mgr;
+            m_pictureMgr = mgr;
         }
 
-        public void SetMergerLayerPictures(List<LayerPicture> llp)
+        public void SetMergeLayerPictures(List<LayerPicture> llp)
         {
             m_mergeLayerPictures = llp;
         }
         public override void Redo()
         {
-            var rlpList = m_pictuerMgr.GetPicturesList(m_pictuerMgr.GetRWorkPictureBox());
+            var rlpList = m_pictureMgr.GetPicturesList(m_pictureMgr.GetRWorkPictureBox());
             for (int i = 0; i < m_mergeLayerPictures.Count; i++)
             {
                 for (int j = 0; j < rlpList.Count; j++)
@@ -43,17 +43,17 @@ namespace ClothingSplice.Commands
                     }
                 }
             }
-            m_pictuerMgr.AddPicture(MergeLayper, m_pictuerMgr.GetRWorkPictureBox());
+            m_pictureMgr.AddPicture(MergeLayer, m_pictureMgr.GetRWorkPictureBox());
         }
 
         public override void Undo()
         {
             // Undo puts the source layers back by adding them again, so they land after any layers
             // still in the list rather than at their original positions.
-            m_pictuerMgr.DeletePicture(MergeLayper,m_pictuerMgr.GetPicturesList(m_pictuerMgr.GetRWorkPictureBox()));
+            m_pictureMgr.DeletePicture(MergeLayer,m_pictureMgr.GetPicturesList(m_pictureMgr.GetRWorkPictureBox()));
             for (int i = 0; i < m_mergeLayerPictures.Count; i++)
             {
-                m_pictuerMgr.AddPicture(m_mergeLayerPictures[i], m_pictuerMgr.GetRWorkPictureBox());
+                m_pictureMgr.AddPicture(m_mergeLayerPictures[i], m_pictureMgr.GetRWorkPictureBox());
             }
         }
     }

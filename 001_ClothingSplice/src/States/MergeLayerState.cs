@@ -39,7 +39,7 @@ namespace ClothingSplice.States
         {
             // Pushed on release only when a merge was made (it set the merged layer).
             PictureMgr pm = (PictureMgr)sender;
-            if (m_mergeLayerCommand.MergeLayper != null)
+            if (m_mergeLayerCommand.MergeLayer != null)
                 pm.AddUndoCmd(m_mergeLayerCommand);
         }
 
