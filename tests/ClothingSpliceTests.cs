@@ -43,7 +43,7 @@ namespace Tests
                 }
             }
 
-            public PictureMgr Mgr { get { return Ui.Field<PictureMgr>(Ctrl, "m_treePicTbl"); } }
+            public PictureMgr Mgr { get { return Ui.Field<PictureMgr>(Ctrl, "m_picMgr"); } }
             public PictureBox L { get { return Ui.Field<PictureBox>(Ctrl, "LWorkPictureBox"); } }
             public PictureBox R { get { return Ui.Field<PictureBox>(Ctrl, "RWorkPictureBox"); } }
             public List<LayerPicture> Layers { get { return Mgr.GetPicturesList(R).Cast<LayerPicture>().ToList(); } }

@@ -19,7 +19,7 @@ namespace ClothingSplice
         public delegate void SaveGraphicsDataHandler(string strEditorSqlData);
         public event SaveGraphicsDataHandler SaveGraphicsData;
 
-        private PictureMgr m_treePicTbl = null;
+        private PictureMgr m_picMgr = null;
         private string m_curTreeRootName = "";
         private Color m_curFillColor;
         private Bitmap m_curFillTexture;
@@ -77,15 +77,15 @@ namespace ClothingSplice
         #endregion
         public void InitUI()
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
             {
-                m_treePicTbl = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
-                m_treePicTbl.SetPaintBucketLabel(PaintBucketToolStripLabel);
-                m_treePicTbl.m_redoCmdList.Clear();
-                m_treePicTbl.m_undoCmdList.Clear();
-                m_treePicTbl.SetUndoButton(UndoToolStripButton);
-                m_treePicTbl.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
-                m_treePicTbl.SaveButton = SaveToolStripButton;
+                m_picMgr = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
+                m_picMgr.SetPaintBucketLabel(PaintBucketToolStripLabel);
+                m_picMgr.m_redoCmdList.Clear();
+                m_picMgr.m_undoCmdList.Clear();
+                m_picMgr.SetUndoButton(UndoToolStripButton);
+                m_picMgr.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
+                m_picMgr.SaveButton = SaveToolStripButton;
             }
         }
         private void Init()
@@ -194,18 +194,18 @@ namespace ClothingSplice
         }
         public void InitProjectByJsonData(string strJsonData)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
             {
-                m_treePicTbl = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
-                m_treePicTbl.SetPaintBucketLabel(PaintBucketToolStripLabel);
-                m_treePicTbl.m_redoCmdList.Clear();
-                m_treePicTbl.m_undoCmdList.Clear();
-                m_treePicTbl.SetUndoButton(UndoToolStripButton);
-                m_treePicTbl.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
-                m_treePicTbl.SaveButton = SaveToolStripButton;
+                m_picMgr = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
+                m_picMgr.SetPaintBucketLabel(PaintBucketToolStripLabel);
+                m_picMgr.m_redoCmdList.Clear();
+                m_picMgr.m_undoCmdList.Clear();
+                m_picMgr.SetUndoButton(UndoToolStripButton);
+                m_picMgr.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
+                m_picMgr.SaveButton = SaveToolStripButton;
             }
             //清空列表，释放缓存
-            List<Object> picArray = m_treePicTbl.GetPicturesList(RWorkPictureBox);
+            List<Object> picArray = m_picMgr.GetPicturesList(RWorkPictureBox);
             picArray.Clear();
 
             if (strJsonData.Length == 0)
@@ -247,7 +247,7 @@ namespace ClothingSplice
                 }
             }
 
-            m_treePicTbl.InitProjectGraphics(nodes, m_fileClient.ModelPath);
+            m_picMgr.InitProjectGraphics(nodes, m_fileClient.ModelPath);
             RWorkPictureBox.Refresh();
         }
 
@@ -343,178 +343,175 @@ namespace ClothingSplice
         }
         private void LWorkPicBox_ClientSizeChanged(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.AdjustAndUpdatePicBox((PictureBox)sender, m_treePicTbl.GetPicturesList((PictureBox)sender));
+                m_picMgr.AdjustAndUpdatePicBox((PictureBox)sender, m_picMgr.GetPicturesList((PictureBox)sender));
             }
         }
 
         private void LWorkPictureBox_MouseDown(object sender, MouseEventArgs e)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
                 return;
-            BasePicture hitObj = m_treePicTbl.GetHitPicture();
+            BasePicture hitObj = m_picMgr.GetHitPicture();
             if (hitObj != null)
             {
-                m_treePicTbl.ChangeState(new LMovePictureState(), e, (PictureBox)sender);
+                m_picMgr.ChangeState(new LMovePictureState(), e, (PictureBox)sender);
             }
         }
 
         private void LWorkPictureBox_MouseMove(object sender, MouseEventArgs e)
         {
             //left mouse move
-            if (m_treePicTbl != null)
-                m_treePicTbl.Execute(e, (PictureBox)sender);
+            if (m_picMgr != null)
+                m_picMgr.Execute(e, (PictureBox)sender);
         }
 
         private void LWorkPictureBox_MouseUp(object sender, MouseEventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.ChangeState(new ChoosePictureState(), e, RWorkPictureBox);
+                m_picMgr.ChangeState(new ChoosePictureState(), e, RWorkPictureBox);
             }
         }
 
         private void RWorkPictureBox_MouseDown(object sender, MouseEventArgs e)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
                 return;
             //mouse down in the area of pictureBox
-            if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.DRAW)
+            if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.DRAW)
             {
-                if (e.Button == MouseButtons.Right && m_treePicTbl.GetState().GetType() == typeof(DrawState))
+                if (e.Button == MouseButtons.Right && m_picMgr.GetState().GetType() == typeof(DrawState))
                 {
-                    ((DrawState)m_treePicTbl.GetState()).Completed(true);
-                    m_treePicTbl.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), e, RWorkPictureBox);
-                    m_treePicTbl.SetChildState(new NullState());
+                    ((DrawState)m_picMgr.GetState()).Completed(true);
+                    m_picMgr.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), e, RWorkPictureBox);
+                    m_picMgr.SetChildState(new NullState());
                 }
-                if (m_treePicTbl.GetChildState().GetType() == typeof(MovePointState))
+                if (m_picMgr.GetChildState().GetType() == typeof(MovePointState))
                 {
-                    MovePointState movePointState = null;
-                    movePointState = (MovePointState)m_treePicTbl.GetChildState();
-                    movePointState.Enter(m_treePicTbl, e, m_treePicTbl.GetRWorkPictureBox());
+                    MovePointState movePointState = (MovePointState)m_picMgr.GetChildState();
+                    movePointState.Enter(m_picMgr, e, m_picMgr.GetRWorkPictureBox());
                 }
-                if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+                if (m_picMgr.GetState().GetType() == typeof(DrawState))
                 {
-                    m_treePicTbl.GetState().Enter(m_treePicTbl, e, m_treePicTbl.GetRWorkPictureBox());
+                    m_picMgr.GetState().Enter(m_picMgr, e, m_picMgr.GetRWorkPictureBox());
                 }
 
                 return;
             }
-            if (e.Button == MouseButtons.Right || m_treePicTbl == null)
+            if (e.Button == MouseButtons.Right || m_picMgr == null)
                 return;
-            if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.TEXT)
+            if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.TEXT)
             {
-                m_treePicTbl.ChangeState(new SetTextAreaState(m_textParam.font, m_textParam.color), e, (PictureBox)sender);
-                return;
-            }
-
-
-            State curState = m_treePicTbl.GetState();
-            if (curState.GetType() == typeof(MultiMovePictureState) && m_treePicTbl.IsInAreaByPicList(e.X, e.Y, ((MultiMovePictureState)curState).GetMovePicList()))
-            {
-                curState.Enter(m_treePicTbl, e, RWorkPictureBox);
+                m_picMgr.ChangeState(new SetTextAreaState(m_textParam.font, m_textParam.color), e, (PictureBox)sender);
                 return;
             }
 
-            if (m_treePicTbl.GetHitPicture() != null)
+
+            State curState = m_picMgr.GetState();
+            if (curState.GetType() == typeof(MultiMovePictureState) && m_picMgr.IsInAreaByPicList(e.X, e.Y, ((MultiMovePictureState)curState).GetMovePicList()))
             {
-                if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.MOVE)
+                curState.Enter(m_picMgr, e, RWorkPictureBox);
+                return;
+            }
+
+            if (m_picMgr.GetHitPicture() != null)
+            {
+                if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.MOVE)
                 {
-                    LayerPicture temp = (LayerPicture)m_treePicTbl.GetHitPicture();
+                    LayerPicture temp = (LayerPicture)m_picMgr.GetHitPicture();
                     if (temp.m_adjustType != AdjustType.None)
-                        m_treePicTbl.ChangeState(new AdjustPictureState(temp), e, (PictureBox)sender);
+                        m_picMgr.ChangeState(new AdjustPictureState(temp), e, (PictureBox)sender);
                     else
-                        m_treePicTbl.ChangeChildStateEx(new MovePictureState(), e, (PictureBox)sender);
+                        m_picMgr.ChangeChildStateEx(new MovePictureState(), e, (PictureBox)sender);
                 }
                 else
-                    if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.ERASER)
+                    if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.ERASER)
                     { }
                     else
                     {
-                        m_treePicTbl.ExecuteChild(e, (PictureBox)sender);
+                        m_picMgr.ExecuteChild(e, (PictureBox)sender);
                     }
             }
-            else if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.MOVE)
-                m_treePicTbl.ChangeState(new MultiChoosePictureState(), e, (PictureBox)sender);
-            if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.ERASER)
+            else if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.MOVE)
+                m_picMgr.ChangeState(new MultiChoosePictureState(), e, (PictureBox)sender);
+            if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.ERASER)
             {
-                m_treePicTbl.ChoosePicture(e.X, e.Y, m_treePicTbl.GetRWorkPictureBox());
-                m_treePicTbl.ChangeState(new ErasePictureState(m_treePicTbl.EraseSize), e, (PictureBox)sender);
+                m_picMgr.ChoosePicture(e.X, e.Y, m_picMgr.GetRWorkPictureBox());
+                m_picMgr.ChangeState(new ErasePictureState(m_picMgr.EraseSize), e, (PictureBox)sender);
             }
         }
 
         private void RWorkPictureBox_MouseMove(object sender, MouseEventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 //处理绘制的消息格式
-                if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+                if (m_picMgr.GetState().GetType() == typeof(DrawState))
                 {
-                    if (m_treePicTbl.GetChildState().GetType() == typeof(MovePointState))
+                    if (m_picMgr.GetChildState().GetType() == typeof(MovePointState))
                     {
-                        MovePointState movePointState = null;
-                        movePointState = (MovePointState)m_treePicTbl.GetChildState();
-                        if (movePointState.BMouseDown == true)
-                            movePointState.Execute(m_treePicTbl, e, m_treePicTbl.GetRWorkPictureBox());
+                        MovePointState movePointState = (MovePointState)m_picMgr.GetChildState();
+                        if (movePointState.BMouseDown)
+                            movePointState.Execute(m_picMgr, e, m_picMgr.GetRWorkPictureBox());
                     }
-                    DrawState drawState = (DrawState)m_treePicTbl.GetState();
+                    DrawState drawState = (DrawState)m_picMgr.GetState();
                     if (drawState.GetDrawType() == PictureMgr.DrawType.CURVE)
                     {
                         drawState.PushNextPoint(drawState.GetRelativePoint(new PointF(e.X, e.Y), drawState.m_lp));
                         return;
                     }
-                    m_treePicTbl.Execute(e, (PictureBox)sender);
+                    m_picMgr.Execute(e, (PictureBox)sender);
                     return;
                 }
-                m_treePicTbl.Execute(e, (PictureBox)sender);
+                m_picMgr.Execute(e, (PictureBox)sender);
             }
         }
 
         private void RWorkPictureBox_MouseUp(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Right || m_treePicTbl == null)
+            if (e.Button == MouseButtons.Right || m_picMgr == null)
                 return;
 
-            if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.DRAW && m_treePicTbl.GetState().GetType() == typeof(DrawState))
+            if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.DRAW && m_picMgr.GetState().GetType() == typeof(DrawState))
             {
-                if (m_treePicTbl.GetChildState().GetType() == typeof(MovePointState))
+                if (m_picMgr.GetChildState().GetType() == typeof(MovePointState))
                 {
-                    MovePointState movePointState = null;
-                    movePointState = (MovePointState)m_treePicTbl.GetChildState();
-                    if (movePointState.BMouseDown == true)
-                        movePointState.End(m_treePicTbl, e, m_treePicTbl.GetRWorkPictureBox());
+                    MovePointState movePointState = (MovePointState)m_picMgr.GetChildState();
+                    if (movePointState.BMouseDown)
+                        movePointState.End(m_picMgr, e, m_picMgr.GetRWorkPictureBox());
                 }
-                DrawState temp = (DrawState)m_treePicTbl.GetState();
+                DrawState temp = (DrawState)m_picMgr.GetState();
                 PictureMgr.DrawType drawType = temp.GetDrawType();
                 if (temp.Completed())
                 {
-                    m_treePicTbl.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), e, RWorkPictureBox);
+                    m_picMgr.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), e, RWorkPictureBox);
                 }
                 return;
             }
-            else if (m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.ERASER)
+            else if (m_picMgr.GetCurToolType() == PictureMgr.ToolsType.ERASER)
             {
-                m_treePicTbl.GetState().End(m_treePicTbl, e, (PictureBox)sender);
+                m_picMgr.GetState().End(m_picMgr, e, (PictureBox)sender);
                 return;
             }
-            else if (m_treePicTbl.GetState().GetType() == typeof(MultiChoosePictureState))
+            else if (m_picMgr.GetState().GetType() == typeof(MultiChoosePictureState))
             {
-                m_treePicTbl.GetState().End(m_treePicTbl, e, (PictureBox)sender);
+                m_picMgr.GetState().End(m_picMgr, e, (PictureBox)sender);
                 return;
             }
-            m_treePicTbl.ChangeState(new ChoosePictureState(), e, (PictureBox)sender);
-            if (m_treePicTbl.GetChildState().GetType() == typeof(MovePictureState))
-                m_treePicTbl.ChangeChildStateEx(new NullState(), e, (PictureBox)sender);
+            m_picMgr.ChangeState(new ChoosePictureState(), e, (PictureBox)sender);
+            if (m_picMgr.GetChildState().GetType() == typeof(MovePictureState))
+                m_picMgr.ChangeChildStateEx(new NullState(), e, (PictureBox)sender);
         }
 
         private void RWorkPictureBox_DoubleClick(object sender, EventArgs e)
         {
             MouseEventArgs mouse = (MouseEventArgs)e;
-            if (mouse.Button == MouseButtons.Left && m_treePicTbl.GetState().GetType() == typeof(DrawState))
+            if (mouse.Button == MouseButtons.Left && m_picMgr.GetState().GetType() == typeof(DrawState))
             {
                 //remove graphic first
-                List<Object> picList = m_treePicTbl.GetPicturesList(m_treePicTbl.GetRWorkPictureBox());
+                List<Object> picList = m_picMgr.GetPicturesList(m_picMgr.GetRWorkPictureBox());
                 for (int n = 0; n < picList.Count; n++)
                 {
                     LayerPicture item = (LayerPicture)picList[n];
@@ -524,8 +521,8 @@ namespace ClothingSplice
                     }
                 }
                 //to reset every draw graphic
-                m_treePicTbl.ChoosePicture(mouse.X, mouse.Y, m_treePicTbl.GetRWorkPictureBox());
-                LayerPicture temp = (LayerPicture)m_treePicTbl.GetHitPicture();
+                m_picMgr.ChoosePicture(mouse.X, mouse.Y, m_picMgr.GetRWorkPictureBox());
+                LayerPicture temp = (LayerPicture)m_picMgr.GetHitPicture();
                 bool isInGraphic = false;
                 if (temp != null)
                 {
@@ -550,10 +547,10 @@ namespace ClothingSplice
                         }
                     }
                     if (isInGraphic)
-                        m_treePicTbl.SetChildState(new MovePointState(temp));
+                        m_picMgr.SetChildState(new MovePointState(temp));
                     else
-                        m_treePicTbl.SetChildState(new NullState());
-                    m_treePicTbl.GetRWorkPictureBox().Invalidate();
+                        m_picMgr.SetChildState(new NullState());
+                    m_picMgr.GetRWorkPictureBox().Invalidate();
                 }
             }
 
@@ -562,9 +559,9 @@ namespace ClothingSplice
         private void RWorkPictureBox_Paint(object sender, PaintEventArgs e)
         {
             //paint info inside picturebox
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.DrawRWorkPictures(e.Graphics, m_treePicTbl.GetPicturesList((PictureBox)sender));
+                m_picMgr.DrawRWorkPictures(e.Graphics, m_picMgr.GetPicturesList((PictureBox)sender));
             }
         }
         #endregion
@@ -589,7 +586,7 @@ namespace ClothingSplice
                 }
             }
 
-            m_treePicTbl.GraphToImage();
+            m_picMgr.GraphToImage();
         }
         private void HideStrip()
         {
@@ -601,12 +598,12 @@ namespace ClothingSplice
         // 左侧工具栏
         private void 移动ToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                if (m_treePicTbl.GetState() != null)
-                    m_treePicTbl.ChangeState(new NullState(), null, RWorkPictureBox);
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.MOVE);
-                m_treePicTbl.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
+                if (m_picMgr.GetState() != null)
+                    m_picMgr.ChangeState(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.MOVE);
+                m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
             }
@@ -614,10 +611,10 @@ namespace ClothingSplice
 
         private void 垂直翻转ToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.FILP_VERTICAL);
-                m_treePicTbl.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.FILP_VERTICAL);
+                m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
             }
@@ -625,10 +622,10 @@ namespace ClothingSplice
 
         private void 水平翻转ToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.FILP_HORIZ);
-                m_treePicTbl.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.FILP_HORIZ);
+                m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
             }
@@ -636,10 +633,10 @@ namespace ClothingSplice
 
         private void 删除ToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.DELETE);
-                m_treePicTbl.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.DELETE);
+                m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
             }
@@ -647,14 +644,14 @@ namespace ClothingSplice
 
         private void PaintBucketToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.PAINTBUCKET_FILL);
-                m_treePicTbl.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.PAINTBUCKET_FILL);
+                m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
                 FillParamsStrip.Visible = true;
-                AlphaTextBox.Text = m_treePicTbl.Alpha.ToString();
+                AlphaTextBox.Text = m_picMgr.Alpha.ToString();
             }
         }
 
@@ -665,9 +662,9 @@ namespace ClothingSplice
 
         private void UndoToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                int undoSize = m_treePicTbl.Undo();
+                int undoSize = m_picMgr.Undo();
                 if (0 == undoSize)
                 {
                     ToolStripButton btn = (ToolStripButton)sender;
@@ -679,9 +676,9 @@ namespace ClothingSplice
 
         private void ReDoToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                int redoSize = m_treePicTbl.Redo();
+                int redoSize = m_picMgr.Redo();
                 if (0 == redoSize)
                 {
                     ToolStripButton btn = (ToolStripButton)sender;
@@ -693,10 +690,10 @@ namespace ClothingSplice
 
         private void TextToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 m_textParam = new TextParam();
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.TEXT);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.TEXT);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
                 TextParamsStrip.Visible = true;
@@ -713,7 +710,7 @@ namespace ClothingSplice
 
         private void PictureToolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 OpenFileDialog dlg = new OpenFileDialog();
                 dlg.Multiselect = false;
@@ -725,7 +722,7 @@ namespace ClothingSplice
                         Image img = Image.FromFile(dlg.FileName);
                         Bitmap temp_img = new Bitmap(img);
                         img.Dispose();
-                        LayerPicture layerPic = new LayerPicture(m_treePicTbl.SetUpdate);
+                        LayerPicture layerPic = new LayerPicture(m_picMgr.SetUpdate);
                         layerPic.SrcImage = temp_img;
                         layerPic.m_renderImg = (Image)layerPic.SrcImage.Clone();
                         layerPic.NewImage = (Image)layerPic.SrcImage.Clone();   //new picture,don't need original one
@@ -734,9 +731,9 @@ namespace ClothingSplice
                         int width = layerPic.m_renderImg.Width;
                         int height = layerPic.m_renderImg.Height;
                         layerPic.LpRect = new Rectangle(0, 0, width, height);
-                        m_treePicTbl.AddPicture(layerPic, m_treePicTbl.GetRWorkPictureBox());
-                        AddPictureCommand cmd = new AddPictureCommand(m_treePicTbl, layerPic);
-                        m_treePicTbl.AddUndoCmd(cmd);
+                        m_picMgr.AddPicture(layerPic, m_picMgr.GetRWorkPictureBox());
+                        AddPictureCommand cmd = new AddPictureCommand(m_picMgr, layerPic);
+                        m_picMgr.AddUndoCmd(cmd);
                     }
                     catch (Exception exp)
                     {
@@ -762,42 +759,42 @@ namespace ClothingSplice
 
         private void FillSourceToolStripComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 ToolStripComboBox cmb = (ToolStripComboBox)sender;
                 if (cmb.SelectedIndex == 0)
                 {
-                    m_treePicTbl.SetFillSource(false);
+                    m_picMgr.SetFillSource(false);
                 }
                 else
                 {
-                    m_treePicTbl.SetFillSource(true);
+                    m_picMgr.SetFillSource(true);
                 }
             }
         }
 
         private void toolStripEraseButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.ERASER);
-                m_treePicTbl.ChangeState(new NullState(), null, RWorkPictureBox);
+                m_picMgr.SetCurToolType(PictureMgr.ToolsType.ERASER);
+                m_picMgr.ChangeState(new NullState(), null, RWorkPictureBox);
                 UpdateToolScript(sender, PictureToolStrip);
                 HideStrip();
                 EreaseStrip.Visible = true;
-                m_treePicTbl.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
+                m_picMgr.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
 
             }
         }
 
         private void toolStripLineButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                if (m_treePicTbl.GetState().GetType() != typeof(DrawState))
+                if (m_picMgr.GetState().GetType() != typeof(DrawState))
                 {
-                    m_treePicTbl.SetCurToolType(PictureMgr.ToolsType.DRAW);
-                    m_treePicTbl.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), null, RWorkPictureBox);
+                    m_picMgr.SetCurToolType(PictureMgr.ToolsType.DRAW);
+                    m_picMgr.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), null, RWorkPictureBox);
                     UpdateToolScript(sender, PictureToolStrip);
                     HideStrip();
                     DrawtoolStrip.Visible = true;
@@ -812,31 +809,31 @@ namespace ClothingSplice
         #region DrawToolStrip响应
         private void StraighttoolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
                 return;
-            if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+            if (m_picMgr.GetState().GetType() == typeof(DrawState))
             {
-                m_treePicTbl.SetState(new DrawState(PictureMgr.DrawType.STRAIGHT, m_pen));
+                m_picMgr.SetState(new DrawState(PictureMgr.DrawType.STRAIGHT, m_pen));
             }
         }
 
         private void CurvetoolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
                 return;
-            if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+            if (m_picMgr.GetState().GetType() == typeof(DrawState))
             {
-                m_treePicTbl.SetState(new DrawState(PictureMgr.DrawType.CURVE, m_pen));
+                m_picMgr.SetState(new DrawState(PictureMgr.DrawType.CURVE, m_pen));
             }
         }
 
         private void DashtoolStripButton_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
                 return;
-            if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+            if (m_picMgr.GetState().GetType() == typeof(DrawState))
             {
-                m_treePicTbl.SetState(new DrawState(PictureMgr.DrawType.DASH, m_pen));
+                m_picMgr.SetState(new DrawState(PictureMgr.DrawType.DASH, m_pen));
             }
         }
         #endregion
@@ -867,7 +864,7 @@ namespace ClothingSplice
             //bind the map with PaintBucketToolStripLabel
             label.Tag = basicPic.m_renderImg;
             //add list
-            m_treePicTbl.CreateNewTexture(basicPic.m_renderImg);
+            m_picMgr.CreateNewTexture(basicPic.m_renderImg);
         }
 
         private void ToleranceTextBox_KeyPress(object sender, KeyPressEventArgs e)
@@ -880,12 +877,12 @@ namespace ClothingSplice
 
         private void ToleranceTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 ToolStripTextBox textBox = (ToolStripTextBox)sender;
                 if (textBox.Text == "")
                     return;
-                m_treePicTbl.SetTolerance(Convert.ToInt32(textBox.Text));
+                m_picMgr.SetTolerance(Convert.ToInt32(textBox.Text));
             }
         }
 
@@ -899,12 +896,12 @@ namespace ClothingSplice
 
         private void MaterialTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 ToolStripTextBox textBox = (ToolStripTextBox)sender;
                 if (textBox.Text == "" || textBox.Text == "0")
                     return;
-                m_treePicTbl.SetMaterialRatio(Convert.ToInt32(textBox.Text));
+                m_picMgr.SetMaterialRatio(Convert.ToInt32(textBox.Text));
             }
 
         }
@@ -915,64 +912,64 @@ namespace ClothingSplice
 
         private void 置于顶层ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LayerPicture picture = (LayerPicture)m_treePicTbl.GetHitPicture();
-            m_treePicTbl.ChangeLayer(picture, PictureMgr.AdjustLayerType.TOP);
+            LayerPicture picture = (LayerPicture)m_picMgr.GetHitPicture();
+            m_picMgr.ChangeLayer(picture, PictureMgr.AdjustLayerType.TOP);
 
         }
 
         private void 置于底层ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LayerPicture picture = (LayerPicture)m_treePicTbl.GetHitPicture();
-            m_treePicTbl.ChangeLayer(picture, PictureMgr.AdjustLayerType.BOTTOM);
+            LayerPicture picture = (LayerPicture)m_picMgr.GetHitPicture();
+            m_picMgr.ChangeLayer(picture, PictureMgr.AdjustLayerType.BOTTOM);
         }
 
         private void 上移一层ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LayerPicture picture = (LayerPicture)m_treePicTbl.GetHitPicture();
-            m_treePicTbl.ChangeLayer(picture, PictureMgr.AdjustLayerType.UP);
+            LayerPicture picture = (LayerPicture)m_picMgr.GetHitPicture();
+            m_picMgr.ChangeLayer(picture, PictureMgr.AdjustLayerType.UP);
         }
 
         private void 下移一层ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LayerPicture picture = (LayerPicture)m_treePicTbl.GetHitPicture();
-            m_treePicTbl.ChangeLayer(picture, PictureMgr.AdjustLayerType.DOWN);
+            LayerPicture picture = (LayerPicture)m_picMgr.GetHitPicture();
+            m_picMgr.ChangeLayer(picture, PictureMgr.AdjustLayerType.DOWN);
         }
 
         private void 复制ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LayerPicture picture = (LayerPicture)m_treePicTbl.GetHitPicture();
-            m_treePicTbl.Copy(picture);
+            LayerPicture picture = (LayerPicture)m_picMgr.GetHitPicture();
+            m_picMgr.Copy(picture);
         }
 
         private void 粘贴ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            m_treePicTbl.Paste();
+            m_picMgr.Paste();
         }
 
         private void 水平翻转ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_HORIZ);
+            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_picMgr.GetHitPicture(), PictureMgr.ToolsType.FILP_HORIZ);
             cmd.Redo();
-            m_treePicTbl.AddUndoCmd(cmd);
+            m_picMgr.AddUndoCmd(cmd);
         }
 
         private void 垂直翻转ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.FILP_VERTICAL);
+            FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_picMgr.GetHitPicture(), PictureMgr.ToolsType.FILP_VERTICAL);
             cmd.Redo();
-            m_treePicTbl.AddUndoCmd(cmd);
+            m_picMgr.AddUndoCmd(cmd);
         }
 
         private void RotateFreeToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl.GetHitPicture() != null)
+            if (m_picMgr.GetHitPicture() != null)
             {
                 ShowData data = new ShowData(EShowType.ROTATE);
-                data.SetData(((LayerPicture)m_treePicTbl.GetHitPicture()).m_fAngle);
+                data.SetData(((LayerPicture)m_picMgr.GetHitPicture()).m_fAngle);
                 data.ShowDialog();
-                FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture(), PictureMgr.ToolsType.ROTATEFREE,data.GetData());
+                FlipPictureCommand cmd = new FlipPictureCommand((LayerPicture)m_picMgr.GetHitPicture(), PictureMgr.ToolsType.ROTATEFREE,data.GetData());
                 cmd.Redo();
-                m_treePicTbl.AddUndoCmd(cmd);
+                m_picMgr.AddUndoCmd(cmd);
             }
         }
 
@@ -983,42 +980,42 @@ namespace ClothingSplice
 
         private void 删除ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            BasePicture picture = m_treePicTbl.GetHitPicture();
-            m_treePicTbl.DeletePicture(picture, m_treePicTbl.GetPicturesList(RWorkPictureBox));
-            DeletePictureCommand cmd = new DeletePictureCommand(m_treePicTbl, (LayerPicture)picture);
-            m_treePicTbl.AddUndoCmd(cmd);
+            BasePicture picture = m_picMgr.GetHitPicture();
+            m_picMgr.DeletePicture(picture, m_picMgr.GetPicturesList(RWorkPictureBox));
+            DeletePictureCommand cmd = new DeletePictureCommand(m_picMgr, (LayerPicture)picture);
+            m_picMgr.AddUndoCmd(cmd);
         }
 
         private void SaveToolStripButton_Click(object sender, EventArgs e)
         {
             if (SaveGraphicsData != null)
             {
-                m_treePicTbl.GraphToImage();
-                string strEditorJson = m_treePicTbl.ToJsonData(m_fileClient, RWorkPictureBox,
+                m_picMgr.GraphToImage();
+                string strEditorJson = m_picMgr.ToJsonData(m_fileClient, RWorkPictureBox,
                    m_strProjectName, m_strPicFileName);
                 this.SaveGraphicsData(strEditorJson);
             }
         }
         private void MergeLayerToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl.GetState().GetType() == typeof(MultiMovePictureState))
+            if (m_picMgr.GetState().GetType() == typeof(MultiMovePictureState))
             {
-                MultiMovePictureState multiMoveState = (MultiMovePictureState)m_treePicTbl.GetState();
+                MultiMovePictureState multiMoveState = (MultiMovePictureState)m_picMgr.GetState();
                 if (multiMoveState.MovePicList.Count > 1)
                 {
-                    m_treePicTbl.ChangeState(new ClothingSplice.States.MergeLayerState(multiMoveState.MovePicList), null, m_treePicTbl.GetRWorkPictureBox());
-                    m_treePicTbl.GetState().Execute(m_treePicTbl, null, null); //执行合并
-                    m_treePicTbl.ChangeState(new ChoosePictureState(), null, m_treePicTbl.GetRWorkPictureBox());
-                    m_treePicTbl.GetRWorkPictureBox().Invalidate();
+                    m_picMgr.ChangeState(new ClothingSplice.States.MergeLayerState(multiMoveState.MovePicList), null, m_picMgr.GetRWorkPictureBox());
+                    m_picMgr.GetState().Execute(m_picMgr, null, null); //执行合并
+                    m_picMgr.ChangeState(new ChoosePictureState(), null, m_picMgr.GetRWorkPictureBox());
+                    m_picMgr.GetRWorkPictureBox().Invalidate();
                 }
             }
         }
 
         private void RButtonMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (m_treePicTbl !=null && m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.MOVE)
+            if (m_picMgr !=null && m_picMgr.GetCurToolType() == PictureMgr.ToolsType.MOVE)
             {
-                LayerPicture obj = (LayerPicture)m_treePicTbl.GetHitPicture();
+                LayerPicture obj = (LayerPicture)m_picMgr.GetHitPicture();
                 if (obj == null)
                 {
                     for (int n = 0; n < RButtonMenuStrip.Items.Count; n++)
@@ -1027,11 +1024,11 @@ namespace ClothingSplice
                         item.Visible = true;
                         item.Enabled = false;
                     }
-                    if (m_treePicTbl.ClonePic != null)
+                    if (m_picMgr.ClonePic != null)
                     {
                         RButtonMenuStrip.Items[1].Enabled = true;
                     }
-                    if (m_treePicTbl.GetPicturesList(m_treePicTbl.GetRWorkPictureBox()).Count > 0)
+                    if (m_picMgr.GetPicturesList(m_picMgr.GetRWorkPictureBox()).Count > 0)
                     {
                         RButtonMenuStrip.Items["MergeLayerToolStripMenuItem"].Visible = true;
                         RButtonMenuStrip.Items["MergeLayerToolStripMenuItem"].Enabled = true;
@@ -1045,13 +1042,13 @@ namespace ClothingSplice
                         item.Visible = true;
                         item.Enabled = true;
                     }
-                    if (m_treePicTbl.ClonePic == null)
+                    if (m_picMgr.ClonePic == null)
                         RButtonMenuStrip.Items[1].Enabled = false;
                 }
             }
-            else if (m_treePicTbl != null && m_treePicTbl.GetCurToolType() == PictureMgr.ToolsType.DRAW) //draw
+            else if (m_picMgr != null && m_picMgr.GetCurToolType() == PictureMgr.ToolsType.DRAW) //draw
             {
-                if (m_treePicTbl.GetState().GetType() == typeof(DrawState))
+                if (m_picMgr.GetState().GetType() == typeof(DrawState))
                 {
                     e.Cancel = true;
                     return;
@@ -1071,14 +1068,14 @@ namespace ClothingSplice
 
         private void ScaleToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (m_treePicTbl.GetHitPicture() != null)
+            if (m_picMgr.GetHitPicture() != null)
             {
                 ShowData data = new ShowData(EShowType.SCALE);
                 data.SetData(100);
                 data.ShowDialog();
-                AdjustPictureCommand cmd = new AdjustPictureCommand((LayerPicture)m_treePicTbl.GetHitPicture());
+                AdjustPictureCommand cmd = new AdjustPictureCommand((LayerPicture)m_picMgr.GetHitPicture());
                 float dataScale = data.GetData();
-                LayerPicture pic = (LayerPicture)m_treePicTbl.GetHitPicture();
+                LayerPicture pic = (LayerPicture)m_picMgr.GetHitPicture();
                 AdjustType type = pic.m_adjustType;
                 pic.m_adjustType = AdjustType.RightBottom;
                 int newWidth = (int)(dataScale * pic.LpRect.Width / 100);
@@ -1093,7 +1090,7 @@ namespace ClothingSplice
                 }
                 cmd.SetCurXY(bottomRightBefore.X, bottomRightBefore.Y);
                 cmd.Redo();
-                m_treePicTbl.AddUndoCmd(cmd);
+                m_picMgr.AddUndoCmd(cmd);
                 pic.m_adjustType = type;
             }
         }
@@ -1128,7 +1125,7 @@ namespace ClothingSplice
                 case _IID_IDispatchEx:
                     Rslt = S_OK;
                     pdwEnabledOptions = 0;
-                    if (_fSafeForScripting == true)
+                    if (_fSafeForScripting)
                         pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER;
                     break;
                 case _IID_IPersistStorage:
@@ -1136,7 +1133,7 @@ namespace ClothingSplice
                 case _IID_IPersistPropertyBag:
                     Rslt = S_OK;
                     pdwEnabledOptions = 0;
-                    if (_fSafeForInitializing == true)
+                    if (_fSafeForInitializing)
                         pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_DATA;
                     break;
                 default:
@@ -1167,15 +1164,15 @@ namespace ClothingSplice
         #endregion
         private void LWorkPictureBox_DoubleClick(object sender, EventArgs e)
         {
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
                 PictureBox pbx = (PictureBox)sender;
 
                 System.Drawing.Point point = Control.MousePosition;
                 Point Pos = new Point(point.X, Control.MousePosition.Y);  //计算picturebox中的坐标
                 Point globalPos = LWorkPictureBox.PointToClient(Pos);
-                m_treePicTbl.ChoosePicture(globalPos.X, globalPos.Y, pbx);
-                BasePicture picture = m_treePicTbl.GetHitPicture();
+                m_picMgr.ChoosePicture(globalPos.X, globalPos.Y, pbx);
+                BasePicture picture = m_picMgr.GetHitPicture();
                 if (null != picture)
                 {
                     //re-choose
@@ -1187,16 +1184,16 @@ namespace ClothingSplice
                         pbx = RWorkPictureBox;
                         Point curGlobalPos = RWorkPictureBox.PointToClient(curPos);
                         e = new MouseEventArgs(MouseButtons.None, 0, curGlobalPos.X, curGlobalPos.Y, 0);
-                        m_treePicTbl.IsInRWorkPicBox = true;
+                        m_picMgr.IsInRWorkPicBox = true;
                     }
                     else
                     {
-                        m_treePicTbl.IsInRWorkPicBox = false;
+                        m_picMgr.IsInRWorkPicBox = false;
                         RWorkPictureBox.Invalidate(false);
                     }
                 }
-                m_treePicTbl.Execute((MouseEventArgs)e, pbx);
-                BasePicture hitPicture = m_treePicTbl.GetHitPicture();
+                m_picMgr.Execute((MouseEventArgs)e, pbx);
+                BasePicture hitPicture = m_picMgr.GetHitPicture();
                 if (hitPicture != null)
                 {
                     if (FillTypeToolStripComboBox.SelectedIndex == 1 && m_curTreeRootName != "款式")
@@ -1234,7 +1231,7 @@ namespace ClothingSplice
                     {
                         nDownloadFile--;
                     }
-                    m_treePicTbl.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
+                    m_picMgr.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
                 }));
             }
                        
@@ -1265,17 +1262,17 @@ namespace ClothingSplice
                     }
                 }
             }
-            if (m_treePicTbl == null)
+            if (m_picMgr == null)
             {
-                m_treePicTbl = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
-                m_treePicTbl.SetPaintBucketLabel(PaintBucketToolStripLabel);
-                m_treePicTbl.SetUndoButton(UndoToolStripButton);
-                m_treePicTbl.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
-                m_treePicTbl.SaveButton = SaveToolStripButton;
+                m_picMgr = new PictureMgr(LWorkPictureBox, RWorkPictureBox);
+                m_picMgr.SetPaintBucketLabel(PaintBucketToolStripLabel);
+                m_picMgr.SetUndoButton(UndoToolStripButton);
+                m_picMgr.SetRedoButton(ReDoToolStripButton); //关联按钮与图片管理器
+                m_picMgr.SaveButton = SaveToolStripButton;
             }
             else
             {
-                m_treePicTbl.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
+                m_picMgr.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
             }
            
         }
@@ -1380,11 +1377,9 @@ namespace ClothingSplice
                 }
                 float f;
                 float f2;
-                bool result = false;
-                bool result2 = false;
-                result = float.TryParse(combo.Text, out f2);
-                result2 = float.TryParse((combo.Text + e.KeyChar.ToString()), out f);
-                if (result2 == false)
+                bool result = float.TryParse(combo.Text, out f2);
+                bool result2 = float.TryParse((combo.Text + e.KeyChar.ToString()), out f);
+                if (!result2)
                 {
                     if (result)
                     {
@@ -1419,11 +1414,9 @@ namespace ClothingSplice
                 }
                 float f;
                 float f2;
-                bool result = false;
-                bool result2 = false;
-                result = float.TryParse(text.Text, out f2);
-                result2 = float.TryParse((text.Text + e.KeyChar.ToString()), out f);
-                if (result2 == false)
+                bool result = float.TryParse(text.Text, out f2);
+                bool result2 = float.TryParse((text.Text + e.KeyChar.ToString()), out f);
+                if (!result2)
                 {
                     if (result)
                     {
@@ -1444,11 +1437,11 @@ namespace ClothingSplice
         {
             SplitterPanel splitPanel1 = (SplitterPanel)sender;
 
-            if (m_treePicTbl != null)
+            if (m_picMgr != null)
             {
-                PictureBox pbx = m_treePicTbl.GetLWorkPictureBox();
+                PictureBox pbx = m_picMgr.GetLWorkPictureBox();
                 pbx.Size = new Size(splitPanel1.Size.Width, pbx.Size.Height);
-                m_treePicTbl.AdjustAndUpdatePicBox(pbx, m_treePicTbl.GetPicturesList(pbx));
+                m_picMgr.AdjustAndUpdatePicBox(pbx, m_picMgr.GetPicturesList(pbx));
             }
         }
 
@@ -1456,20 +1449,20 @@ namespace ClothingSplice
         {
             sender.GetType().ToString();
             EreasetoolStripDropDownButton.Text = e.ClickedItem.Text;
-            m_treePicTbl.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
+            m_picMgr.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
         }
 
         private void AlphaTextBox_TextChanged(object sender, EventArgs e)
         {
             if (AlphaTextBox.Text == "")
-                m_treePicTbl.Alpha = 0;
+                m_picMgr.Alpha = 0;
             else
-                m_treePicTbl.Alpha = float.Parse(AlphaTextBox.Text);
+                m_picMgr.Alpha = float.Parse(AlphaTextBox.Text);
         }
 
         private void toolStripButton1_Click(object sender, EventArgs e)
         {
-            m_treePicTbl.ClearFillTextureList();
+            m_picMgr.ClearFillTextureList();
         }
     }
 }
