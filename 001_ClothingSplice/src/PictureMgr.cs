@@ -171,23 +171,23 @@ namespace ClothingSplice
 
                     if (RPic.m_flipType != LPFlipType.None)
                     {
-                        System.Drawing.RotateFlipType filpType;
+                        System.Drawing.RotateFlipType flipType;
                         if (RPic.m_flipType == LPFlipType.Horiz)
                         {
-                            filpType = System.Drawing.RotateFlipType.RotateNoneFlipX;
+                            flipType = System.Drawing.RotateFlipType.RotateNoneFlipX;
                         }
                         else if (RPic.m_flipType == LPFlipType.Vertical)
                         {
-                            filpType = System.Drawing.RotateFlipType.RotateNoneFlipY;
+                            flipType = System.Drawing.RotateFlipType.RotateNoneFlipY;
                         }
                         else
                         {
                             // Any flip other than horizontal or vertical is taken as both, which a
                             // 180° rotation reproduces.
-                            filpType = System.Drawing.RotateFlipType.Rotate180FlipNone;
+                            flipType = System.Drawing.RotateFlipType.Rotate180FlipNone;
                         }
                         Bitmap tmpBitmap = new Bitmap(RPic.SrcImage);
-                        tmpBitmap.RotateFlip(filpType);
+                        tmpBitmap.RotateFlip(flipType);
                         RPic.SrcImage = tmpBitmap;
                     }
                 }
@@ -296,9 +296,9 @@ namespace ClothingSplice
                 return;
             }
 
-            switch ((int)type)
+            switch (type)
             {
-                case (int)AdjustLayerType.TOP:
+                case AdjustLayerType.TOP:
                     {
                         if (curIndex == (m_RPictureList.Count - 1))
                         {
@@ -316,7 +316,7 @@ namespace ClothingSplice
                         undoCmd.Redo();
                         break;
                     }
-                case (int)AdjustLayerType.BOTTOM:
+                case AdjustLayerType.BOTTOM:
                     {
                         if (curIndex == 0)
                         {
@@ -329,7 +329,7 @@ namespace ClothingSplice
                         undoCmd.Redo();
                         break;
                     }
-                case (int)AdjustLayerType.UP:
+                case AdjustLayerType.UP:
                     {
                         if (curIndex == (m_RPictureList.Count - 1))
                         {
@@ -342,7 +342,7 @@ namespace ClothingSplice
                         undoCmd.Redo();
                         break;
                     }
-                case (int)AdjustLayerType.DOWN:
+                case AdjustLayerType.DOWN:
                     {
                         if (curIndex == 0)
                         {
@@ -685,7 +685,7 @@ namespace ClothingSplice
             {
                 int tmpH = 0;
                 iImgCurRowMaxHeight = 0;
-                string changdu = "";   //判断是否换新的一排
+                string firstFileName = "";   //判断是否换新的一排
                 int num = 0;           //计算每列图片的高度
                 nX = -iImgCurRowWidth;
                 for (int j = i; nX + iImgCurRowWidth < nW - 10 && j < m_LPicturesList.Count; j++)
@@ -696,7 +696,7 @@ namespace ClothingSplice
                     tmpH = ((BasePicture)m_LPicturesList[j]).m_renderImg.Height * iImgCurRowWidth / ((BasePicture)m_LPicturesList[j]).m_renderImg.Width;
                     if (num == 0)
                     {
-                        changdu = ((BasePicture)m_LPicturesList[j]).m_srcFilName;
+                        firstFileName = ((BasePicture)m_LPicturesList[j]).m_srcFilName;
                         ((BasePicture)m_LPicturesList[j]).Rect = new System.Drawing.Rectangle(
                                                     nX,
                                                     nY,
@@ -706,7 +706,7 @@ namespace ClothingSplice
                         num++;
                         continue;
                     }
-                    else if (((BasePicture)m_LPicturesList[j]).m_srcFilName.IndexOf(changdu.Substring(0, changdu.IndexOf("."))) == -1)
+                    else if (((BasePicture)m_LPicturesList[j]).m_srcFilName.IndexOf(firstFileName.Substring(0, firstFileName.IndexOf("."))) == -1)
                     {
                         break;
                     }
@@ -735,13 +735,11 @@ namespace ClothingSplice
 
         public void CreateNewTexture(Image material)
         {
-            FillTexture texture = new PictureMgr.FillTexture();
-
             // 根据纹理 创建FillTexture结构体保存到m_listFillTexture数组里面
             // 然后进入填充窗体的填充逻辑触发input的消息响应函数，显示或重新
             // 填充Image
 
-            texture = new PictureMgr.FillTexture();
+            FillTexture texture = new FillTexture();
             texture.image = (Image)material.Clone();
             texture.LastImage = null;
             texture.bSource = m_bFillSource;
@@ -814,11 +812,11 @@ namespace ClothingSplice
                 float fRate = m_nMaterialRation / 100.0f;
                 int nNewWidth = (int)(material.Width * fRate);
                 int nNewHeight = (int)(material.Height * fRate);
-                using Bitmap karmaImage = new Bitmap(nNewWidth, nNewHeight);
-                Graphics g = Graphics.FromImage(karmaImage);
-                g.DrawImage(material, 0, 0, karmaImage.Width, karmaImage.Height);
+                using Bitmap scaledMaterial = new Bitmap(nNewWidth, nNewHeight);
+                Graphics g = Graphics.FromImage(scaledMaterial);
+                g.DrawImage(material, 0, 0, scaledMaterial.Width, scaledMaterial.Height);
                 g.Dispose();
-                using Bitmap textureArea = RegionFillByImage(nX, nY, (Image)karmaImage, Color.FromArgb(nPickColor),
+                using Bitmap textureArea = RegionFillByImage(nX, nY, scaledMaterial, Color.FromArgb(nPickColor),
                     newLayerPicture, m_bFillSource, texture);
                 Bitmap bmp = (Bitmap)textureArea.Clone();
 
@@ -1054,19 +1052,19 @@ namespace ClothingSplice
             DD.Y = B[0].Y - B[3].Y;
 
 
-            if (Tmp(AA, A, B))
+            if (IsSeparatingAxis(AA, A, B))
             {
                 return false;
             }
-            if (Tmp(BB, A, B))
+            if (IsSeparatingAxis(BB, A, B))
             {
                 return false;
             }
-            if (Tmp(CC, A, B))
+            if (IsSeparatingAxis(CC, A, B))
             {
                 return false;
             }
-            if (Tmp(DD, A, B))
+            if (IsSeparatingAxis(DD, A, B))
             {
                 return false;
             }
@@ -1077,10 +1075,10 @@ namespace ClothingSplice
         }
 
         /// <summary>
-        /// Returns true when the projections of A and B onto the axis IS do not overlap, meaning IS
+        /// Returns true when the projections of A and B onto axis do not overlap, meaning axis
         /// separates the two shapes.
         /// </summary>
-        private static bool Tmp(Point IS, Point[] A, Point[] B)
+        private static bool IsSeparatingAxis(Point axis, Point[] A, Point[] B)
         {
             //点A_trans[0]，A_trans[1]构成的直线_trans：
             //(y-Ay[0]) / (Ax[0] - Ax[1]) = (x-Ax[0]) / (Ay[0]-Ay[1])
@@ -1089,19 +1087,19 @@ namespace ClothingSplice
             float[] a = new float[4];
             for (int i = 0; i < 4; i++)
             {
-                // Projects each vertex onto the axis IS and then scales by |IS|², so a[i] equals
-                // the dot product IS·A[i]. Only the order of these values matters for the overlap
+                // Projects each vertex onto axis and then scales by |axis|², so a[i] equals
+                // the dot product axis·A[i]. Only the order of these values matters for the overlap
                 // test, so dropping the division changes nothing. A zero-length axis divides by
                 // zero and yields NaN, and every NaN comparison is false.
-                float par = ((float)(IS.X * A[i].X + IS.Y * A[i].Y)) / ((float)(IS.X * IS.X + IS.Y * IS.Y));
-                a[i] = par * IS.X * IS.X + par * IS.Y * IS.Y;
+                float par = ((float)(axis.X * A[i].X + axis.Y * A[i].Y)) / ((float)(axis.X * axis.X + axis.Y * axis.Y));
+                a[i] = par * axis.X * axis.X + par * axis.Y * axis.Y;
             }
 
             float[] b = new float[4];
             for (int i = 0; i < 4; i++)
             {
-                float par = ((float)(IS.X * B[i].X + IS.Y * B[i].Y)) / ((float)(IS.X * IS.X + IS.Y * IS.Y));
-                b[i] = par * IS.X * IS.X + par * IS.Y * IS.Y;
+                float par = ((float)(axis.X * B[i].X + axis.Y * B[i].Y)) / ((float)(axis.X * axis.X + axis.Y * axis.Y));
+                b[i] = par * axis.X * axis.X + par * axis.Y * axis.Y;
             }
 
             // 求最大最小处理 
@@ -1241,23 +1239,23 @@ namespace ClothingSplice
                 byte* pTargetPic = (byte*)0;
 
                 // 向左寻找边界颜色像素 (每次循环调整扫描的行纵坐标)
-                int nXRight = curSeedPoint.X;
-                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXRight * picturePixBytes;
+                int nXLeft = curSeedPoint.X;
+                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXLeft * picturePixBytes;
                 // Tolerance is compared on the picture bitmap, not on the source. Changing pixels
                 // there as the fill goes is what stops a run from being filled twice.
-                while (nXRight >= 0 && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))    // 颜色容差 ～ [m_nTolerance
+                while (nXLeft >= 0 && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))    // 颜色容差 ～ [m_nTolerance
                 {
                     // With no merged frame, or when filling the source, the source bitmap shares
                     // coordinates with the picture bitmap. Otherwise the merged-frame coordinates
                     // must be shifted back by the frame origin and the layer origin.
                     if (fillImg == null || m_bFillSource)
                     {
-                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXRight * srcpixBytes;
+                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXLeft * srcpixBytes;
                     }
                     else
                     {
                         // 转换到新图框的坐标系 并减去该图元左上角对应的偏移值 才是相对于图元的偏移值
-                        int nX1 = nXRight + fillImg.nLeftX;
+                        int nX1 = nXLeft + fillImg.nLeftX;
                         int nY1 = curSeedPoint.Y + fillImg.nLeftY;
                         Point curPoint = new Point(nX1, nY1);
                         int relaX = curPoint.X - layerPic.LpRect.X;
@@ -1285,27 +1283,26 @@ namespace ClothingSplice
                         *(int*)(pTarget) = MixColor(Color.FromArgb(*(int*)(pTarget)), Color.FromArgb(nNewColor), m_Alpha / 100).ToArgb();
                     }
                     // 将该像素点填充入填充队列 判定重复
-                    pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXRight] = true;
-                    nXRight--;		  // 生长点处理左边的伸张方向
+                    pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXLeft] = true;
+                    nXLeft--;		  // 生长点处理左边的伸张方向
                     pTargetPic -= picturePixBytes;	// 往左走一个宽度
                 }
                 // The left loop ends one step past the last matching pixel, so this steps back to
-                // it. nXRight then holds the leftmost filled column. The names are reversed
-                // relative to their direction.
-                nXRight++;
+                // it. nXLeft then holds the leftmost filled column.
+                nXLeft++;
 
-                int nXLeft = curSeedPoint.X + 1; // 补充生长点 处理右边的伸张方向
-                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXLeft * picturePixBytes;
-                while (nXLeft < pictureImageData.Width && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))	// 此时剔除掉边界颜色
+                int nXRight = curSeedPoint.X + 1; // 补充生长点 处理右边的伸张方向
+                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXRight * picturePixBytes;
+                while (nXRight < pictureImageData.Width && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))	// 此时剔除掉边界颜色
                 {
                     if (fillImg == null || m_bFillSource)
                     {
-                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXLeft * srcpixBytes;
+                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXRight * srcpixBytes;
                     }
                     else
                     {
                         // 转换到新图框的坐标系 并减去该图元左上角对应的偏移值 才是相对于图元的偏移值
-                        int nX1 = nXLeft + fillImg.nLeftX;
+                        int nX1 = nXRight + fillImg.nLeftX;
                         int nY1 = curSeedPoint.Y + fillImg.nLeftY;
                         Point curPoint = new Point(nX1, nY1);
                         int relaX = curPoint.X - layerPic.LpRect.X;
@@ -1330,22 +1327,22 @@ namespace ClothingSplice
                     {
                         *(int*)(pTarget) = MixColor(Color.FromArgb(*(int*)(pTarget)), Color.FromArgb(nNewColor), m_Alpha / 100).ToArgb();
                     }
-                    pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXLeft] = true;
-                    nXLeft++;							// 生长点处理右边的伸张方向
+                    pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXRight] = true;
+                    nXRight++;							// 生长点处理右边的伸张方向
                     pTargetPic += picturePixBytes;		// 往右走一个宽度
                 }
 
-                // nXLeft likewise overshoots by one, and after this line it is the rightmost
+                // nXRight likewise overshoots by one, and after this line it is the rightmost
                 // filled column.
-                nXLeft -= 1;
+                nXRight -= 1;
                 // 处理当前行上下两侧的线段扫描
-                for (int col = nXRight, pCol = (curSeedPoint.Y - 1 >= 0 ? curSeedPoint.Y - 1 : 0); col <= nXLeft; col++)
+                for (int col = nXLeft, pCol = (curSeedPoint.Y - 1 >= 0 ? curSeedPoint.Y - 1 : 0); col <= nXRight; col++)
                 {
                     bool bUp = false;
                     pTargetPic = pCurpictureData + pCol * pictureRowBytes + col * picturePixBytes;
 
                     // 排除重复填充的点
-                    while (col <= nXLeft && ColorComp(m_nTolerance, PicColor,
+                    while (col <= nXRight && ColorComp(m_nTolerance, PicColor,
                             GetPixelRgb(pTargetPic)) && IsSeedPixelFilled(col, pCol, pictureImageData.Width, pixelFillList))
                     {
                         bUp = true;
@@ -1362,12 +1359,12 @@ namespace ClothingSplice
                     }
                 }
                 // At the bottom row this clamps to the same row, mirroring the top edge case.
-                for (int col = nXRight, pCol = (curSeedPoint.Y + 1 < pictureImageData.Height ? curSeedPoint.Y + 1 : pictureImageData.Height - 1); col <= nXLeft; col++)
+                for (int col = nXLeft, pCol = (curSeedPoint.Y + 1 < pictureImageData.Height ? curSeedPoint.Y + 1 : pictureImageData.Height - 1); col <= nXRight; col++)
                 {
                     bool bDown = false;
                     pTargetPic = pCurpictureData + pCol * pictureRowBytes + col * picturePixBytes;
 
-                    while (col <= nXLeft && ColorComp(m_nTolerance, PicColor,
+                    while (col <= nXRight && ColorComp(m_nTolerance, PicColor,
                             GetPixelRgb(pTargetPic)) && IsSeedPixelFilled(col, pCol, pictureImageData.Width, pixelFillList))
                     {
                         bDown = true;
@@ -1402,10 +1399,10 @@ namespace ClothingSplice
         {
             FillNewImage fillImg = this.GetFillImage(layerPic);
 
-            Image srcImageData = layerPic.m_renderImg;
+            Image srcImage = layerPic.m_renderImg;
             if (bFillSource)
             {
-                srcImageData = layerPic.NewImage;
+                srcImage = layerPic.NewImage;
             }
             int nLeftX = 0; // 保存新图像的最小X值 绝对坐标
             int nLeftY = 0; // 保存新图像的最小Y值 绝对坐标
@@ -1426,14 +1423,14 @@ namespace ClothingSplice
             }
             else if (lastImg != null && fillTexture == null)
             {
-                srcImageData = lastImg;
+                srcImage = lastImg;
             }
 
             if (fillImg != null && bFillSource == false)
             {
-                srcImageData = fillImg.image;
-                nNewImgWidth = srcImageData.Width;
-                nNewImgHeight = srcImageData.Height;
+                srcImage = fillImg.image;
+                nNewImgWidth = srcImage.Width;
+                nNewImgHeight = srcImage.Height;
                 nLeftX = fillImg.nLeftX;
                 nLeftY = fillImg.nLeftY;
                 // 对点击的坐标系进行转换
@@ -1449,16 +1446,16 @@ namespace ClothingSplice
             }
             // 主要是 先获得 transformedBmp  位图像素的 readonly 数据，
             // 直接去读 然后修改完 在 lock 的其中一个 readwrite 的数据指针作为 win属性的 读写数据源
-            Bitmap transformedBmp = new Bitmap(srcImageData, nNewImgWidth, nNewImgHeight);
-            BitmapData srcImageData1 = transformedBmp.LockBits(new Rectangle(0, 0, nNewImgWidth, nNewImgHeight),
+            Bitmap transformedBmp = new Bitmap(srcImage, nNewImgWidth, nNewImgHeight);
+            BitmapData srcImageData = transformedBmp.LockBits(new Rectangle(0, 0, nNewImgWidth, nNewImgHeight),
                                   ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
             // 取得每行的字节数 值为正说明图片的像素按行是自上向下捆绑存储数值
-            int srcrowBytes = srcImageData1.Stride;
+            int srcrowBytes = srcImageData.Stride;
             // 取得每个象素的字节数
-            int srcpixBytes = srcrowBytes / srcImageData1.Width;
+            int srcpixBytes = srcrowBytes / srcImageData.Width;
             // 取得要修改的原始bmp穿透点
-            byte* pCurImageData = (byte*)(void*)(srcImageData1.Scan0);
+            byte* pCurImageData = (byte*)(void*)(srcImageData.Scan0);
 
             Bitmap pictureBmp = new Bitmap(layerPic.m_renderImg, nNewImgWidth, nNewImgHeight);
             BitmapData pictureImageData = pictureBmp.LockBits(new Rectangle(0, 0, nNewImgWidth, nNewImgHeight),
@@ -1516,19 +1513,19 @@ namespace ClothingSplice
                 byte* pTargetPic = (byte*)0;
 
                 // 向左寻找边界颜色像素 (每次循环调整扫描的行纵坐标)
-                int nXRight = curSeedPoint.X;
-                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXRight * picturePixBytes;
-                while (nXRight >= 0 && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))    // 颜色容差 ～ [m_nTolerance
+                int nXLeft = curSeedPoint.X;
+                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXLeft * picturePixBytes;
+                while (nXLeft >= 0 && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))    // 颜色容差 ～ [m_nTolerance
                 {
                     if (fillImg == null || bFillSource)
                     {
-                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXRight * srcpixBytes;
-                        pTarget2 = ptextureImageData + curSeedPoint.Y * textureImageData.Stride + nXRight * textureImageData.Stride / textureBmp.Width;
+                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXLeft * srcpixBytes;
+                        pTarget2 = ptextureImageData + curSeedPoint.Y * textureImageData.Stride + nXLeft * textureImageData.Stride / textureBmp.Width;
                     }
                     else
                     {
                         // 转换到新图框的坐标系 并减去该图元左上角对应的偏移值 才是相对于图元的偏移值
-                        int nX1 = nXRight + nLeftX;
+                        int nX1 = nXLeft + nLeftX;
                         int nY1 = curSeedPoint.Y + nLeftY;
                         Point curPoint = new Point(nX1, nY1);
                         int relaX = curPoint.X - layerPic.LpRect.X;
@@ -1561,28 +1558,28 @@ namespace ClothingSplice
                         }
 
                         // 将该像素点填充入填充队列 判定重复
-                        pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXRight] = true;
+                        pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXLeft] = true;
                     }
                     catch (Exception)
                     { }
-                    nXRight--;		  // 生长点处理左边的伸张方向
+                    nXLeft--;		  // 生长点处理左边的伸张方向
                     pTargetPic -= picturePixBytes;	// 往左走一个宽度
                 }
-                nXRight++;
+                nXLeft++;
 
-                int nXLeft = curSeedPoint.X + 1; // 补充生长点 处理右边的伸张方向
-                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXLeft * picturePixBytes;
-                while (nXLeft < pictureImageData.Width && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))	// 此时剔除掉边界颜色
+                int nXRight = curSeedPoint.X + 1; // 补充生长点 处理右边的伸张方向
+                pTargetPic = pCurpictureData + curSeedPoint.Y * pictureRowBytes + nXRight * picturePixBytes;
+                while (nXRight < pictureImageData.Width && ColorComp(m_nTolerance, PicColor, GetPixelRgb(pTargetPic)))	// 此时剔除掉边界颜色
                 {
                     if (fillImg == null || bFillSource)
                     {
-                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXLeft * srcpixBytes;
-                        pTarget2 = ptextureImageData + curSeedPoint.Y * textureImageData.Stride + nXLeft * textureImageData.Stride / textureBmp.Width;
+                        pTarget = pCurImageData + curSeedPoint.Y * srcrowBytes + nXRight * srcpixBytes;
+                        pTarget2 = ptextureImageData + curSeedPoint.Y * textureImageData.Stride + nXRight * textureImageData.Stride / textureBmp.Width;
                     }
                     else
                     {
                         // 转换到新图框的坐标系 并减去该图元左上角对应的偏移值 才是相对于图元的偏移值
-                        int nX1 = nXLeft + nLeftX;
+                        int nX1 = nXRight + nLeftX;
                         int nY1 = curSeedPoint.Y + nLeftY;
                         Point curPoint = new Point(nX1, nY1);
                         int relaX = curPoint.X - layerPic.LpRect.X;
@@ -1614,24 +1611,24 @@ namespace ClothingSplice
                             *(int*)(pTextureAreaData + (pTarget2 - ptextureImageData)) = Color.FromArgb(255, 255, 255, 255).ToArgb();
                         }
 
-                        pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXLeft] = true;
+                        pixelFillList[curSeedPoint.Y * pictureImageData.Width + nXRight] = true;
                     }
                     catch (Exception)
                     { }
 
-                    nXLeft++;							// 生长点处理右边的伸张方向
+                    nXRight++;							// 生长点处理右边的伸张方向
                     pTargetPic += picturePixBytes;		// 往右走一个宽度
                 }
 
-                nXLeft -= 1;
+                nXRight -= 1;
                 // 处理当前行上下两侧的线段扫描
-                for (int col = nXRight, pCol = (curSeedPoint.Y - 1 >= 0 ? curSeedPoint.Y - 1 : 0); col <= nXLeft; col++)
+                for (int col = nXLeft, pCol = (curSeedPoint.Y - 1 >= 0 ? curSeedPoint.Y - 1 : 0); col <= nXRight; col++)
                 {
                     bool bUp = false;
                     pTargetPic = pCurpictureData + pCol * pictureRowBytes + col * picturePixBytes;
 
                     // 排除重复填充的点
-                    while (col <= nXLeft && ColorComp(m_nTolerance, PicColor,
+                    while (col <= nXRight && ColorComp(m_nTolerance, PicColor,
                             GetPixelRgb(pTargetPic)) && IsSeedPixelFilled(col, pCol, pictureImageData.Width, pixelFillList))
                     {
                         bUp = true;
@@ -1645,12 +1642,12 @@ namespace ClothingSplice
                         pixelStack.Push(new Point(nKeepSeed, pCol));
                     }
                 }
-                for (int col = nXRight, pCol = (curSeedPoint.Y + 1 < pictureImageData.Height ? curSeedPoint.Y + 1 : pictureImageData.Height - 1); col <= nXLeft; col++)
+                for (int col = nXLeft, pCol = (curSeedPoint.Y + 1 < pictureImageData.Height ? curSeedPoint.Y + 1 : pictureImageData.Height - 1); col <= nXRight; col++)
                 {
                     bool bDown = false;
                     pTargetPic = pCurpictureData + pCol * pictureRowBytes + col * picturePixBytes;
 
-                    while (col <= nXLeft && ColorComp(m_nTolerance, PicColor,
+                    while (col <= nXRight && ColorComp(m_nTolerance, PicColor,
                             GetPixelRgb(pTargetPic)) && IsSeedPixelFilled(col, pCol, pictureImageData.Width, pixelFillList))
                     {
                         bDown = true;
@@ -1668,7 +1665,7 @@ namespace ClothingSplice
             textureBmp.UnlockBits(textureImageData);
             textureBmp.Dispose();
 
-            transformedBmp.UnlockBits(srcImageData1);
+            transformedBmp.UnlockBits(srcImageData);
             transformedBmp.Dispose();
 
             pictureBmp.UnlockBits(pictureImageData);
@@ -1687,19 +1684,19 @@ namespace ClothingSplice
         /// </summary>
         public void RegionFillByImage(FillTexture fillTexture, LayerPicture layerPic, Bitmap textureAreaImage)
         {
-            Bitmap Bmp1 = new Bitmap(fillTexture.LastImage);
-            Bitmap Bmp2 = new Bitmap(layerPic.m_renderImg);
+            Bitmap lastBmp = new Bitmap(fillTexture.LastImage);
+            Bitmap renderBmp = new Bitmap(layerPic.m_renderImg);
             for (int i = 0; i < textureAreaImage.Width; i++)
             {
                 for (int j = 0; j < textureAreaImage.Height; j++)
                 {
                     if (textureAreaImage.GetPixel(i, j).A != 0)
                     {
-                        Bmp2.SetPixel(i, j, Bmp1.GetPixel(i, j));
+                        renderBmp.SetPixel(i, j, lastBmp.GetPixel(i, j));
                     }
                 }
             }
-            layerPic.m_renderImg = Bmp2;
+            layerPic.m_renderImg = renderBmp;
             // Called from the texture window's fill thread, so the repaint is asked for on the UI
             // thread.
             m_RWorkPicBox.BeginInvoke(new MethodInvoker(m_RWorkPicBox.Invalidate));
@@ -1723,33 +1720,33 @@ namespace ClothingSplice
         // 但是，图层对象本身是一个Image对象，不建议修改，否则会发生未知错误
         // 所以 换了个思路，清除被用于合并的对象的其它图层锚信息，将新图片作为新增图元加入
         // 此外，额外添加well mergeLayercommand做预留撤消接口
-        public void MergeLayer(PictureMgr pm, MergeLayerCommand mlc, List<LayerPicture> laypers)
+        public void MergeLayer(PictureMgr pm, MergeLayerCommand mlc, List<LayerPicture> layers)
         {
             // Merges two or more layers into one new layer. The bounding box around all their
             // rotated corners sets its size. The source layers are drawn into it in layer order,
             // removed from the right list, and handed to the command so the merge can be undone.
-            if (laypers != null && laypers.Count > 1)
+            if (layers != null && layers.Count > 1)
             {
-                laypers.Sort(new ICompareLayer());
-                foreach (LayerPicture item in laypers)
+                layers.Sort(new ICompareLayer());
+                foreach (LayerPicture item in layers)
                 {
                     item.RecountAjustAreaPts();
                 }
                 // 图层在一起的面积大小，一定是最大边的点之间的跨度
                 Point minPoint = new Point(
-                    Math.Min(Math.Min(Math.Min(laypers[0].m_adjustAreaPts.leftBottom.X, laypers[0].m_adjustAreaPts.rightBottom.X), laypers[0].m_adjustAreaPts.rightTop.X), laypers[0].m_adjustAreaPts.leftTop.X),
-                    Math.Min(Math.Min(Math.Min(laypers[0].m_adjustAreaPts.leftBottom.Y, laypers[0].m_adjustAreaPts.rightBottom.Y), laypers[0].m_adjustAreaPts.rightTop.Y), laypers[0].m_adjustAreaPts.leftTop.Y));
+                    Math.Min(Math.Min(Math.Min(layers[0].m_adjustAreaPts.leftBottom.X, layers[0].m_adjustAreaPts.rightBottom.X), layers[0].m_adjustAreaPts.rightTop.X), layers[0].m_adjustAreaPts.leftTop.X),
+                    Math.Min(Math.Min(Math.Min(layers[0].m_adjustAreaPts.leftBottom.Y, layers[0].m_adjustAreaPts.rightBottom.Y), layers[0].m_adjustAreaPts.rightTop.Y), layers[0].m_adjustAreaPts.leftTop.Y));
                 Point maxPoint = new Point(
-                    Math.Max(Math.Max(Math.Max(laypers[0].m_adjustAreaPts.leftBottom.X, laypers[0].m_adjustAreaPts.rightBottom.X), laypers[0].m_adjustAreaPts.rightTop.X), laypers[0].m_adjustAreaPts.leftTop.X),
-                    Math.Max(Math.Max(Math.Max(laypers[0].m_adjustAreaPts.leftBottom.Y, laypers[0].m_adjustAreaPts.rightBottom.Y), laypers[0].m_adjustAreaPts.rightTop.Y), laypers[0].m_adjustAreaPts.leftTop.Y));
-                for (int i = 0; i < laypers.Count; i++)
+                    Math.Max(Math.Max(Math.Max(layers[0].m_adjustAreaPts.leftBottom.X, layers[0].m_adjustAreaPts.rightBottom.X), layers[0].m_adjustAreaPts.rightTop.X), layers[0].m_adjustAreaPts.leftTop.X),
+                    Math.Max(Math.Max(Math.Max(layers[0].m_adjustAreaPts.leftBottom.Y, layers[0].m_adjustAreaPts.rightBottom.Y), layers[0].m_adjustAreaPts.rightTop.Y), layers[0].m_adjustAreaPts.leftTop.Y));
+                for (int i = 0; i < layers.Count; i++)
                 {
                     Point curMinP = new Point(
-                        Math.Min(Math.Min(Math.Min(laypers[i].m_adjustAreaPts.leftBottom.X, laypers[i].m_adjustAreaPts.rightBottom.X), laypers[i].m_adjustAreaPts.rightTop.X), laypers[i].m_adjustAreaPts.leftTop.X),
-                        Math.Min(Math.Min(Math.Min(laypers[i].m_adjustAreaPts.leftBottom.Y, laypers[i].m_adjustAreaPts.rightBottom.Y), laypers[i].m_adjustAreaPts.rightTop.Y), laypers[i].m_adjustAreaPts.leftTop.Y));
+                        Math.Min(Math.Min(Math.Min(layers[i].m_adjustAreaPts.leftBottom.X, layers[i].m_adjustAreaPts.rightBottom.X), layers[i].m_adjustAreaPts.rightTop.X), layers[i].m_adjustAreaPts.leftTop.X),
+                        Math.Min(Math.Min(Math.Min(layers[i].m_adjustAreaPts.leftBottom.Y, layers[i].m_adjustAreaPts.rightBottom.Y), layers[i].m_adjustAreaPts.rightTop.Y), layers[i].m_adjustAreaPts.leftTop.Y));
                     Point curMaxP = new Point(
-                        Math.Max(Math.Max(Math.Max(laypers[i].m_adjustAreaPts.leftBottom.X, laypers[i].m_adjustAreaPts.rightBottom.X), laypers[i].m_adjustAreaPts.rightTop.X), laypers[i].m_adjustAreaPts.leftTop.X),
-                        Math.Max(Math.Max(Math.Max(laypers[i].m_adjustAreaPts.leftBottom.Y, laypers[i].m_adjustAreaPts.rightBottom.Y), laypers[i].m_adjustAreaPts.rightTop.Y), laypers[i].m_adjustAreaPts.leftTop.Y));
+                        Math.Max(Math.Max(Math.Max(layers[i].m_adjustAreaPts.leftBottom.X, layers[i].m_adjustAreaPts.rightBottom.X), layers[i].m_adjustAreaPts.rightTop.X), layers[i].m_adjustAreaPts.leftTop.X),
+                        Math.Max(Math.Max(Math.Max(layers[i].m_adjustAreaPts.leftBottom.Y, layers[i].m_adjustAreaPts.rightBottom.Y), layers[i].m_adjustAreaPts.rightTop.Y), layers[i].m_adjustAreaPts.leftTop.Y));
                     minPoint.X = Math.Min(minPoint.X, curMinP.X);
                     minPoint.Y = Math.Min(minPoint.Y, curMinP.Y);
                     maxPoint.X = Math.Max(maxPoint.X, curMaxP.X);
@@ -1763,21 +1760,21 @@ namespace ClothingSplice
                 List<object> pictureList = pm.GetPicturesList(pm.GetRWorkPictureBox());
                 System.Drawing.Graphics graphics0 = System.Drawing.Graphics.FromImage(bimg);
                 graphics0.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                foreach (LayerPicture picture in laypers)
+                foreach (LayerPicture picture in layers)
                 {
                     picture.DrawGrap(graphics0, drawRect);
                 }
                 graphics0.Dispose();
-                mlc.SetMergeLayerPictures(laypers);
+                mlc.SetMergeLayerPictures(layers);
                 // 移动图层，再对选中图层操作的过程中，总会发生诡异的错误
                 // 清除原有图层的移动锚，而换做是一个新增的图层的方式可以尝试解决
                 // 值得一提的是，剪切，移动，复制，拖动过程中的图片只是起到提供操作相应的标记作用，
                 // 换句话说通常不会作为新添加的图元，作为该图元的生成规范
-                for (int i = 0; i < laypers.Count; i++)
+                for (int i = 0; i < layers.Count; i++)
                 {
                     for (int j = 0; j < pictureList.Count; j++)
                     {
-                        if (laypers[i] == pictureList[j])
+                        if (layers[i] == pictureList[j])
                         {
                             // Removes by reference and breaks straight away, so only the first
                             // match per layer is removed.
@@ -1812,9 +1809,8 @@ namespace ClothingSplice
             // Returns the perpendicular distance from pt to the infinite line through p1 and p2,
             // so points beyond the segment ends are not clamped. The cross product is an int, so
             // dividing by a*a loses no precision, but a==0 gives NaN.
-            double a = 0, b = 0;
-            a = Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
-            b = ((p1.Y - pt.Y) * (p2.X - p1.X) - (p1.X - pt.X) * (p2.Y - p1.Y)) / (a * a);
+            double a = Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
+            double b = ((p1.Y - pt.Y) * (p2.X - p1.X) - (p1.X - pt.X) * (p2.Y - p1.Y)) / (a * a);
             return Math.Abs(b * a);
         }
         /// <summary>
@@ -2050,8 +2046,7 @@ namespace ClothingSplice
         private unsafe double[] GetPixelHsv(byte* pCur)
         {
 
-            Color srcColor = Color.FromArgb((int)*(byte*)(pCur + 3), (int)*(byte*)(pCur + 2),
-              (int)*(byte*)(pCur + 1), (int)*(byte*)(pCur + 0));
+            Color srcColor = Color.FromArgb(*(pCur + 3), *(pCur + 2), *(pCur + 1), *(pCur + 0));
 
             double[] Hsv = new double[3];
             RgbToHsv(srcColor, Hsv);
@@ -2063,9 +2058,7 @@ namespace ClothingSplice
         /// </summary>
         private unsafe Color GetPixelRgb(byte* pCur)
         {
-            Color srcColor = Color.FromArgb((int)*(byte*)(pCur + 3), (int)*(byte*)(pCur + 2),
-               (int)*(byte*)(pCur + 1), (int)*(byte*)(pCur + 0));
-            return srcColor;
+            return Color.FromArgb(*(pCur + 3), *(pCur + 2), *(pCur + 1), *(pCur + 0));
         }
 
         /// <summary>
@@ -2357,7 +2350,6 @@ namespace ClothingSplice
             picBox.Cursor = new Cursor(tmpBitmap.GetHicon());
             tmpBitmap.Dispose();
             tmpGraphics.Dispose();
-            tmpBitmap.Dispose();
         }
 
         public delegate void SetUpdateCallback(bool bUpdate);
