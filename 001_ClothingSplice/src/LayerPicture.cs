@@ -215,9 +215,9 @@ namespace ClothingSplice
         /// Unlike RecountAjustAreaPts, this keeps the current m_centerPt. The handles turn about
         /// that point even if it is no longer the middle of the box.
         /// </summary>
-        public void Rotate(float p)
+        public void Rotate(float angle)
         {
-            m_fAngle = p;
+            m_fAngle = angle;
             float fAngle = Helper.AngleHelper.AngleToRadian(m_fAngle);
 
             //计算变换之后调整点的坐标
@@ -723,12 +723,12 @@ namespace ClothingSplice
         /// <param name="pt"></param>
         public bool IsInAdjustArea(Point pt, PictureBox picBox)
         {
-            bool bEquPro = false;
+            bool bProportional = false;
             // The high bit of GetAsyncKeyState is set while the key is held down at the moment of
             // the call. So Shift is read when the click happens, not from the event arguments.
             if ((GetAsyncKeyState(VK_SHIFT) & 0x8000) != 0)
             {
-                bEquPro = true;
+                bProportional = true;
             }
 
             // The checks run in a fixed order. Where handles overlap on a small picture, the first
@@ -736,7 +736,7 @@ namespace ClothingSplice
             // proportional variant.
             if (Helper.PolygonHelper.IsInCircle(pt, m_adjustAreaPts.leftTop, m_nRadius))
             {
-                if (bEquPro)
+                if (bProportional)
                 {
                     m_adjustType = AdjustType.EPLeftTop;
                 }
@@ -760,7 +760,7 @@ namespace ClothingSplice
 
             if (Helper.PolygonHelper.IsInCircle(pt, m_adjustAreaPts.rightTop, m_nRadius))
             {
-                if (bEquPro)
+                if (bProportional)
                 {
                     m_adjustType = AdjustType.EPRightTop;
                 }
@@ -791,7 +791,7 @@ namespace ClothingSplice
 
             if (Helper.PolygonHelper.IsInCircle(pt, m_adjustAreaPts.leftBottom, m_nRadius))
             {
-                if (bEquPro)
+                if (bProportional)
                 {
                     m_adjustType = AdjustType.EPLeftBottom;
                 }
@@ -814,7 +814,7 @@ namespace ClothingSplice
 
             if (Helper.PolygonHelper.IsInCircle(pt, m_adjustAreaPts.rightBottom, m_nRadius))
             {
-                if (bEquPro)
+                if (bProportional)
                 {
                     m_adjustType = AdjustType.EPRightBottom;
                 }
@@ -827,7 +827,7 @@ namespace ClothingSplice
                 return true;
             }
 
-            if (Helper.PolygonHelper.IsInCircle(pt, new Point(m_adjustAreaPts.rotate.X, m_adjustAreaPts.rotate.Y), m_nRadius))
+            if (Helper.PolygonHelper.IsInCircle(pt, m_adjustAreaPts.rotate, m_nRadius))
             {
                 m_adjustType = AdjustType.Rotate;
 
@@ -915,7 +915,7 @@ namespace ClothingSplice
                 return false;
             }
 
-            bool bRet = false;
+            bool bRotated = false;
 
             GraphicsState gpState = gp.Save();
 
@@ -949,7 +949,7 @@ namespace ClothingSplice
             }
             else
             {
-                bRet = true;
+                bRotated = true;
                 // Rotates about the centre by moving it to the origin, rotating, and moving it
                 // back.
                 gp.TranslateTransform(m_centerPt.X, m_centerPt.Y);
@@ -972,7 +972,7 @@ namespace ClothingSplice
                 }
             }
 
-            if (bRet)
+            if (bRotated)
             {
                 gp.Restore(gpState);
             }
@@ -994,7 +994,7 @@ namespace ClothingSplice
                 return false;
             }
 
-            bool bRet = false;
+            bool bRotated = false;
 
             Rectangle rect = new Rectangle(LpRect.X, LpRect.Y, LpRect.Width, LpRect.Height);
             GraphicsState gpState = gp.Save();
@@ -1015,14 +1015,14 @@ namespace ClothingSplice
             }
             else
             {
-                bRet = true;
+                bRotated = true;
                 gp.TranslateTransform(m_centerPt.X, m_centerPt.Y);
                 gp.RotateTransform(m_fAngle);
                 gp.TranslateTransform(-m_centerPt.X, -m_centerPt.Y);
                 gp.DrawImage(bmpDraw, LpRect);
             }
 
-            if (bRet)
+            if (bRotated)
             {
                 gp.Restore(gpState);
             }

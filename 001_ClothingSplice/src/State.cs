@@ -31,7 +31,7 @@ namespace ClothingSplice
         /// </summary>
         private int X = 0;
         private int Y = 0;
-        private PictureMgr Po;
+        private PictureMgr m_picMgr;
         private PictureBox lastPicBox = null;
 
         public override void Enter(object sender, MouseEventArgs e, 
@@ -48,9 +48,9 @@ namespace ClothingSplice
         {
             X = e.X;
             Y = e.Y;
-            // Po is only assigned here, so Paint must not run before the first Execute.
-            Po = (PictureMgr)sender;
-            Po.UpdatePicBoxImage(picBox, Po.GetPicturesList(picBox));
+            // m_picMgr is only assigned here, so Paint must not run before the first Execute.
+            m_picMgr = (PictureMgr)sender;
+            m_picMgr.UpdatePicBoxImage(picBox, m_picMgr.GetPicturesList(picBox));
         }
 
         public override void End(object sender,
@@ -101,12 +101,12 @@ namespace ClothingSplice
         public override void Paint(Graphics graphics)
         {
             // Assumes a hit picture exists; GetHitPicture returning null would throw here.
-            BasePicture bp = Po.GetHitPicture();
+            BasePicture bp = m_picMgr.GetHitPicture();
             if (bp.m_renderImg != null)
             {
                 int nWidth = bp.m_renderImg.Width / 2;
                 int nHeight = bp.m_renderImg.Height / 2;
-                graphics.DrawImage(Po.GetHitPicture().m_renderImg,
+                graphics.DrawImage(m_picMgr.GetHitPicture().m_renderImg,
                     X - nWidth, Y - nHeight, bp.m_renderImg.Width,
                     bp.m_renderImg.Height);
             }
