@@ -24,8 +24,8 @@ namespace ClothingSplice
             {
                 mgr.ChoosePicture(e.X, e.Y, picBox);
             }
-                // Runs even when e is null; only the hit test needs mouse coordinates.
-                mgr.ChangeChildState(e, picBox);
+            // Runs even when e is null; only the hit test needs mouse coordinates.
+            mgr.ChangeChildState(e, picBox);
         }
 
         public override void End(Object sender, MouseEventArgs e, PictureBox picBox)

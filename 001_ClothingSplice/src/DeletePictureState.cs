@@ -9,7 +9,7 @@ namespace ClothingSplice
 {
     class DeletePictureState : State
     {
-        DeletePictureCommand m_dtePicCmd;
+        DeletePictureCommand m_deletePicCmd;
 
         public override void Enter(object sender, MouseEventArgs e, PictureBox picBox)
         {
@@ -34,8 +34,8 @@ namespace ClothingSplice
                     picMgr.ChangeChildStateEx(new NullState(), e, picBox);
                     picBox.Cursor = Cursors.Default;
                 }
-                m_dtePicCmd = new DeletePictureCommand(picMgr, lyPic);
-                picMgr.AddUndoCmd(m_dtePicCmd);
+                m_deletePicCmd = new DeletePictureCommand(picMgr, lyPic);
+                picMgr.AddUndoCmd(m_deletePicCmd);
             }
         }
 

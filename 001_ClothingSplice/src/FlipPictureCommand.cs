@@ -31,10 +31,10 @@ namespace ClothingSplice
         public override void Redo()
         {
             if (m_type == PictureMgr.ToolsType.ROTATEFREE)
-               {
-                    m_lyPic.Rotate(m_curfAngle);
-                    return;
-                }
+            {
+                m_lyPic.Rotate(m_curfAngle);
+                return;
+            }
             m_lyPic.FlipPicture(m_type);
         }
 

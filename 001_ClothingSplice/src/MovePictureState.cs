@@ -19,7 +19,7 @@ namespace ClothingSplice
             LayerPicture lyPicture = (LayerPicture)pm.GetHitPicture();
             // The command records the layer's starting top-left here, before any drag step, so
             // undo can return to it.
-            m_mvPicCmd = new MovePictureCommand((LayerPicture)pm.GetHitPicture(), lyPicture.LpRect.X, lyPicture.LpRect.Y);
+            m_mvPicCmd = new MovePictureCommand(lyPicture, lyPicture.LpRect.X, lyPicture.LpRect.Y);
 
             picBox.Cursor = Cursors.Hand;
         }

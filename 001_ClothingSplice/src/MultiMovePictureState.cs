@@ -60,8 +60,6 @@ namespace ClothingSplice
                 // (10,10) to (13,8) gives (3,-2).
                 m_mvPicCmd.SetDisXandY(dis_x, dis_y);
 
-                PictureMgr pm = (PictureMgr)sender;
-
                 m_mvPicCmd.Redo();
 
                 picBox.Invalidate();

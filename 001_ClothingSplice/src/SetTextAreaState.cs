@@ -31,7 +31,7 @@ namespace ClothingSplice
             m_nCurX = e.X;
             m_nCurY = e.Y;
             // Normalized so that dragging up or left still gives a positive rectangle.
-            m_choseArea = Helper.RenderHelper.AdjustDrawRect(m_nCurX, m_nCurY, m_nStartX, m_nStartY);
+            m_chooseArea = Helper.RenderHelper.AdjustDrawRect(m_nCurX, m_nCurY, m_nStartX, m_nStartY);
             picBox.Invalidate();
         }
         /// <summary>
@@ -46,8 +46,8 @@ namespace ClothingSplice
             tb.Name = @"TemTextBox";
             tb.Font = m_defaultFont;
             tb.ForeColor = m_defaultColor;
-            tb.Location = new System.Drawing.Point(m_choseArea.Left, m_choseArea.Top);
-            // Uses the same span as m_choseArea, e.g. a start at 50,40 and an end at 10,90 give 40
+            tb.Location = new System.Drawing.Point(m_chooseArea.Left, m_chooseArea.Top);
+            // Uses the same span as m_chooseArea, e.g. a start at 50,40 and an end at 10,90 give 40
             // by 50 at 10,40.
             tb.Size = new Size(Math.Abs(m_nStartX - m_nCurX), Math.Abs(m_nStartY - m_nCurY));
             tb.ImeMode = ImeMode.NoControl;
@@ -59,7 +59,7 @@ namespace ClothingSplice
 
         public override void Paint(Graphics graphics)
         {
-            graphics.DrawRectangle(m_Pen, m_choseArea);
+            graphics.DrawRectangle(m_Pen, m_chooseArea);
         }
 
         /// <summary>
@@ -69,15 +69,15 @@ namespace ClothingSplice
         public void TextBoxLeave(object sender, EventArgs e)
         {
             var tb = (TextBox) sender;
-            var contain = tb.Text;
-            if (contain.Length > 0 && tb.Width > 0 && tb.Height > 0)
+            var text = tb.Text;
+            if (text.Length > 0 && tb.Width > 0 && tb.Height > 0)
             {
                 // The text is drawn onto a transparent bitmap the size of the box, and it keeps
                 // the box's position as its layer rectangle.
                 Bitmap bm2 = new Bitmap(tb.Width, tb.Height);
                 Graphics g = Graphics.FromImage(bm2);
                 using SolidBrush brush = new SolidBrush(tb.ForeColor);
-                g.DrawString(contain, tb.Font, brush, new Rectangle(0, 0, tb.Width, tb.Height));
+                g.DrawString(text, tb.Font, brush, new Rectangle(0, 0, tb.Width, tb.Height));
                 g.Dispose();
                 var lyPic = new LayerPicture(m_picMgr.SetUpdate);
                 lyPic.SrcImage = bm2;
@@ -115,7 +115,7 @@ namespace ClothingSplice
         int m_nStartY;
         int m_nCurX;
         int m_nCurY;
-        Rectangle m_choseArea;
+        Rectangle m_chooseArea;
         Pen m_Pen = new Pen(Brushes.Blue, 1.5f);
         Font m_defaultFont;
         Color m_defaultColor;
