@@ -118,13 +118,13 @@ namespace ClothingSplice.Commands
             // Any other draw type leaves m_gp unchanged, and the method still returns true.
             switch (drawType)
             {
-                    case PictureMgr.DrawType.STRAIGHT:
+                case PictureMgr.DrawType.STRAIGHT:
                     m_gp = new StraightGraph(m_pen);
                     break;
-                    case PictureMgr.DrawType.DASH:
+                case PictureMgr.DrawType.DASH:
                     m_gp = new DashGraph(m_pen);
                     break;
-                    case PictureMgr.DrawType.CURVE:
+                case PictureMgr.DrawType.CURVE:
                     m_gp = new CurveGraph(m_pen);
                     break;
             }

@@ -31,7 +31,7 @@ namespace ClothingSplice.Draw
         {
             m_DrawType = PictureMgr.DrawType.DASH;
             for (int i = 0; i < ptList.Count; i++)
-                m_relativePoints.Add((PointF)ptList[i]);
+                m_relativePoints.Add(ptList[i]);
             m_Pen.DashStyle = DashStyle.Dot;
         }
 

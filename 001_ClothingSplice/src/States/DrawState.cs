@@ -109,7 +109,7 @@ namespace ClothingSplice.States
                 //判断如果是曲线，需要使下个顶点无效，因为虽然释放了鼠标，但画图还没有结束
                 if (m_drawType == PictureMgr.DrawType.CURVE)
                 {
-                    if (bComplete == true)
+                    if (bComplete)
                     {
                         m_drawCommand.Gp.BNextPointValid = false;
                     }
@@ -160,7 +160,7 @@ namespace ClothingSplice.States
                 m_drawCommand.PicMgr = (PictureMgr)sender;
                 if (e != null)
                 {
-                    m_drawCommand.Gp.PushBack(new PointF((float)e.X,(float)e.Y));       //将鼠标点坐标插入到图形的顶点数组中
+                    m_drawCommand.Gp.PushBack(new PointF(e.X, e.Y));       //将鼠标点坐标插入到图形的顶点数组中
                 }
             }
         }
@@ -174,7 +174,7 @@ namespace ClothingSplice.States
 
                 // Points are pushed only while the graph is incomplete. For lines, this moves the
                 // end point as the mouse drags.
-                if (m_drawCommand != null && m_lp != null && m_drawCommand.Gp.BComplete == false)
+                if (m_drawCommand != null && m_lp != null && !m_drawCommand.Gp.BComplete)
                 {
                     m_drawCommand.Gp.PushBack(new Point(e.X, e.Y));
                     picMgr.GetRWorkPictureBox().Invalidate();

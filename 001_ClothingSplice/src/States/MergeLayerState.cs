@@ -31,7 +31,7 @@ namespace ClothingSplice.States
             // merged.
             if (pm.GetPicturesList(pm.GetRWorkPictureBox()).Count > 1)
             {
-                pm.MergeLayer((PictureMgr)sender, m_mergeLayerCommand, m_layers);
+                pm.MergeLayer(pm, m_mergeLayerCommand, m_layers);
             }
         }
 
