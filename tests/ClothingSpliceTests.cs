@@ -362,7 +362,7 @@ namespace Tests
                 editor.OpenCategory();
                 LayerPicture layer = editor.Drop(0, 200, 150);
                 editor.Click("toolStripEraseButton");
-                ToolStripDropDownButton size = (ToolStripDropDownButton)editor.Option("EreaseStrip", "EreasetoolStripDropDownButton");
+                ToolStripDropDownButton size = (ToolStripDropDownButton)editor.Option("EraseStrip", "ErasetoolStripDropDownButton");
                 size.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "24").PerformClick();
                 editor.Drag(185, 150, 190, 150);
                 Assert.Equal(0, ((Bitmap)layer.m_renderImg).GetPixel(7, 15).A);

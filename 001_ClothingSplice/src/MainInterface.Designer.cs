@@ -87,9 +87,9 @@ namespace ClothingSplice
             this.MaterialTextBox = new System.Windows.Forms.ToolStripTextBox();
             this.toolStripLabel12 = new System.Windows.Forms.ToolStripLabel();
             this.AlphaTextBox = new System.Windows.Forms.ToolStripTextBox();
-            this.EreaseStrip = new System.Windows.Forms.ToolStrip();
+            this.EraseStrip = new System.Windows.Forms.ToolStrip();
             this.toolStripLabel11 = new System.Windows.Forms.ToolStripLabel();
-            this.EreasetoolStripDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
+            this.ErasetoolStripDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
             this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem3 = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem4 = new System.Windows.Forms.ToolStripMenuItem();
@@ -130,7 +130,7 @@ namespace ClothingSplice
             this.RButtonMenuStrip.SuspendLayout();
             this.PictureToolStrip.SuspendLayout();
             this.FillParamsStrip.SuspendLayout();
-            this.EreaseStrip.SuspendLayout();
+            this.EraseStrip.SuspendLayout();
             this.TextParamsStrip.SuspendLayout();
             this.DrawtoolStrip.SuspendLayout();
             this.SuspendLayout();
@@ -346,7 +346,7 @@ namespace ClothingSplice
             this.RToolStripContainer.Text = "toolStripContainer1";
             this.RToolStripContainer.TopToolStripPanel.AutoSize = false;
             this.RToolStripContainer.TopToolStripPanel.BackColor = System.Drawing.Color.NavajoWhite;
-            this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.EreaseStrip);
+            this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.EraseStrip);
             this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.TextParamsStrip);
             this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.FillParamsStrip);
             this.RToolStripContainer.TopToolStripPanel.Controls.Add(this.DrawtoolStrip);
@@ -793,19 +793,19 @@ namespace ClothingSplice
             this.AlphaTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ToolStripTextKeyPressOnlyNumber);
             this.AlphaTextBox.TextChanged += new System.EventHandler(this.AlphaTextBox_TextChanged);
             // 
-            // EreaseStrip
+            // EraseStrip
             // 
-            this.EreaseStrip.BackColor = System.Drawing.Color.NavajoWhite;
-            this.EreaseStrip.Dock = System.Windows.Forms.DockStyle.None;
-            this.EreaseStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.EraseStrip.BackColor = System.Drawing.Color.NavajoWhite;
+            this.EraseStrip.Dock = System.Windows.Forms.DockStyle.None;
+            this.EraseStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripLabel11,
-            this.EreasetoolStripDropDownButton});
-            this.EreaseStrip.Location = new System.Drawing.Point(3, 0);
-            this.EreaseStrip.Name = "EreaseStrip";
-            this.EreaseStrip.Size = new System.Drawing.Size(168, 25);
-            this.EreaseStrip.TabIndex = 3;
-            this.EreaseStrip.Text = "２；４";
-            this.EreaseStrip.Visible = false;
+            this.ErasetoolStripDropDownButton});
+            this.EraseStrip.Location = new System.Drawing.Point(3, 0);
+            this.EraseStrip.Name = "EraseStrip";
+            this.EraseStrip.Size = new System.Drawing.Size(168, 25);
+            this.EraseStrip.TabIndex = 3;
+            this.EraseStrip.Text = "２；４";
+            this.EraseStrip.Visible = false;
             // 
             // toolStripLabel11
             // 
@@ -813,10 +813,10 @@ namespace ClothingSplice
             this.toolStripLabel11.Size = new System.Drawing.Size(128, 22);
             this.toolStripLabel11.Text = "橡皮擦大小（像素）：";
             // 
-            // EreasetoolStripDropDownButton
+            // ErasetoolStripDropDownButton
             // 
-            this.EreasetoolStripDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.EreasetoolStripDropDownButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.ErasetoolStripDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.ErasetoolStripDropDownButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripMenuItem2,
             this.toolStripMenuItem3,
             this.toolStripMenuItem4,
@@ -824,12 +824,12 @@ namespace ClothingSplice
             this.toolStripMenuItem6,
             this.toolStripMenuItem7,
             this.toolStripMenuItem8});
-            this.EreasetoolStripDropDownButton.Image = ((System.Drawing.Image)(resources.GetObject("EreasetoolStripDropDownButton.Image")));
-            this.EreasetoolStripDropDownButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.EreasetoolStripDropDownButton.Name = "EreasetoolStripDropDownButton";
-            this.EreasetoolStripDropDownButton.Size = new System.Drawing.Size(28, 22);
-            this.EreasetoolStripDropDownButton.Text = "8";
-            this.EreasetoolStripDropDownButton.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.toolStripDropDownButton1_DropDownItemClicked);
+            this.ErasetoolStripDropDownButton.Image = ((System.Drawing.Image)(resources.GetObject("ErasetoolStripDropDownButton.Image")));
+            this.ErasetoolStripDropDownButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.ErasetoolStripDropDownButton.Name = "ErasetoolStripDropDownButton";
+            this.ErasetoolStripDropDownButton.Size = new System.Drawing.Size(28, 22);
+            this.ErasetoolStripDropDownButton.Text = "8";
+            this.ErasetoolStripDropDownButton.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.toolStripDropDownButton1_DropDownItemClicked);
             // 
             // toolStripMenuItem2
             // 
@@ -996,8 +996,8 @@ namespace ClothingSplice
             this.PictureToolStrip.PerformLayout();
             this.FillParamsStrip.ResumeLayout(false);
             this.FillParamsStrip.PerformLayout();
-            this.EreaseStrip.ResumeLayout(false);
-            this.EreaseStrip.PerformLayout();
+            this.EraseStrip.ResumeLayout(false);
+            this.EraseStrip.PerformLayout();
             this.TextParamsStrip.ResumeLayout(false);
             this.TextParamsStrip.PerformLayout();
             this.DrawtoolStrip.ResumeLayout(false);
@@ -1083,9 +1083,9 @@ namespace ClothingSplice
         private System.Windows.Forms.ToolStripButton ReDoToolStripButton;
         private System.Windows.Forms.ToolStripLabel toolStripLabel10;
         private System.Windows.Forms.ToolStripComboBox toolStripComboBox1;
-        private System.Windows.Forms.ToolStrip EreaseStrip;
+        private System.Windows.Forms.ToolStrip EraseStrip;
         private System.Windows.Forms.ToolStripLabel toolStripLabel11;
-        private System.Windows.Forms.ToolStripDropDownButton EreasetoolStripDropDownButton;
+        private System.Windows.Forms.ToolStripDropDownButton ErasetoolStripDropDownButton;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem3;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem4;

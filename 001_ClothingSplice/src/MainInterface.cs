@@ -214,40 +214,39 @@ namespace ClothingSplice
                 return;
             }
 
-            ProjectData nodes = new ProjectData();
-            nodes = ClothingThemeEditor.JsonHelper.parse<ProjectData>(strJsonData);
-            for (int i = 0; i < nodes.graphicsList.Count; ++i)
+            ProjectData projectData = ClothingThemeEditor.JsonHelper.parse<ProjectData>(strJsonData);
+            for (int i = 0; i < projectData.graphicsList.Count; ++i)
             {
-                GraphicsData resDataNodes = nodes.graphicsList[i];
-                if (resDataNodes.srcFile == null || resDataNodes.renderFile == null)
+                GraphicsData graphicsData = projectData.graphicsList[i];
+                if (graphicsData.srcFile == null || graphicsData.renderFile == null)
                 {
                     MessageBox.Show("错误的加载数据");
                     return;
                 }
 
                 ImgType imgType = ImgType.Picture;
-                string[] childStr = resDataNodes.rect.Split('@');
+                string[] childStr = graphicsData.rect.Split('@');
                 if (childStr.Length == 6)
                 {
-                    imgType = (ImgType)(Convert.ToInt32(childStr[5]));
+                    imgType = (ImgType)Convert.ToInt32(childStr[5]);
                 }
                 bool isDownLoadModel = false;
                 if (imgType == ImgType.NewPicture)
                     isDownLoadModel = true;
 
-                if (!DownLoadFile(resDataNodes.srcFile, isDownLoadModel))
+                if (!DownLoadFile(graphicsData.srcFile, isDownLoadModel))
                 {
-                    MessageBox.Show("图片 " + resDataNodes.srcFile + " 下载失败"); return;
+                    MessageBox.Show("图片 " + graphicsData.srcFile + " 下载失败"); return;
 
                 }
-                if (!DownLoadFile(resDataNodes.renderFile, true))
+                if (!DownLoadFile(graphicsData.renderFile, true))
                 {
-                    MessageBox.Show("图片 " + resDataNodes.renderFile + " 下载失败");
+                    MessageBox.Show("图片 " + graphicsData.renderFile + " 下载失败");
                     return;
                 }
             }
 
-            m_picMgr.InitProjectGraphics(nodes, m_fileClient.ModelPath);
+            m_picMgr.InitProjectGraphics(projectData, m_fileClient.ModelPath);
             RWorkPictureBox.Refresh();
         }
 
@@ -522,32 +521,32 @@ namespace ClothingSplice
                 }
                 //to reset every draw graphic
                 m_picMgr.ChoosePicture(mouse.X, mouse.Y, m_picMgr.GetRWorkPictureBox());
-                LayerPicture temp = (LayerPicture)m_picMgr.GetHitPicture();
+                LayerPicture hitLayer = (LayerPicture)m_picMgr.GetHitPicture();
                 bool isInGraphic = false;
-                if (temp != null)
+                if (hitLayer != null)
                 {
                     int i;
-                    for (i = 0; i < temp.m_drawGraphs.Count && !isInGraphic; i++)
+                    for (i = 0; i < hitLayer.m_drawGraphs.Count && !isInGraphic; i++)
                     {
-                        if (temp.m_drawGraphs[i].Contain(new PointF(mouse.X, mouse.Y), temp))
+                        if (hitLayer.m_drawGraphs[i].Contain(new PointF(mouse.X, mouse.Y), hitLayer))
                         {
                             isInGraphic = true;
                         }
                     }
                     int j;
-                    for (j = 0; j < temp.m_drawGraphs.Count; j++)
+                    for (j = 0; j < hitLayer.m_drawGraphs.Count; j++)
                     {
-                        if (j == i - 1 && isInGraphic != false)
+                        if (j == i - 1 && isInGraphic)
                         {
-                            temp.m_drawGraphs[i - 1].Select = true;
+                            hitLayer.m_drawGraphs[i - 1].Select = true;
                         }
                         else
                         {
-                            temp.m_drawGraphs[j].Select = false;
+                            hitLayer.m_drawGraphs[j].Select = false;
                         }
                     }
                     if (isInGraphic)
-                        m_picMgr.SetChildState(new MovePointState(temp));
+                        m_picMgr.SetChildState(new MovePointState(hitLayer));
                     else
                         m_picMgr.SetChildState(new NullState());
                     m_picMgr.GetRWorkPictureBox().Invalidate();
@@ -568,7 +567,7 @@ namespace ClothingSplice
 
         #region ToolStrip按钮响应
 
-        private void UpdateToolScript(Object sender, ToolStrip toolStrip)
+        private void UpdateToolStrip(Object sender, ToolStrip toolStrip)
         {
             ToolStripItemCollection tsc = toolStrip.Items;
             foreach (ToolStripItem item in tsc)
@@ -593,7 +592,7 @@ namespace ClothingSplice
             FillParamsStrip.Visible = false;
             TextParamsStrip.Visible = false;
             DrawtoolStrip.Visible = false;
-            EreaseStrip.Visible = false;
+            EraseStrip.Visible = false;
         }
         // 左侧工具栏
         private void 移动ToolStripButton_Click(object sender, EventArgs e)
@@ -604,7 +603,7 @@ namespace ClothingSplice
                     m_picMgr.ChangeState(new NullState(), null, RWorkPictureBox);
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.MOVE);
                 m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
             }
         }
@@ -615,7 +614,7 @@ namespace ClothingSplice
             {
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.FILP_VERTICAL);
                 m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
             }
         }
@@ -626,7 +625,7 @@ namespace ClothingSplice
             {
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.FILP_HORIZ);
                 m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
             }
         }
@@ -637,7 +636,7 @@ namespace ClothingSplice
             {
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.DELETE);
                 m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
             }
         }
@@ -648,7 +647,7 @@ namespace ClothingSplice
             {
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.PAINTBUCKET_FILL);
                 m_picMgr.ChangeChildStateEx(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
                 FillParamsStrip.Visible = true;
                 AlphaTextBox.Text = m_picMgr.Alpha.ToString();
@@ -694,7 +693,7 @@ namespace ClothingSplice
             {
                 m_textParam = new TextParam();
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.TEXT);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
                 TextParamsStrip.Visible = true;
             }
@@ -779,10 +778,10 @@ namespace ClothingSplice
             {
                 m_picMgr.SetCurToolType(PictureMgr.ToolsType.ERASER);
                 m_picMgr.ChangeState(new NullState(), null, RWorkPictureBox);
-                UpdateToolScript(sender, PictureToolStrip);
+                UpdateToolStrip(sender, PictureToolStrip);
                 HideStrip();
-                EreaseStrip.Visible = true;
-                m_picMgr.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
+                EraseStrip.Visible = true;
+                m_picMgr.EraseSize = int.Parse(ErasetoolStripDropDownButton.Text);
 
             }
         }
@@ -795,7 +794,7 @@ namespace ClothingSplice
                 {
                     m_picMgr.SetCurToolType(PictureMgr.ToolsType.DRAW);
                     m_picMgr.ChangeState(new DrawState(PictureMgr.DrawType.NONE, m_pen), null, RWorkPictureBox);
-                    UpdateToolScript(sender, PictureToolStrip);
+                    UpdateToolStrip(sender, PictureToolStrip);
                     HideStrip();
                     DrawtoolStrip.Visible = true;
                     toolStripComboBox1.Text = m_pen.Width.ToString();
@@ -845,7 +844,7 @@ namespace ClothingSplice
             if (FillTypeToolStripComboBox.SelectedIndex == 0)
             {
                 PaintBucketColorDialog.ShowDialog();
-                if (false == PaintBucketColorDialog.Color.IsEmpty)
+                if (!PaintBucketColorDialog.Color.IsEmpty)
                 {
                     label.BackgroundImage = null;
                     label.BackColor = PaintBucketColorDialog.Color;
@@ -1003,7 +1002,7 @@ namespace ClothingSplice
                 MultiMovePictureState multiMoveState = (MultiMovePictureState)m_picMgr.GetState();
                 if (multiMoveState.MovePicList.Count > 1)
                 {
-                    m_picMgr.ChangeState(new ClothingSplice.States.MergeLayerState(multiMoveState.MovePicList), null, m_picMgr.GetRWorkPictureBox());
+                    m_picMgr.ChangeState(new MergeLayerState(multiMoveState.MovePicList), null, m_picMgr.GetRWorkPictureBox());
                     m_picMgr.GetState().Execute(m_picMgr, null, null); //执行合并
                     m_picMgr.ChangeState(new ChoosePictureState(), null, m_picMgr.GetRWorkPictureBox());
                     m_picMgr.GetRWorkPictureBox().Invalidate();
@@ -1170,8 +1169,8 @@ namespace ClothingSplice
 
                 System.Drawing.Point point = Control.MousePosition;
                 Point Pos = new Point(point.X, Control.MousePosition.Y);  //计算picturebox中的坐标
-                Point globalPos = LWorkPictureBox.PointToClient(Pos);
-                m_picMgr.ChoosePicture(globalPos.X, globalPos.Y, pbx);
+                Point clientPos = LWorkPictureBox.PointToClient(Pos);
+                m_picMgr.ChoosePicture(clientPos.X, clientPos.Y, pbx);
                 BasePicture picture = m_picMgr.GetHitPicture();
                 if (null != picture)
                 {
@@ -1182,8 +1181,8 @@ namespace ClothingSplice
                     if (RWorkPictureBoxRectangle.Contains(curPos))
                     {
                         pbx = RWorkPictureBox;
-                        Point curGlobalPos = RWorkPictureBox.PointToClient(curPos);
-                        e = new MouseEventArgs(MouseButtons.None, 0, curGlobalPos.X, curGlobalPos.Y, 0);
+                        Point curClientPos = RWorkPictureBox.PointToClient(curPos);
+                        e = new MouseEventArgs(MouseButtons.None, 0, curClientPos.X, curClientPos.Y, 0);
                         m_picMgr.IsInRWorkPicBox = true;
                     }
                     else
@@ -1448,8 +1447,8 @@ namespace ClothingSplice
         private void toolStripDropDownButton1_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             sender.GetType().ToString();
-            EreasetoolStripDropDownButton.Text = e.ClickedItem.Text;
-            m_picMgr.EraseSize = int.Parse(EreasetoolStripDropDownButton.Text);
+            ErasetoolStripDropDownButton.Text = e.ClickedItem.Text;
+            m_picMgr.EraseSize = int.Parse(ErasetoolStripDropDownButton.Text);
         }
 
         private void AlphaTextBox_TextChanged(object sender, EventArgs e)
