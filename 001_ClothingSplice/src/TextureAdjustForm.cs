@@ -124,11 +124,11 @@ namespace ClothingSplice
 
         #region 构造函数
 
-        public TextureAdjustForm(PictureMgr picMgr, LayerPicture layper, 
+        public TextureAdjustForm(PictureMgr picMgr, LayerPicture layer, 
             int nLeft, int nTop, Bitmap bt)
         {
             m_picMgr = picMgr;
-            m_textureLayer = layper;
+            m_textureLayer = layer;
             Left = nLeft;
             Top = nTop;
             m_TextureArea = bt;
@@ -165,10 +165,10 @@ namespace ClothingSplice
             TextureComboBox.SelectedIndex = nCount - 1;
             m_curFillTexture = m_picMgr.GetFillTexture((uint)nCount - 1);
             
-            SetPicBoxAndNewTexutreWidth();
+            SetPicBoxAndNewTextureWidth();
         }
 
-        private void SetPicBoxAndNewTexutreWidth()
+        private void SetPicBoxAndNewTextureWidth()
         {
             int nWidth = 0;
             int nHeight = 0;
@@ -190,20 +190,11 @@ namespace ClothingSplice
         private void TextureComboBox_DrawItem
             (object sender, DrawItemEventArgs e)
         {
-            Graphics flagGraphics = e.Graphics;
-
             //Item的Bounds属性是具体Item项的矩形区域，这里随着Item的不同而不同，
             Rectangle recItem = e.Bounds;
 
-            Size imageSize = m_listImage.ImageSize;
-
             if(e.Index >= 0)
             {
-                string ItemText = (string)this.TextureComboBox.Items[e.Index];
-
-                StringFormat sf = new StringFormat();
-                sf.Alignment = StringAlignment.Near;
-
                 // Comparing to exactly this flag combination detects the box's own edit area; list
                 // items carry other state bits.
                 if(e.State == (DrawItemState.NoFocusRect | 
@@ -238,7 +229,7 @@ namespace ClothingSplice
             m_curFillTexture = m_picMgr.GetFillTexture((uint)cmb.SelectedIndex);
             if (m_curFillTexture != null)
             {
-                SetPicBoxAndNewTexutreWidth();
+                SetPicBoxAndNewTextureWidth();
                 TexturePictureBox.Invalidate();
             }
         }
@@ -443,8 +434,8 @@ namespace ClothingSplice
 
         private Bitmap GetNormalTexture()
         {
-            Bitmap img0 = null;
-            Bitmap img1 = null;
+            Bitmap scaledTile = null;
+            Bitmap areaBitmap = null;
 
 
             //纹理区域和纹理填充区域的交集
@@ -510,22 +501,22 @@ namespace ClothingSplice
             //填充原材料中的区域
             using Bitmap ret = new Bitmap(src.Width, src.Height);
             Graphics graph = Graphics.FromImage(ret);
-            img0 = new Bitmap(m_curFillTexture.image,nWidth, nHeight);
+            scaledTile = new Bitmap(m_curFillTexture.image,nWidth, nHeight);
             TextureBrush textureBrush = new TextureBrush(
-                img0, WrapMode.Tile);
+                scaledTile, WrapMode.Tile);
             graph.FillRectangle(textureBrush, 0, 0, src.Width, src.Height);
             graph.Dispose();
             textureBrush.Dispose();
-            img0.Dispose();
+            scaledTile.Dispose();
 
             //从原材料中截出目标区域
-            img1 = new Bitmap(area.Width, area.Height);
-            graph = Graphics.FromImage(img1);
+            areaBitmap = new Bitmap(area.Width, area.Height);
+            graph = Graphics.FromImage(areaBitmap);
             graph.DrawImage(ret, new Rectangle(0, 0, area.Width, area.Height),
                 area, GraphicsUnit.Pixel);
             graph.Dispose();
 
-            return img1;
+            return areaBitmap;
         }
 
         /// <summary>
@@ -595,18 +586,18 @@ namespace ClothingSplice
                         {
                             // No preview yet: the first one is built here on the UI thread while
                             // the lock is held.
-                            Bitmap texturBitmap = null;
+                            Bitmap textureBitmap = null;
                             if (m_fRotation != 0f)
                             {
-                                texturBitmap = GetRotateTexture();
+                                textureBitmap = GetRotateTexture();
                             }
                             else
                             {
-                                texturBitmap = GetNormalTexture();
+                                textureBitmap = GetNormalTexture();
                             }
-                            if (texturBitmap != null)
-                                graphics.DrawImage(texturBitmap, 0, 0);
-                            texturBitmap?.Dispose();
+                            if (textureBitmap != null)
+                                graphics.DrawImage(textureBitmap, 0, 0);
+                            textureBitmap?.Dispose();
                         }
                     }
                 }
