@@ -99,8 +99,7 @@ namespace System.Windows.Input.KeyEvent
             }
             if (fi == null) throw new FieldAccessException("Field " + fieldName + " was not found on type " + instance.GetType().ToString());
 
-            var field = fi.GetValue(instance);
-            return field;
+            return fi.GetValue(instance);
         }
     }
 
