@@ -14,8 +14,8 @@ namespace ClothingThemeEditor
         private TextBox m_descriptionBox; //问题提示信息文本框
         private TextBox m_pointBox; //题目的分值输入文本框
         private ComboBox m_answerCB; //答案组合框
-        private Label m_label1; //"设置本题分值"标签
-        private Label m_label2; //"分"标签
+        private Label m_scoreLabel; //"设置本题分值"标签
+        private Label m_unitLabel; //"分"标签
         private Button m_editAnswerButton; //编辑答案按钮
 
         private uint m_usIndex; //问题的索引号
@@ -143,21 +143,21 @@ namespace ClothingThemeEditor
 
             //添加设置本题的分值
             int yDist = pt.Y + m_descriptionBox.Size.Height + 3;
-            m_label1 = new Label();
-            m_label1.Text = "设置本题分值";
-            m_label1.Location = new Point(pt.X, yDist + 4);
-            m_label1.Size = new Size(79, 12);
+            m_scoreLabel = new Label();
+            m_scoreLabel.Text = "设置本题分值";
+            m_scoreLabel.Location = new Point(pt.X, yDist + 4);
+            m_scoreLabel.Size = new Size(79, 12);
             // Mouse events on the labels go to the graphics manager, so pressing on a label drags
             // the whole topic.
-            m_label1.MouseDown += new MouseEventHandler(Label_MouseDown);
-            m_label1.MouseMove += new MouseEventHandler(Label_MouseMove);
-            m_label1.MouseUp += new MouseEventHandler(Label_MouseUp);
+            m_scoreLabel.MouseDown += new MouseEventHandler(Label_MouseDown);
+            m_scoreLabel.MouseMove += new MouseEventHandler(Label_MouseMove);
+            m_scoreLabel.MouseUp += new MouseEventHandler(Label_MouseUp);
 
             //输入本题分值控件
             m_pointBox = new TextBox();
             // The score box starts after the 79-pixel label, at pt.X + 79. The "分" label then sits
             // at pt.X + 79 + 24 + 1 = pt.X + 104.
-            m_pointBox.Location = new Point(pt.X + m_label1.Size.Width, yDist);
+            m_pointBox.Location = new Point(pt.X + m_scoreLabel.Size.Width, yDist);
             m_pointBox.Size = new Size(24, 21);
             // With the digit-only key filter, this limits the score to at most three digits, 0 to
             // 999.
@@ -166,13 +166,13 @@ namespace ClothingThemeEditor
             m_pointBox.KeyPress += new KeyPressEventHandler(PointBox_OnlyNumberKeyPress);
 
             //分字标签
-            m_label2 = new Label();
-            m_label2.Text = "分";
-            m_label2.Location = new Point(m_pointBox.Location.X + m_pointBox.Size.Width + 1, yDist + 4);
-            m_label2.Size = new Size(14, 12);
-            m_label2.MouseDown += new MouseEventHandler(Label_MouseDown);
-            m_label2.MouseMove += new MouseEventHandler(Label_MouseMove);
-            m_label2.MouseUp += new MouseEventHandler(Label_MouseUp);
+            m_unitLabel = new Label();
+            m_unitLabel.Text = "分";
+            m_unitLabel.Location = new Point(m_pointBox.Location.X + m_pointBox.Size.Width + 1, yDist + 4);
+            m_unitLabel.Size = new Size(14, 12);
+            m_unitLabel.MouseDown += new MouseEventHandler(Label_MouseDown);
+            m_unitLabel.MouseMove += new MouseEventHandler(Label_MouseMove);
+            m_unitLabel.MouseUp += new MouseEventHandler(Label_MouseUp);
 
             //添加备选答案          
             yDist = m_pointBox.Location.Y + m_pointBox.Size.Height + 3;
@@ -199,8 +199,8 @@ namespace ClothingThemeEditor
             m_topicArea.X = pt.X - 2;
             m_topicArea.Y = pt.Y - 2;
 
-            picBox.Controls.Add(m_label1);
-            picBox.Controls.Add(m_label2);
+            picBox.Controls.Add(m_scoreLabel);
+            picBox.Controls.Add(m_unitLabel);
             picBox.Controls.Add(m_descriptionBox);
             picBox.Controls.Add(m_pointBox);
             picBox.Controls.Add(m_answerCB);
@@ -223,7 +223,7 @@ namespace ClothingThemeEditor
         /// <param name="pt">指针位置</param>
         /// <returns>指针在图形范围返回true，否则返回false</returns>
         public override bool IsPicked(Point pt)
-       {
+        {
             // Hit testing uses only the computed area, not the child controls' own bounds.
             if (m_topicArea.Contains(pt))//指针落在数据对象范围中
             {
@@ -251,8 +251,8 @@ namespace ClothingThemeEditor
             m_topicArea.Y += ptDis.Y;
  
             //组件变化
-            m_label1.Location = new Point(m_label1.Location.X + ptDis.X, m_label1.Location.Y + ptDis.Y);
-            m_label2.Location = new Point(m_label2.Location.X + ptDis.X, m_label2.Location.Y + ptDis.Y);
+            m_scoreLabel.Location = new Point(m_scoreLabel.Location.X + ptDis.X, m_scoreLabel.Location.Y + ptDis.Y);
+            m_unitLabel.Location = new Point(m_unitLabel.Location.X + ptDis.X, m_unitLabel.Location.Y + ptDis.Y);
             m_descriptionBox.Location = new Point(m_descriptionBox.Location.X + ptDis.X, m_descriptionBox.Location.Y + ptDis.Y);
             m_pointBox.Location = new Point(m_pointBox.Location.X + ptDis.X, m_pointBox.Location.Y + ptDis.Y);
             m_answerCB.Location = new Point(m_answerCB.Location.X + ptDis.X, m_answerCB.Location.Y + ptDis.Y);
@@ -263,14 +263,14 @@ namespace ClothingThemeEditor
         /// </summary>
         public override void Remove()
         {
-            m_picBox.Controls.Remove(m_label1);
-            m_picBox.Controls.Remove(m_label2);
+            m_picBox.Controls.Remove(m_scoreLabel);
+            m_picBox.Controls.Remove(m_unitLabel);
             m_picBox.Controls.Remove(m_descriptionBox);
             m_picBox.Controls.Remove(m_pointBox);
             m_picBox.Controls.Remove(m_answerCB);
             m_picBox.Controls.Remove(m_editAnswerButton);
-            m_label1.Dispose();
-            m_label2.Dispose();
+            m_scoreLabel.Dispose();
+            m_unitLabel.Dispose();
             m_descriptionBox.Dispose();
             m_pointBox.Dispose();
             m_answerCB.Dispose();
