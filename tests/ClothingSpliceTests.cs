@@ -144,13 +144,13 @@ namespace Tests
                 editor.OpenCategory();
                 Ui.Pump(200);
                 List<object> thumbs = editor.Mgr.GetPicturesList(editor.L);
-                Assert.Equal(new[] { "a.png", "b.png" }, thumbs.Cast<BasePicture>().Select(p => p.m_srcFilName));
+                Assert.Equal(new[] { "a.png", "b.png" }, thumbs.Cast<BasePicture>().Select(p => p.m_srcFileName));
                 Assert.Equal(40, ((BasePicture)thumbs[0]).m_renderImg.Width);
                 Assert.Equal("2", Ui.Field<ToolStripItem>(editor.Ctrl, "TotalPage").Text);
 
                 Ui.Call(editor.Ctrl, "MoveNextPage_Click", null, EventArgs.Empty);
                 Ui.Pump(300);
-                Assert.Equal(new[] { "c.png" }, editor.Mgr.GetPicturesList(editor.L).Cast<BasePicture>().Select(p => p.m_srcFilName));
+                Assert.Equal(new[] { "c.png" }, editor.Mgr.GetPicturesList(editor.L).Cast<BasePicture>().Select(p => p.m_srcFileName));
                 Ui.Call(editor.Ctrl, "MoveFirstPage_Click", null, EventArgs.Empty);
                 Assert.Equal("1", Ui.Field<ToolStripItem>(editor.Ctrl, "PositionPage").Text);
 
@@ -170,7 +170,7 @@ namespace Tests
                 editor.OpenCategory();
                 LayerPicture layer = editor.Drop(0, 200, 150);
                 Assert.Equal(new Rectangle(180, 135, 40, 30), layer.LpRect);
-                Assert.Equal("a.png", layer.m_srcFilName);
+                Assert.Equal("a.png", layer.m_srcFileName);
 
                 editor.Click("UndoToolStripButton");
                 Assert.Empty(editor.Layers);
@@ -215,7 +215,7 @@ namespace Tests
 
                 // a rectangle over empty canvas chooses both layers, then they move together
                 a.m_fAngle = 0;
-                a.RecountAjustAreaPts();
+                a.RecountAdjustAreaPts();
                 editor.Drag(100, 100, 500, 400);
                 Assert.Equal("MultiMovePictureState", editor.Mgr.GetState().GetType().Name);
                 Assert.Equal(new[] { a, b }, (List<LayerPicture>)Ui.Call(editor.Mgr.GetState(), "GetMovePicList"));

@@ -12,7 +12,7 @@ namespace ClothingSplice
         protected System.Drawing.Rectangle m_Rect;              //绘制的区域
         public Image m_renderImg;                               //图片效果
         public bool Hit = false;                                //是否覆盖
-        public string m_srcFilName;
+        public string m_srcFileName;
 
         /// <summary>
         /// 绘制的区域

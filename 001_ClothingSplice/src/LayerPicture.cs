@@ -119,17 +119,17 @@ namespace ClothingSplice
         /// <returns></returns>
         public LayerPicture Clone()
         {
-            // Going through LpRect below also sets the clone's centre, so RecountAjustAreaPts can
+            // Going through LpRect below also sets the clone's centre, so RecountAdjustAreaPts can
             // place its handles around the right point.
             LayerPicture lpNew = new LayerPicture();
             lpNew.m_FuncCallback = this.m_FuncCallback;
             lpNew.m_srcImage = (Image)this.m_srcImage.Clone();
             lpNew.m_newImage = (Image)this.m_newImage.Clone();
             lpNew.m_renderImg = (Image)this.m_renderImg.Clone();
-            lpNew.m_srcFilName = this.m_srcFilName;
+            lpNew.m_srcFileName = this.m_srcFileName;
             lpNew.LpRect = new Rectangle(this.LpRect.X, this.LpRect.Y, this.LpRect.Width, this.LpRect.Height);
             lpNew.m_fAngle = this.m_fAngle;
-            lpNew.RecountAjustAreaPts();
+            lpNew.RecountAdjustAreaPts();
 
             for (int i = 0; i < this.m_drawGraphs.Count; i++)
             {
@@ -167,7 +167,7 @@ namespace ClothingSplice
             // rebuilt around it.
             Rectangle rect = LpRect;
             LpRect = new Rectangle(nRectX, nRectY, rect.Width, rect.Height);
-            RecountAjustAreaPts();
+            RecountAdjustAreaPts();
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace ClothingSplice
         /// Rebuilds all nine handles from the box, rotated by m_fAngle about a centre that is first
         /// reset to the middle of the box.
         /// </summary>
-        public void RecountAjustAreaPts()
+        public void RecountAdjustAreaPts()
         {
             float fAngle = Helper.AngleHelper.AngleToRadian(m_fAngle);
             int nWidth = LpRect.Width / 2;
@@ -212,7 +212,7 @@ namespace ClothingSplice
         }
 
         /// <summary>
-        /// Unlike RecountAjustAreaPts, this keeps the current m_centerPt. The handles turn about
+        /// Unlike RecountAdjustAreaPts, this keeps the current m_centerPt. The handles turn about
         /// that point even if it is no longer the middle of the box.
         /// </summary>
         public void Rotate(float angle)

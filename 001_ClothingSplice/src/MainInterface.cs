@@ -726,7 +726,7 @@ namespace ClothingSplice
                         layerPic.m_renderImg = (Image)layerPic.SrcImage.Clone();
                         layerPic.NewImage = (Image)layerPic.SrcImage.Clone();   //new picture,don't need original one
                         layerPic.m_imgType = ImgType.NewPicture;
-                        layerPic.m_srcFilName = "AnyWay";
+                        layerPic.m_srcFileName = "AnyWay";
                         int width = layerPic.m_renderImg.Width;
                         int height = layerPic.m_renderImg.Height;
                         layerPic.LpRect = new Rectangle(0, 0, width, height);
@@ -1230,7 +1230,7 @@ namespace ClothingSplice
                     {
                         nDownloadFile--;
                     }
-                    m_picMgr.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
+                    m_picMgr.InitSrcImageList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
                 }));
             }
                        
@@ -1271,7 +1271,7 @@ namespace ClothingSplice
             }
             else
             {
-                m_picMgr.InitSrcImgeList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
+                m_picMgr.InitSrcImageList(m_CurFileList, m_fileClient.ModelPath, LWorkPictureBox);
             }
            
         }

@@ -21,10 +21,10 @@ namespace ClothingSplice
     /// </summary>
     public class PictureMgr
     {
-        public int NMaterialRation
+        public int NMaterialRatio
         {
-            get { return m_nMaterialRation; }
-            set { m_nMaterialRation = value; }
+            get { return m_nMaterialRatio; }
+            set { m_nMaterialRatio = value; }
         }
         public int EraseSize
         {
@@ -94,7 +94,7 @@ namespace ClothingSplice
             m_curToolType = ToolsType.NONE;
             m_bInRWorkPicBox = false;
             m_nTolerance = 20;
-            m_nMaterialRation = 100;
+            m_nMaterialRatio = 100;
             m_bFillSource = false;
             m_nMaxUndoCounts = 30;
             m_undoCmdList = new List<Command>(m_nMaxUndoCounts);
@@ -102,7 +102,7 @@ namespace ClothingSplice
         }
 
         // 初始化源图片
-        public void InitSrcImgeList(List<FileDataNode> fileDataArray, string strLocalPath, PictureBox picBox)
+        public void InitSrcImageList(List<FileDataNode> fileDataArray, string strLocalPath, PictureBox picBox)
         {
 
             GetPicturesList(picBox).Clear();
@@ -119,7 +119,7 @@ namespace ClothingSplice
                     {
                         picture.m_renderImg = ClothingSpliceRes.Downloading;
                     }
-                    picture.m_srcFilName = node.fileName;
+                    picture.m_srcFileName = node.fileName;
                     AddPicture(picture, picBox);
                 }
             }
@@ -132,7 +132,7 @@ namespace ClothingSplice
             foreach(Object ob in pictureList)
             {
                 BasePicture picture = ob as BasePicture;
-                if (picture.m_srcFilName == fileName && File.Exists(strLocalPath + fileName))
+                if (picture.m_srcFileName == fileName && File.Exists(strLocalPath + fileName))
                 {
 
                     picture.m_renderImg = Image.FromFile(strLocalPath + fileName);
@@ -157,8 +157,8 @@ namespace ClothingSplice
                 string[] rect = graphicsData.rect.Split('@');
 
                 RPic.LpRect = new Rectangle(Convert.ToInt32(rect[0]), Convert.ToInt32(rect[1]), Convert.ToInt32(rect[2]), Convert.ToInt32(rect[3]));
-                RPic.RecountAjustAreaPts();
-                RPic.m_srcFilName = graphicsData.srcFile;
+                RPic.RecountAdjustAreaPts();
+                RPic.m_srcFileName = graphicsData.srcFile;
                 Image image = Image.FromFile(strModelPath + graphicsData.srcFile);
                 // The bitmap is copied before the file image is disposed, which releases the file
                 // lock Image.FromFile holds.
@@ -696,7 +696,7 @@ namespace ClothingSplice
                     tmpH = ((BasePicture)m_LPicturesList[j]).m_renderImg.Height * iImgCurRowWidth / ((BasePicture)m_LPicturesList[j]).m_renderImg.Width;
                     if (num == 0)
                     {
-                        firstFileName = ((BasePicture)m_LPicturesList[j]).m_srcFilName;
+                        firstFileName = ((BasePicture)m_LPicturesList[j]).m_srcFileName;
                         ((BasePicture)m_LPicturesList[j]).Rect = new System.Drawing.Rectangle(
                                                     nX,
                                                     nY,
@@ -706,7 +706,7 @@ namespace ClothingSplice
                         num++;
                         continue;
                     }
-                    else if (((BasePicture)m_LPicturesList[j]).m_srcFilName.IndexOf(firstFileName.Substring(0, firstFileName.IndexOf("."))) == -1)
+                    else if (((BasePicture)m_LPicturesList[j]).m_srcFileName.IndexOf(firstFileName.Substring(0, firstFileName.IndexOf("."))) == -1)
                     {
                         break;
                     }
@@ -743,7 +743,7 @@ namespace ClothingSplice
             texture.image = (Image)material.Clone();
             texture.LastImage = null;
             texture.bSource = m_bFillSource;
-            texture.nMaterialRation = m_nMaterialRation;
+            texture.nMaterialRatio = m_nMaterialRatio;
             texture.hitLayerPic = null;
             m_listFillTexture.Add(texture);
         }
@@ -778,7 +778,7 @@ namespace ClothingSplice
             newLayerPicture.m_renderImg = (Image)newLayerPicture.SrcImage.Clone();
             newLayerPicture.NewImage = (Image)newLayerPicture.SrcImage.Clone();
             newLayerPicture.m_imgType = ImgType.NewPicture;
-            newLayerPicture.m_srcFilName = "AnyWay";
+            newLayerPicture.m_srcFileName = "AnyWay";
 
             // 贴花的处理问题
             int iNewLayerWidth = newLayerPicture.m_renderImg.Width;
@@ -809,7 +809,7 @@ namespace ClothingSplice
                 FillTexture texture = m_listFillTexture[m_listFillTexture.Count - 1];
 
                 // 根据 image size 调整对应的纹理大小
-                float fRate = m_nMaterialRation / 100.0f;
+                float fRate = m_nMaterialRatio / 100.0f;
                 int nNewWidth = (int)(material.Width * fRate);
                 int nNewHeight = (int)(material.Height * fRate);
                 using Bitmap scaledMaterial = new Bitmap(nNewWidth, nNewHeight);
@@ -1730,7 +1730,7 @@ namespace ClothingSplice
                 layers.Sort(new ICompareLayer());
                 foreach (LayerPicture item in layers)
                 {
-                    item.RecountAjustAreaPts();
+                    item.RecountAdjustAreaPts();
                 }
                 // 图层在一起的面积大小，一定是最大边的点之间的跨度
                 Point minPoint = new Point(
@@ -1793,7 +1793,7 @@ namespace ClothingSplice
                 newLayerPicture.LpRect = drawRect;
                 newLayerPicture.m_fAngle = 0; // 默认为 不旋转 
                 newLayerPicture.m_imgType = ImgType.NewPicture;
-                newLayerPicture.m_srcFilName = "AnyWay";
+                newLayerPicture.m_srcFileName = "AnyWay";
                 newLayerPicture.m_drawGraphs.Clear();
                 pm.AddPicture(newLayerPicture, pm.GetRWorkPictureBox());
                 mlc.MergeLayer = newLayerPicture;
@@ -2202,7 +2202,7 @@ namespace ClothingSplice
 
         public void SetMaterialRatio(int nRatio)
         {
-            m_nMaterialRation = nRatio;
+            m_nMaterialRatio = nRatio;
         }
 
         public void SetPaintBucketLabel(ToolStripLabel label)
@@ -2313,8 +2313,8 @@ namespace ClothingSplice
                 {
                     // Editor-created layers get a source file name on every save, so reloading
                     // finds their pixels.
-                    picture.m_srcFilName = picFileName + "_text_src" + i + ".png";
-                    string myPath1 = portalPath + picture.m_srcFilName;
+                    picture.m_srcFileName = picFileName + "_text_src" + i + ".png";
+                    string myPath1 = portalPath + picture.m_srcFileName;
                     picture.SrcImage.Save(myPath1);
                     fileClient.UploadFile(myPath1);
                     File.Delete(myPath1);
@@ -2322,7 +2322,7 @@ namespace ClothingSplice
 
                 GraphicsData graphic = new GraphicsData();
                 graphic.layer = picture.NLayer;
-                graphic.srcFile = picture.m_srcFilName;
+                graphic.srcFile = picture.m_srcFileName;
                 graphic.renderFile = picFileRender;
                 graphic.angle = picture.m_fAngle;
                 graphic.rect = picture.LpRect.X + "@" + picture.LpRect.Y + "@" +
@@ -2360,7 +2360,7 @@ namespace ClothingSplice
             public Point ptFill = new Point();
             public Image image;						// 纹理图片
             public bool bSource;					// 是否源图片
-            public int nMaterialRation;		// 纹理大小比例
+            public int nMaterialRatio;		// 纹理大小比例
             public LayerPicture hitLayerPic;			// 涂抹区域的相对真实图片(用于后续的点击替换纹理)
             public Image LastImage;					// 上一次的 Image 用于撤消操作
         }
@@ -2383,7 +2383,7 @@ namespace ClothingSplice
         private ToolStripLabel m_curPaintBucketLabel;
 
         private int m_nTolerance;			 	// 填色容差
-        private int m_nMaterialRation;			// 当前纹理匹配度
+        private int m_nMaterialRatio;			// 当前纹理匹配度
         private bool m_bFillSource;				// 是否填充源图
         private ToolStripButton m_undoButton;
         private ToolStripButton m_redoButton;

@@ -86,7 +86,7 @@ namespace ClothingSplice
                 lyPic.m_renderImg = (Image) lyPic.SrcImage.Clone();
                 lyPic.NewImage = (Image) lyPic.SrcImage.Clone();
                 lyPic.m_imgType = ImgType.NewPicture;
-                lyPic.m_srcFilName = @"AnyWay";
+                lyPic.m_srcFileName = @"AnyWay";
                 lyPic.LpRect = new Rectangle(tb.Location.X, tb.Location.Y, tb.Width, tb.Height);
                 m_picMgr.AddPicture(lyPic, m_picMgr.GetRWorkPictureBox());
                 // The layer is already added, so the command is only recorded for undo here, not

@@ -81,7 +81,7 @@ namespace ClothingSplice
                 lp.SrcImage = picMgr.GetHitPicture().m_renderImg;
                 lp.m_renderImg = (Image)lp.SrcImage.Clone();
                 lp.NewImage = (Image)lp.SrcImage.Clone();
-                lp.m_srcFilName = picMgr.GetHitPicture().m_srcFilName;
+                lp.m_srcFileName = picMgr.GetHitPicture().m_srcFileName;
 
                 int nWidth = lp.m_renderImg.Width;
                 int nHeight = lp.m_renderImg.Height;

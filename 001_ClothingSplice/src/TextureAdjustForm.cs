@@ -442,9 +442,9 @@ namespace ClothingSplice
 
             //按比例修改图案大小
             int nWidth = m_curFillTexture.image.Width * 
-                m_picMgr.NMaterialRation / 100;
+                m_picMgr.NMaterialRatio / 100;
             int nHeight = m_curFillTexture.image.Height * 
-                m_picMgr.NMaterialRation / 100;
+                m_picMgr.NMaterialRatio / 100;
  
             // Wraps the offset into one tile, e.g. a 40px tile with an offset of 95 gives 15, and
             // -95 gives -15.

@@ -75,7 +75,7 @@ namespace ClothingSplice.Commands
             m_lyPic.m_drawGraphs[m_iIndex] = gp.Clone();
             m_lyPic.LpRect = rect;
             m_lyPic.m_drawGraphs[m_iIndex].AdjustImgSize(m_lyPic);
-            m_lyPic.RecountAjustAreaPts();
+            m_lyPic.RecountAdjustAreaPts();
         }
 
     }

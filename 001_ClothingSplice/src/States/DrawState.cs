@@ -142,11 +142,11 @@ namespace ClothingSplice.States
                     m_lp.m_renderImg = (Bitmap)m_lp.SrcImage.Clone();
                     m_lp.NewImage = (Image)m_lp.SrcImage.Clone();
                     m_lp.m_imgType = ImgType.NewPicture;
-                    m_lp.m_srcFilName = "AnyWay";
+                    m_lp.m_srcFileName = "AnyWay";
                     int nWidth = m_lp.m_renderImg.Width;
                     int nHeight = m_lp.m_renderImg.Height;
                     m_lp.LpRect = new Rectangle(0, 0, nWidth, nHeight);
-                    m_lp.RecountAjustAreaPts();
+                    m_lp.RecountAdjustAreaPts();
 
                     picMgr.AddPicture(m_lp, picMgr.GetRWorkPictureBox());   //把新创建图形增加到图库中
                     m_drawCommand.LyPic = m_lp;
@@ -191,7 +191,7 @@ namespace ClothingSplice.States
                 // The layer is shrunk to the drawn shape before the command is recorded, so undo
                 // and redo act on the resized layer.
                 m_drawCommand.Gp.AdjustImgSize(m_lp);
-                m_lp.RecountAjustAreaPts();
+                m_lp.RecountAdjustAreaPts();
                 //曲线多次按下释放，命令只记录一次
                 if (!picMgr.m_undoCmdList.Contains(m_drawCommand))
                     picMgr.AddUndoCmd(m_drawCommand);

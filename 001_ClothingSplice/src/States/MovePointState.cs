@@ -57,7 +57,7 @@ namespace ClothingSplice.States
                 m_bMouseDown = false;
                 m_graph.BPointSelect = false;
                 m_graph.AdjustImgSize(m_lyPic);
-                m_lyPic.RecountAjustAreaPts();
+                m_lyPic.RecountAdjustAreaPts();
                 picBox.Invalidate(false);
                 m_movePointCmd.Curgp = m_graph;
                 ((PictureMgr)sender).AddUndoCmd(m_movePointCmd);
