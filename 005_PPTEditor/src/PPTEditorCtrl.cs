@@ -86,8 +86,8 @@ namespace PPTEditor
         public void GetInterfaceSafetyOptions(int riid,out int pdwSupportedOptions,
             out int pdwEnabledOptions)
         {
-            pdwEnabledOptions = 2;
-            pdwSupportedOptions = 1;
+            pdwEnabledOptions = (int)CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwSupportedOptions = (int)CONST_OBJECTSAFETYCS.INTERFACESAFE_FOR_UNTRUSTED_CALLER;
         }
 
         public void SetInterfaceSafetyOptions(int riid,int dwOptionsSetMask,
